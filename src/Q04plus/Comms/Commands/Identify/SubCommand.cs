@@ -1,0 +1,6 @@
+namespace Workbench.Q04plus.Comms.Commands.Identify
+{
+    enum SubCommand {
+        None = 0,
+    };
+}

@@ -1,0 +1,4 @@
+namespace Workbench.Q04plus.Comms.WorkbenchProtocol
+{
+    public delegate void PacketPingReplyDelegate();
+}

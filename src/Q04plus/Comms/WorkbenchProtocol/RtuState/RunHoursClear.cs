@@ -1,0 +1,40 @@
+using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
+
+namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
+{
+    public class RunHoursClear : Request
+    {
+        //-----------------------------------------------------
+        // constants
+        //
+        private const string C_MethodName = "clearRunHours";
+
+        public RunHoursClear(HandleResponseDelegate callback) :
+            base(callback, C_MethodName, null)
+        {
+        }
+
+        public override Response OnResponse(Response response, RequestState requestState)
+        {
+            // The base response is checked first so transport and protocol errors are passed on
+            // unchanged.
+            response = base.OnResponse(response, requestState);
+
+            if (response.Result.IsError())
+                return response;
+
+            Response rpcResponse = response as Response;
+            object valueReturned = rpcResponse.ReturnValue;
+
+            // A successful clear must return a string; anything else becomes a JsonApplication
+            // error.
+            if (valueReturned == null || !(valueReturned is string))
+            {
+                return new Response(new Result(Result.ErrorCode.JsonApplication,
+                    "BoardTemperatureClear.OnResponse: data is null or not a string"));
+            }
+
+            return new Response(new Result(), valueReturned);
+        }
+    }
+}
