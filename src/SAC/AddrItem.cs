@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using VellaZa.Controls;
-using Comms.Q26;
-using Settings;
 
 namespace Workbench.SAC
 {

@@ -25,6 +25,7 @@ namespace Workbench.SAC
         #endregion
 
         [SortedProperty(1)]
+        [PropertyId(1)]
         [TypeConverter(typeof(HandlerBase.EnumDescriptionTypeConverter))]
         [DisplayName("Comms Interface Option"), Description("Specifies if the connection method for connecting to DATRAN"), Category("Communications")]
         public Comms.SAC.SACPacketHandler.eCommsOption CommsOption

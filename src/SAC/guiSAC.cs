@@ -274,6 +274,14 @@ namespace Workbench.SAC
             }
         }
 
+        public override string FirmwareVersion
+        {
+            get
+            {
+                return _sheetOverview.FirmwareVersion;
+            }
+        }
+
         public override int GetDefaultOperatingMode()
         {
             return 10;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using VellaZa.Helper;
 using VellaZa.Controls;
 using Comms.SAC;
 using WorkshopPropertyGrid;

@@ -105,6 +105,9 @@ namespace Workbench.SAC
             this._packetHandler.PacketReadCommsOptionReply += new Comms.SAC.PacketReadCommsOptionReplyDelegate(_packetHandler_PacketReadCommsOptionReply);
             this._packetHandler.PacketReadTCPSettingsReply += new Comms.SAC.PacketReadTCPSettingsReplyDelegate(_packetHandler_PacketReadTCPSettingsReply);
             this._packetHandler.PacketReadRS232SettingsReply += new Comms.SAC.PacketReadRS232SettingsReplyDelegate(_packetHandler_PacketReadRS232SettingsReply);
+            this._packetHandler.PacketWriteCommsOptionReply += new Comms.SAC.PacketWriteCommsOptionReplyDelegate(_packetHandler_PacketWriteReply);
+            this._packetHandler.PacketWriteTCPSettingsReply += new Comms.SAC.PacketWriteTCPSettingsReplyDelegate(_packetHandler_PacketWriteReply);
+            this._packetHandler.PacketWriteRS232SettingsReply += new Comms.SAC.PacketWriteRS232SettingsReplyDelegate(_packetHandler_PacketWriteReply);
         }
 
         #endregion
@@ -236,6 +239,11 @@ namespace Workbench.SAC
             // A refresh is needed here because these values are set through this sheet's own
             // properties, not through the bound properties object.
             this.pgSettings.Refresh();
+        }
+
+        private void _packetHandler_PacketWriteReply()
+        {
+            this._parent.PacketReceived();
         }
 
         #endregion

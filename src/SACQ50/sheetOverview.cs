@@ -6,17 +6,8 @@ using WorkshopPropertyGrid;
 
 using Comms.SACQ50;
 using Workbench;
-using VisualHint.SmartPropertyGrid.PropertyGrid.Editors.Numeric;
-using VisualHint.SmartPropertyGrid.PropertyGrid.Editors;
-using Workbench.DeviceSettings;
-using VisualHint.SmartPropertyGrid.PropertyGrid;
 using Comms;
-using Workbench.DeviceConfig;
-using Workbench.RA2_V3;
-using Workbench.Comms;
-using Workbench.RA2.Schedules;
 using Workbench.Controls;
-using Workbench.RA2.Pdc;
 
 namespace Workbench.SACQ50
 {
@@ -117,6 +108,8 @@ namespace Workbench.SACQ50
             // SACQ50 specific stuff
             _packetHandler.PacketReadDLSConfigReply += new PacketReadDLSConfigReplyDelegate(_packetHandler_PacketReadDLSConfigReply);
             _packetHandler.PacketReadSACQ50ModeReply += new PacketReadSACQ50ModeReplyDelegate(_packetHandler_PacketReadSACQ50ModeReply);
+            _packetHandler.PacketWriteSACQ50ModeReply += new PacketWriteSACQ50ModeReplyDelegate(_packetHandler_PacketWriteReply);
+            _packetHandler.PacketWriteDLSConfigReply += new PacketWriteDLSConfigReplyDelegate(_packetHandler_PacketWriteReply);
         }
 
         #endregion
@@ -169,6 +162,7 @@ namespace Workbench.SACQ50
         void _packetHandler_PacketReadRuntimeReply(System.TimeSpan runtimeHours)
         {
             _sheetProps.RuntimeHours = runtimeHours;
+            _sheetProps.IsRuntimeHoursEdited = false;
             _parent.PacketReceived();
         }
 
@@ -185,9 +179,13 @@ namespace Workbench.SACQ50
                 Ops++;
             }
 
-            // The mode is always written, so the returned count is at least one. Both values are
+            // The mode is always written, so the returned count is at least two. Both values are
             // narrowed to a byte, so anything above 255 is truncated without any error.
             _packetHandler.SendWriteSacQ50Mode((byte)_sheetProps.IPBAddress, (byte)_sheetProps.SACQ50Mode);
+            Ops++;
+
+            // The clock is set from this PC together with its daylight saving rule.
+            _packetHandler.SendWriteDLSData(DateTime.Now, _sheetProps.UseDLS);
             Ops++;
 
             // The count of write requests sent, which must match the number of replies the caller
@@ -218,14 +216,21 @@ namespace Workbench.SACQ50
                 _sheetProps.DLSStart = dlsStart;
                 _sheetProps.DLSEnd = dlsEnd;
                 pgSettings.Refresh();
-            }
 
-            _parent.PacketReceived();
+                // Only the first clock reply of a load is counted; the timer's polls are not.
+                _parent.PacketReceived();
+            }
         }
 
         void _packetHandler_PacketReadSACQ50ModeReply(byte ipbAdd, byte sacq50Mode)
         {
+            _sheetProps.IPBAddress = ipbAdd;
             _sheetProps.SACQ50Mode = (SACQ50PacketHandler.eSACQ50Mode)sacq50Mode;
+            _parent.PacketReceived();
+        }
+
+        void _packetHandler_PacketWriteReply()
+        {
             _parent.PacketReceived();
         }
 

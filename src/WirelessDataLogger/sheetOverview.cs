@@ -96,6 +96,8 @@ namespace Workbench.WirelessDataLogger
             m_packetHandler.PacketReadHopeRFReply += new PacketReadHopeRFReplyDelegate(_packetHandler_PacketReadHopeRFReply);
             m_packetHandler.PacketFactoryDefaultReply += new PacketFactoryDefaultReplyDelegate(_packetHandler_PacketFactoryDefaultReply);
             m_packetHandler.PacketReadRTCFactorsReply += new PacketReadRTCFactorsReplyDelegate(_packetHandler_PacketReadRTCFactorsReply);
+            m_packetHandler.PacketWriteHopeRFReply += new PacketWriteHopeRFReplyDelegate(_packetHandler_PacketWriteReply);
+            m_packetHandler.PacketWriteRTCFactorsReply += new PacketWriteRTCFactorsReplyDelegate(_packetHandler_PacketWriteReply);
         }
 
         // Request data
@@ -162,11 +164,17 @@ namespace Workbench.WirelessDataLogger
                 }
                 double dPeriod = 1.0;
                 if (iPeriod != 0)
-                    dPeriod = (float)1.0f + ((float)1 / ((float)iPeriod));
+                    dPeriod = 1.0 + (1.0 / iPeriod);
                 m_sheetProps.MeasuredPeriod = "" + dPeriod;
             }
             pgSettings.Refresh();
 
+            m_parent.PacketReceived();
+        }
+
+        // Handle the write acknowledgements
+        void _packetHandler_PacketWriteReply()
+        {
             m_parent.PacketReceived();
         }
 
@@ -189,7 +197,7 @@ namespace Workbench.WirelessDataLogger
                 // with direction 0, and 1.001 gives -1000, which becomes direction 1 and period
                 // 1000. If the text fails to parse, TryParse sets the value to 0, which gives a
                 // period of 1.
-                int iPeriod = (int)(1.0 / (1.0 - dPeriod));
+                int iPeriod = (int)Math.Round(1.0 / (1.0 - dPeriod));
                 byte iDirection = 0;
 
                 if (iPeriod < 1)

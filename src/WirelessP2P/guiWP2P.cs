@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Workbench.HandlerBase;
-using Workbench.Comms.WirelessP2P;
+using Comms.WirelessP2P;
 
 using FlashMagicARMCortexNET;
 using Workbench.Base;

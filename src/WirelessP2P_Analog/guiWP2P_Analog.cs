@@ -36,7 +36,7 @@ namespace Workbench.WirelessP2P_Analog
         public override string ProductId { get { return @"0x0028"; } }
 
         // Return the firmware's default operating mode
-        public override int GetDefaultOperatingMode() { return (int)PacketHandlerBase.OperatingModes.WirelessP2P; }
+        public override int GetDefaultOperatingMode() { return (int)HopeRF_V3_PacketHandler.eOperatingMode.MODE_WP2P_ANL; }
 
         #endregion
         // Returns the firmware version as the overview sheet knows it

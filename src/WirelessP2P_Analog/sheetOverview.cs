@@ -201,6 +201,7 @@ namespace Workbench.WirelessP2P_Analog
             _packetHandler = pktHandler;
             _packetHandler.PacketVersionInfoReply += _packetHandler_PacketVersionInfoReply;
             _packetHandler.PacketReadRuntimeReply += _packetHandler_PacketReadRuntimeReply;
+            _packetHandler.PacketWriteRuntimeReply += _packetHandler_PacketWriteRuntimeReply;
             _packetHandler.PacketFactoryDefaultReply += _packetHandler_PacketFactoryDefaultReply;
 
             this.pnlConfirmErase.Visible = false;
@@ -335,6 +336,11 @@ namespace Workbench.WirelessP2P_Analog
             // A value read from the device is not treated as a user edit, so it will not be
             // written back on save.
             this._sheetProps.RuntimeHoursEdited = false;
+            this._parent.PacketReceived();
+        }
+
+        private void _packetHandler_PacketWriteRuntimeReply()
+        {
             this._parent.PacketReceived();
         }
 

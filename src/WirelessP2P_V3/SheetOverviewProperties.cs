@@ -3,15 +3,11 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.ComponentModel;
 
-using VellaZa.Helpers;
 using VellaZa.Controls;
 
-using Comms.WirelessP2P_V3;
 
-using GPIO.FileLoadSave;
 
 using Workbench;
-using Workbench.Classes;
 using Workbench.HandlerBase;
 
 

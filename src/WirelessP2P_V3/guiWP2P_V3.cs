@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Resources;
 using FlashMagicARMCortexNET;
 using Comms.Base;
-using Comms.iCOMIS;
 using Workbench.Base;
 
 namespace Workbench.WirelessP2P_V3

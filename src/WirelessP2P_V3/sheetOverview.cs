@@ -37,6 +37,7 @@ namespace Workbench.WirelessP2P_V3
             // Each read reply calls PacketReceived once; the factory default reply instead starts
             // a full reload.
             _packetHandler.PacketReadRuntimeReply += new Comms.HopeRFV3Base.PacketReadRuntimeReplyDelegate(_packetHandler_PacketReadRuntimeReply);
+            _packetHandler.PacketWriteRuntimeReply += new Comms.HopeRFV3Base.PacketWriteRuntimeReplyDelegate(_packetHandler_PacketWriteRuntimeReply);
             _packetHandler.PacketFactoryDefaultReply += new Comms.HopeRFV3Base.PacketFactoryDefaultReplyDelegate(_packetHandler_PacketFactoryDefaultReply);
 
             pnlConfirmErase.Visible = false;
@@ -138,6 +139,11 @@ namespace Workbench.WirelessP2P_V3
             _sheetProps.RuntimeHoursEdited = false;
             _parent.PacketReceived();
         } // _packetHandler_PacketReadRuntimeReply
+
+        private void _packetHandler_PacketWriteRuntimeReply()
+        {
+            _parent.PacketReceived();
+        } // _packetHandler_PacketWriteRuntimeReply
 
         private void btnReboot_Click(object sender, EventArgs e)
         {

@@ -7,7 +7,6 @@ using Workbench.Base;
 using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.PropertyGridVisualStyles;
 
-using RTUConfig = RTUEngineeringReports.RTUConfiguration;
 using VellaZa.Controls;
 
 
@@ -965,9 +964,8 @@ namespace Comms.HopeRFV3Base
             pgSettings.RefreshProperties();
 
 
-            // Assigns PowerLevel to itself. The saved "PowerLevel" key is never read, so the power
-            // level is left as it was before loading.
-            _sheetProperties.PowerLevel = _sheetProperties.PowerLevel;
+            // The power level is read back as its display string, e.g. "25mW".
+            _sheetProperties.PowerLevel = loadFile.IniReadValue(Category, "PowerLevel", _sheetProperties.PowerLevel);
             _sheetProperties.DataRate = loadFile.IniReadEnum<HopeRF_V3_PacketHandler.eDataRate>(Category, "DataRate", sheetHopeRFV3Properties.DEF_BAUD);
             _sheetProperties.RadioCode = loadFile.IniReadValue(Category, "RadioCode", sheetHopeRFV3Properties.DEF_RADIOCODE);       
 

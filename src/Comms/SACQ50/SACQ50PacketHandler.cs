@@ -136,8 +136,15 @@ namespace Comms.SACQ50
         {
             base.DeviceSpecificPacketHandlers();
 
-            // Comms option, TCP, RS232, gate, auth and IPB reply handlers exist below but are not
-            // added here, so their events never fire from this table.
+            // Gate and auth reply handlers exist below but have no command of their own here.
+            _htPacketHandlers.Add( CMD_READ_COMMS_OPTION, new PktHandler(Internal_ReadCommsOptionReply) );
+            _htPacketHandlers.Add( CMD_WRITE_COMMS_OPTION, new PktHandler(Internal_WriteCommsOptionReply) );
+            _htPacketHandlers.Add( CMD_READ_TCP_SETTINGS, new PktHandler(Internal_ReadTCPSettingsReply) );
+            _htPacketHandlers.Add( CMD_WRITE_TCP_SETTINGS, new PktHandler(Internal_WriteTCPSettingsReply) );
+            _htPacketHandlers.Add( CMD_READ_RS232_SETTINGS, new PktHandler(Internal_ReadRS232SettingsReply) );
+            _htPacketHandlers.Add( CMD_WRITE_RS232_SETTINGS, new PktHandler(Internal_WriteRS232SettingsReply) );
+            _htPacketHandlers.Add( CMD_READ_IPB_CONFIG, new PktHandler(Internal_ReadIPBConfigReply) );
+            _htPacketHandlers.Add( CMD_WRITE_IPB_CONFIG, new PktHandler(Internal_WriteIPBConfigReply) );
             _htPacketHandlers.Add( CMD_READ_DLS_CONFIG, new PktHandler(Internal_ReadDLSConfigReply) );
             _htPacketHandlers.Add( CMD_WRITE_DLS_CONFIG, new PktHandler(Internal_WriteDLSConfigReply) );
             _htPacketHandlers.Add( CMD_READ_RS485_SETTINGS, new PktHandler(Internal_ReadRS485SettingsReply) );
