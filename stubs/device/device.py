@@ -20,6 +20,8 @@ A framing may read command names and values its own way (parse_cmd, parse_value)
 A request with no reply in the state gets no answer, as a real device would give none.
 
 This file is the shared core: state file, write/read pairing, reply lookup, skip to sync.
+A framing is added as framing_<name>.py with `class Framing(device.Framing)` that overrides
+read_frame and encode, and the hooks of the base class below where its requests need them.
 """
 import importlib
 import os
@@ -41,17 +43,30 @@ class Framing:
         """Returns the whole reply frame for cmd and payload."""
         raise NotImplementedError
 
+    def request_key(self, cmd, payload):
+        """(command, payload) under which a request is looked up in the state, e.g. a method
+        name and its parameters for a framing that carries named calls in one command."""
+        return cmd, payload
+
+    def reply_payload(self, cmd, payload, value):
+        """The reply payload for the answer value found for a request (e.g. wrapped as a result)."""
+        return value
+
     def ping_reply(self, product):
-        """Payload answering the ping request, from the state file's product text."""
+        """Answer to the ping request, from the state file's product text."""
         return b""
 
-    def write_reply(self, cmd, payload):
-        """Payload answering a paired write."""
+    def write_value(self, key, payload):
+        """What a paired write stores as the new answer to its read."""
+        return bytes(payload)
+
+    def write_reply(self, key, payload):
+        """Answer to a paired write."""
         return b""
 
-    def handle(self, device, cmd, payload):
-        """Hook for requests the state lookup cannot serve (e.g. transfers): a reply payload,
-        or None to go on with the state file lookup."""
+    def handle(self, device, key, payload):
+        """Hook for requests the state lookup cannot serve (e.g. transfers): an answer, or None
+        to go on with the state file. device.replies and device.writes hold the state."""
         return None
 
     def parse_cmd(self, text):
@@ -100,20 +115,22 @@ class Device:
     def answer(self, cmd, payload):
         """The reply payload for a request, or None for no answer."""
         fr = self.framing
-        if cmd == fr.ping_cmd and self.product is not None:
-            return fr.ping_reply(self.product)
-        reply = fr.handle(self, cmd, payload)
-        if reply is not None:
-            return reply
-        if cmd in self.writes:
-            read_cmd, (start, end) = self.writes[cmd]
-            self.replies[(read_cmd, bytes(payload[start:end]))] = bytes(payload)
-            return fr.write_reply(cmd, payload)
-        best = None
-        for (c, prefix), value in self.replies.items():
-            if c == cmd and payload.startswith(prefix) and (best is None or len(prefix) > len(best[0])):
-                best = (prefix, value)
-        return None if best is None else best[1]
+        key, kpayload = fr.request_key(cmd, payload)
+        if key == fr.ping_cmd and self.product is not None:
+            value = fr.ping_reply(self.product)
+        else:
+            value = fr.handle(self, key, kpayload)
+        if value is None and key in self.writes:
+            read_key, (start, end) = self.writes[key]
+            self.replies[(read_key, bytes(kpayload[start:end]))] = fr.write_value(key, kpayload)
+            value = fr.write_reply(key, kpayload)
+        if value is None:
+            best = None
+            for (c, prefix), stored in self.replies.items():
+                if c == key and kpayload.startswith(prefix) and (best is None or len(prefix) > len(best[0])):
+                    best = (prefix, stored)
+            value = None if best is None else best[1]
+        return None if value is None else fr.reply_payload(cmd, payload, value)
 
     def run(self, fd_in=0, fd_out=1):
         def read(n):
