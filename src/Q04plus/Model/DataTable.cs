@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Workbench.Q04plus.GUI.Sheets;
 using System.Windows.Forms;
-using WorkshopPropertyGrid;
 using Workbench.Q04plus.Model.Settings;
 using Workbench.Q04plus.Model.Schema;
 using Newtonsoft.Json.Linq;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json.Linq;
 
-using Workbench.Q04plus.Helpers;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.Model.Settings;
 
 
-using VisualHint.SmartPropertyGrid;
 
 namespace Workbench.Q04plus.Model
 {
@@ -22,7 +20,7 @@ namespace Workbench.Q04plus.Model
 		/// Defaults for all fields come from the initialisers below; nothing is read from settings
 		/// here.
 		/// </summary>
-		public EthernetPort(Settings settings, Schema schema)
+		public EthernetPort(Settings.Settings settings, Schema.Schema schema)
 			: base(settings, schema)
 		{
 		}

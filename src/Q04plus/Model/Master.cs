@@ -39,6 +39,8 @@ namespace Workbench.Q04plus.Model
                 }
             }
         }
+        public abstract IOModule CreateIOModule(string moduleType);
+
         protected virtual string GetModulesCollectionKey()
         {
             return CKeyIOModules;

@@ -148,6 +148,15 @@ namespace Workbench.Q04plus.Model
             return null;
         }
 
+        public virtual void AddIOModule(IOModule module)
+        {
+        }
+
+        public virtual int GetOwnModulesCount()
+        {
+            return 0;
+        }
+
         /// <summary>
         /// Any lookup failure falls back to defaultValue, so a schema without this property never
         /// throws here.

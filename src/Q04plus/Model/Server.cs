@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Workbench.Q04plus.Model.Converter;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.Model.Settings;
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Workbench.Q04plus;
-using Workbench.Q04plus.GUI;
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol
@@ -120,7 +119,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
         /// Posts the delegate through the captured async operation, so the call runs later on the
         /// context's thread and not on the caller's.
         /// </summary>
-        protected void RaiseEvent(Delegate eventDelegate, object[] args)
+        protected void RaiseEvent(Delegate eventDelegate, params object[] args)
         {
             m_asyncOperation.Post(delegate(object argobj)
             {

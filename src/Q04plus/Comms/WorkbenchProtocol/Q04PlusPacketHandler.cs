@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Workbench.Comms.WorkbenchProtocol;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 {
@@ -44,6 +43,12 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 		private System.Timers.Timer m_timer;
 
 		private object m_currentRequestStateLock = new object();
+
+		public enum Command : byte
+		{
+			ReadAnalogues = Request.CMD_READ_ANL_DATA,
+			WriteDigitals = Request.CMD_WRITE_DIG_DATA,
+		}
 
 		public Result Send(RequestState request)
 		{

@@ -26,6 +26,11 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 
         public abstract Response OnResponse(Response response, RequestState requestState);
 
+        public string Method
+        {
+            get { return GetType().Name; }
+        }
+
         public HandleResponseDelegate Callback
         {
             get { return m_callback; }

@@ -16,7 +16,9 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
             /// </summary>
             None = -1,
             Success = 0,
+            NoError = Success,
             Progress = 1,
+            SuccessProgress = Progress,
             Unknown = 2,
             InUse = 3,
             InvalidParameters = 4,
@@ -44,6 +46,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
             DataLengthMismatch = 26,
             CommandFailed = 27,
             ErrorBulkTransferSuccess = 28,
+            ErrorBulkTransferBase = ErrorBulkTransferSuccess,
             ErrorBulkTransferCmdNotSupported = 29,
             ErrorBulkTransferFileDoesntExist = 30,
             ErrorBulkTransferFileAccess = 31,

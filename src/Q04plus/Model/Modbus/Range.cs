@@ -4,16 +4,10 @@ using System.Linq;
 
 using System.Windows.Forms;
 using System.ComponentModel;
-using VisualHint.SmartPropertyGrid;
 
-using Workbench.Framework;
 
-using Workbench.Q04plus.Common;
-using Workbench.Q04plus.Model.Constraint;
 using Workbench.Q04plus.Model.Schema;
-using Workbench.Q04plus.Model.Report;
 using Workbench.Q04plus.Model.Settings;
-using Workbench.Q04plus.GUI.Sheets.ViewModel;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Skybound.VisualTips;
 
 using Newtonsoft.Json.Linq;
 
-using VisualHint.SmartPropertyGrid;
 
 using Workbench.Q04plus.Model.Settings;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Workbench.Q04plus.Comms.Settings;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.Model.Settings;
-using Workbench.Q04plus.Model.Settings.validate;
 
 namespace Workbench.Q04plus.Model.QComms
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json.Linq;
 
-using Workbench.Q04plus.Helpers;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.Model.Settings;
 

@@ -181,7 +181,7 @@ namespace Workbench.Q04plus.Model.Schema
             return GetDefaultValue<T>(new string[] { path }, defaultValue);
         }
 
-        public EnumOption GetEnumProperty(string[] path)
+        public EnumOption GetEnumProperty(params string[] path)
         {
             JSchema schema = GetInternalNode(path);
 
@@ -195,7 +195,7 @@ namespace Workbench.Q04plus.Model.Schema
             return enumOption;
         }
 
-        public EnumOption GetEnumDefinition(string[] path)
+        public EnumOption GetEnumDefinition(params string[] path)
         {
             JSchema schema = GetInternalNode(path, FirstNodeSubTree.ExtensionData);
 
@@ -208,7 +208,7 @@ namespace Workbench.Q04plus.Model.Schema
         }
 
 
-        public RangeOption GetDiscreteRangeProperty(string[] path)
+        public RangeOption GetDiscreteRangeProperty(params string[] path)
         {
             JSchema schema = GetInternalNode(path);
 
@@ -222,7 +222,7 @@ namespace Workbench.Q04plus.Model.Schema
 
             return rangeOption;
         }
-        public RangeOption GetDiscreteRangeDefinition(string[] path)
+        public RangeOption GetDiscreteRangeDefinition(params string[] path)
         {
             JSchema schema = GetInternalNode(path, FirstNodeSubTree.ExtensionData);
 
@@ -237,7 +237,7 @@ namespace Workbench.Q04plus.Model.Schema
             return rangeOption;
         }
 
-        public Dictionary<string, object> GetProperties(string[] path)
+        public Dictionary<string, object> GetProperties(params string[] path)
         {
             JSchema schema = GetInternalNode(path);
 
@@ -253,7 +253,7 @@ namespace Workbench.Q04plus.Model.Schema
         /// Returns a Schema rooted at the node, so later lookups on it use paths relative to that
         /// node.
         /// </summary>
-        public Schema GetNode(string[] path)
+        public Schema GetNode(params string[] path)
         {
             JSchema schema = GetInternalNode(path);
 

@@ -1,5 +1,4 @@
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
-using Workbench.Q04plus.GUI.Sheets.ViewModel;
 
 namespace Workbench.Q04plus.Comms.Commands.Identify
 {

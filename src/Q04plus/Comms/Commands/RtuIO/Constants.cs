@@ -2,7 +2,6 @@ using System;
 
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 
-using Workbench.Q04plus.GUI.Sheets.ViewModel;
 
 namespace Workbench.Q04plus.Comms.Commands.RtuIO
 {

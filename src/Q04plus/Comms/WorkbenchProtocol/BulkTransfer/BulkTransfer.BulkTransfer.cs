@@ -120,7 +120,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                     var m = string.Format("Write.OnResponse - the RTU could not write the file (error code {0})", status);
                     // A non-zero status is cast directly to an error code, so the RTU status
                     // values must agree with the values of Result.ErrorCode.
-                    return new Response(new Result(((Result.ErrorCode)status), m));
+                    return new Response(new Result(StatusCode(status), m));
                 }
 
                 // The state check comes after the status check, so an RTU error is reported even
@@ -228,7 +228,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 if (status != 0x00)
                 {
                     var m = string.Format("ReadStart.OnResponse - the RTU could not read the file (error code {0})", status);
-                    return new Response(new Result(((Result.ErrorCode)status), m));
+                    return new Response(new Result(StatusCode(status), m));
                 }
                 ReadState rs = requestState.State as ReadState;
                 if (rs == null)

@@ -11,7 +11,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
         ushort m_resourceId;
         ushort m_segmentNumber;
         ushort m_totalSegments;
-        const byte SubCommand = (byte)BulkTransferSubCmd.Read;
+        const byte SubCommand = (byte)Definitions.SubCommand.Read;
 
         public Read(ushort resourceId, ushort segmentNumber, ushort totalSegments, HandleResponseDelegate callback)
             : base(callback)
@@ -68,7 +68,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 {
                     string message = string.Format("Read.OnResponse - the RTU could not read the file (error code {0})",
                         result);
-                    return new Response(new Result((Result.ErrorCode)result, message));
+                    return new Response(new Result(StatusCode(result), message));
                 }
 
                 // ReadState is shared across segment requests and holds the destination buffer and

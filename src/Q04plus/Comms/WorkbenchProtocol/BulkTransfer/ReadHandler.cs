@@ -7,7 +7,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
     /// Reads a named resource from the unit as a state machine: start, one read per segment, stop,
     /// then hand the collected data to the callback.
     /// </summary>
-    public class ReadHandler : CommandHandler
+    public class ReadHandler : WorkbenchProtocol.CommandHandler
     {
         public ReadHandler(Q04PlusPacketHandler protocolStack)
             : base(protocolStack)

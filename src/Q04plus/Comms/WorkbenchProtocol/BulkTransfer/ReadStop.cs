@@ -91,7 +91,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer {
                 // A non-zero code from the unit is cast straight to Result.ErrorCode, so the
                 // unit's codes and the local enum must share values.
                 if (errorCode != 0)
-                    return new Response(new Result((Result.ErrorCode) errorCode,
+                    return new Response(new Result(StatusCode(errorCode),
                                                    string.Format(
                                                                  "ReadStop.OnResponse - the RTU could not read the file (error code {0})",
                                                                  errorCode)));

@@ -20,6 +20,19 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
             // byte.
             return (byte)'`';
         }
+
+        /// <summary>
+        /// The Result code for a non-zero RTU status. Status 1 (command not supported) would be
+        /// read as Progress, so it is reported as UnsupportedCommand.
+        /// </summary>
+        protected static Result.ErrorCode StatusCode(byte status)
+        {
+            if (status == (byte)Definitions.Error.CmdNotSupported)
+            {
+                return Result.ErrorCode.UnsupportedCommand;
+            }
+            return (Result.ErrorCode)status;
+        }
     }
 
 
@@ -123,7 +136,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 if (reqErrorCode != 0)
                 {
                     // A nonzero RTU error code is cast directly into the Result error code.
-                    return new Response(new Result((Result.ErrorCode)reqErrorCode,
+                    return new Response(new Result(StatusCode(reqErrorCode),
                         string.Format("WriteStart.OnResponse - the RTU could not write the file (error code {0})", reqErrorCode)));
                 }
 

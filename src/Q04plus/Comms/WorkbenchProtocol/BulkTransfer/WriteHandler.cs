@@ -7,7 +7,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
     /// Sends a resource in segments through the state machine in Move: WriteStart, then one Write
     /// per segment, then WriteStop, then a local WriteDone.
     /// </summary>
-    public class WriteHandler : CommandHandler
+    public class WriteHandler : WorkbenchProtocol.CommandHandler
     {
         public WriteHandler(Q04PlusPacketHandler protocolStack)
             : base(protocolStack)
@@ -52,9 +52,9 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
             Debug.WriteLine("WriteHandler.WriteStart");
             WriteState writeState = GetWriteState(requestState, "BulkTransfer.WriteHandler.WriteStart");
 
-            // Offset 0 is always used. ResourceId and SegmentSize are expected to come from the
-            // WriteStart reply, since GetTotalSegments needs a segment size that is not zero.
-            requestState.Request = new WriteStart(writeState.ResourceName, 0, requestState.ResponseCallback);
+            // ResourceId and SegmentSize are expected to come from the WriteStart reply, since
+            // GetTotalSegments needs a segment size that is not zero.
+            requestState.Request = new WriteStart(writeState.ResourceName, (uint)writeState.Data.Length, requestState.ResponseCallback);
             return SendRequest(requestState);
         }
 

@@ -7,7 +7,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.DLP
   /// <summary>
   /// Request the RTU to reload the DLP
   /// </summary>
-  public class Reload : Request
+  public class Reload : JsonRPC.Request
   {
     private const string C_MethodName = "reloadDLP";
 

@@ -11,7 +11,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.DataLogging
   /// <summary>
   /// Request any new records in the data log since the last poll
   /// </summary>
-  public class Query : Request
+  public class Query : JsonRPC.Request
   {
     private const string C_MethodName = "datalogQuery";
 

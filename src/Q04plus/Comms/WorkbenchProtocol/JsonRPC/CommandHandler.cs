@@ -1,6 +1,4 @@
 using Workbench.Q04plus;
-using Workbench.Q04plus.GUI;
-using Workbench.Q04plus.GUI.Sheets.ViewModel;
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC
@@ -8,7 +6,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC
     /// <summary>
     /// Adds JSON-RPC request ids, numbering each request before it goes out.
     /// </summary>
-    public class CommandHandler : Q04plus.Comms.WorkbenchProtocol.CommandHandler
+    public class CommandHandler : WorkbenchProtocol.CommandHandler
     {
         private static int C_MaxRequestId = 255;
 

@@ -1,3 +1,5 @@
+using ProtocolStack = Workbench.Q04plus.Comms.WorkbenchProtocol;
+
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
 {
     /// <summary>

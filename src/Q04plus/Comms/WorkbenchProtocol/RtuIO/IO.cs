@@ -1,7 +1,5 @@
 using System;
 using Newtonsoft.Json.Linq;
-using Newtonsoft.Json.Schema;
-using VellaZa.Core.Base;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
 {

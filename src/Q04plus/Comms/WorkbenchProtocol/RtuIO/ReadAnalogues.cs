@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Workbench.Q04plus.RtuIO;
+using ProtocolStack = Workbench.Q04plus.Comms.WorkbenchProtocol;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
 {

@@ -51,7 +51,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
         /// </summary>
         private DIOPoint[] GetIOPoints(UInt16 start, UInt16 quantity, byte[] data)
         {
-            int offset = start % BitsPerByte;
+            int offset = start % NumOfDigitalsPerByte;
             int current = 0;
             var points = new DIOPoint[quantity];
 
@@ -59,7 +59,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
             {
                 byte mask = 0x01;
                 mask <<= offset;
-                for (int j = offset; j < BitsPerByte; j++)
+                for (int j = offset; j < NumOfDigitalsPerByte; j++)
                 {
                     // The masked byte keeps the bit in its own position, so a set bit may be a
                     // value other than 1.

@@ -5,7 +5,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
     /// <summary>
     /// Base for IO requests that name a data type, a start index and a quantity of values.
     /// </summary>
-    public abstract class Request : Q04plus.Comms.WorkbenchProtocol.Request
+    public abstract class Request : WorkbenchProtocol.Request
     {
         #region Constants
 

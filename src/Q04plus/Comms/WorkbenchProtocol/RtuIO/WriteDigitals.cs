@@ -1,4 +1,5 @@
 using System;
+using ProtocolStack = Workbench.Q04plus.Comms.WorkbenchProtocol;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
 {

@@ -1,6 +1,6 @@
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
 using Newtonsoft.Json.Linq;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {
@@ -8,7 +8,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
     /// Asks the unit for its diagnostic categories and turns the reply into a CDiagnosticsCategory
     /// with the enabled and saved lists.
     /// </summary>
-    public class DiagnosticsRead : Request
+    public class DiagnosticsRead : JsonRPC.Request
     {
         private const string C_MethodName = "readDiagnostics";
         private const string C_KeyCategory = "category";

@@ -1,5 +1,5 @@
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 using System.Timers;
 
@@ -9,7 +9,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
     /// Runs one named hardware self-test on the unit and turns the reply into a
     /// CSelfTestTestResult.
     /// </summary>
-    public class HardwareTest : Request
+    public class HardwareTest : JsonRPC.Request
     {
         // Method Name
         private const string C_MethodName = "testHardware";

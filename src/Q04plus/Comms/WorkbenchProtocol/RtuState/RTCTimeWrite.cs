@@ -10,7 +10,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
   /// <summary>
   /// Send new date/time values to the RTU
   /// </summary>
-  public class RTCTimeWrite : Request
+  public class RTCTimeWrite : JsonRPC.Request
   {
     private const string C_MethodName = "writeRTC";
 

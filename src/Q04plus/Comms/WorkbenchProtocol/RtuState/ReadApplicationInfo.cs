@@ -2,7 +2,7 @@ using System;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
 
 using System.Timers;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {
@@ -10,7 +10,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
     /// A single request class that serves both the application query and the bootloader query; the
     /// type chooses the RPC method name.
     /// </summary>
-    public class ReadApplicationInfo : Request
+    public class ReadApplicationInfo : JsonRPC.Request
     {
         public enum AppType
         {

@@ -9,7 +9,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
     /// Request for the device's current error flags; the reply must be an object holding one
     /// boolean per subsystem key below.
     /// </summary>
-    public class ReadCurrentErrors : Request
+    public class ReadCurrentErrors : JsonRPC.Request
     {
         public static String C_SupplyVoltage    = "supplyVoltage";
         public static String C_QCommsSlave      = "QCOMMSSlave";

@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {

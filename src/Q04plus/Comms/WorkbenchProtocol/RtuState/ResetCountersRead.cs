@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
-using Result = Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC.Result;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {

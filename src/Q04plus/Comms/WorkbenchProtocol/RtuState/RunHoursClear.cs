@@ -2,7 +2,7 @@ using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {
-    public class RunHoursClear : Request
+    public class RunHoursClear : JsonRPC.Request
     {
         //-----------------------------------------------------
         // constants
@@ -23,7 +23,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
             if (response.Result.IsError())
                 return response;
 
-            Response rpcResponse = response as Response;
+            JsonRPC.Response rpcResponse = response as JsonRPC.Response;
             object valueReturned = rpcResponse.ReturnValue;
 
             // A successful clear must return a string; anything else becomes a JsonApplication

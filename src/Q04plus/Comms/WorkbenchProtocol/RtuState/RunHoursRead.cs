@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
-using Result = Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC.Result;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {

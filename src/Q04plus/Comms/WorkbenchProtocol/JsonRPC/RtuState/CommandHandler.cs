@@ -1,5 +1,4 @@
 using Workbench.Q04plus;
-using Workbench.Q04plus.GUI;
 
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
