@@ -1,0 +1,106 @@
+// Stand-in for the FlashMagicARMNET ISP programming library, with the members sheetARMProgram calls.
+// The chip is not rebuilt: FlashChip (../FlashChip.cs) stands for it in the working folder.
+using FlashMagicStandIn;
+
+namespace FlashMagicARMNET
+{
+    public enum Devices
+    {
+        Unknown,
+        LPC1342,
+        LPC1758,
+        LPC2368,
+        QDR,
+        XL4_OP
+    }
+
+    /// <summary>Erase kind; the caller passes a raw value, every kind erases the whole flash here.</summary>
+    public enum EraseTypes
+    {
+    }
+
+    public enum HardwareConfigurations
+    {
+        DTR_nRESET_RTS_P2_0
+    }
+
+    public enum Interfaces
+    {
+        Rs232
+    }
+
+    public enum OperationStatus
+    {
+        InProgress
+    }
+
+    public class COMOptions
+    {
+        public int baudrate;
+        public int halfduplex;
+        public int highspeed;
+        public HardwareConfigurations hwconfig;
+        public Interfaces interfacetype;
+        public int hwt1;
+        public int hwt2;
+        public int maxbaudrate;
+        public double osc;
+        public int port;
+        public Devices selecteddevice;
+        public int usinginterface;
+    }
+
+    public class FlashMagic
+    {
+        /// <summary>Progress callback; a return of 0 stops the operation.</summary>
+        public delegate int PROGRESSFUNC(OperationStatus status, uint value, uint value2, object callbackParam);
+
+        readonly FlashChip _chip = new FlashChip();
+
+        public void Connect(COMOptions options)
+        {
+            _chip.Connect(options.port);
+        }
+
+        public void Disconnect()
+        {
+            _chip.Disconnect();
+        }
+
+        public string ReadSignature()
+        {
+            return _chip.ReadSignature();
+        }
+
+        /// <summary>Comms timeouts in seconds; the stand-in chip answers at once, so none applies.</summary>
+        public void SetTimeouts(int timeout, int longTimeout)
+        {
+        }
+
+        public void SetDefaultTimeouts()
+        {
+        }
+
+        public void Erase(EraseTypes eraseType, int startSector, int endSector, PROGRESSFUNC progress, object callbackParam, string filename)
+        {
+            _chip.Erase(Adapt(progress, callbackParam));
+        }
+
+        public void Program(string filename, int format, int eraseFirst, byte fill, int useFileAddresses,
+            string[] pathnames, string[] filenames, int ram, int readChecksum, int flushCache,
+            PROGRESSFUNC progress, object callbackParam)
+        {
+            _chip.Program(filename, eraseFirst != 0, fill, Adapt(progress, callbackParam));
+        }
+
+        public void Verify(string filename, int format, PROGRESSFUNC progress, object callbackParam)
+        {
+            _chip.Verify(filename, Adapt(progress, callbackParam));
+        }
+
+        static FlashChip.Progress Adapt(PROGRESSFUNC progress, object callbackParam)
+        {
+            return (value, value2) => progress == null || progress(OperationStatus.InProgress, value, value2, callbackParam) != 0;
+        }
+    }
+}
