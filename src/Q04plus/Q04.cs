@@ -19,7 +19,6 @@ using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Licence;
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer;
-using Workbench.Q04plus.Comms.WorkbenchProtocol.Text;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC.RtuState;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.DataLogging;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.Legacy;
@@ -35,6 +34,10 @@ using Licence = Workbench.Q04plus.Comms.WorkbenchProtocol.Licence;
 using BulkTransfer = Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer;
 using DLP = Workbench.Q04plus.Comms.WorkbenchProtocol.DLP;
 using RtuIO = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
+using IOModule = Workbench.Q04plus.Model.IOModule;
+using Master = Workbench.Q04plus.Model.Master;
+using Slave = Workbench.Q04plus.Model.Slave;
+using Server = Workbench.Q04plus.Model.Server;
 
 /*
  * NOTES
@@ -74,8 +77,6 @@ using RtuIO = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
 
 namespace Workbench.Q04plus
 {
-    public delegate void ModelChangedDelegate(Workbench.Q04plus.Model.Q04Plus model);
-
     /// <summary>
     /// Device handler for the Q04 Plus. It owns the configuration, device-specific, diagnostics and
     /// licence models, the command handlers, the property sheets and the tree view. Requests are
@@ -1824,7 +1825,7 @@ namespace Workbench.Q04plus
             // LicenceSNLength + LicenceFeaturesLength bytes.
             byte[] message = new byte[8];
 
-            if (licenceInfo.ValidateSerialNumber() != LicenceSerialNumberValidationResult.Ok)
+            if (licenceInfo.ValidateSerialNumber() != Info.ValidationResult.Success)
             {
                 return "";
             }
@@ -2117,12 +2118,16 @@ namespace Workbench.Q04plus
             UInt16 quantity2 = RoundUpToNextMultiple((UInt16)(start + count), (RtuIO.Request.NumOfDigitalsPerByte));
             quantity2 = (UInt16)(quantity2 - start2);
 
+            // The values move with the start, so value 0 stays at point 'start' in the widened range
+            bool[] values2 = new bool[quantity2];
+            Array.Copy(values, 0, values2, start - start2, Math.Min(values.Length, quantity2 - (start - start2)));
+
             return GuardedRequest_New(m_rtuIOCmdHandler, new RtuIO.WriteDigitals((Result result, object data) =>
                 {
                     GuardedResponse(result, data, callback);
                 },
                     // Adjust which byte we send
-                    type, start2, quantity2, values));
+                    type, start2, quantity2, values2));
         }
 
         public Result WriteAnalogueIO(RtuIO.DataType type, int start, int count, UInt16[] values, HandleResponseDelegate callback)
@@ -2535,9 +2540,8 @@ namespace Workbench.Q04plus
             {
                 return;
             }
-            // The data is unboxed as float here, while the read response unboxes a double. The
-            // cast throws if the boxed type differs, and GuardedResponse swallows that.
-            m_rtuData.RunHours = (float)data;
+            // The reply carries the run hours after the clear, as a double like the read.
+            m_rtuData.RunHours = (double)data;
             m_sheetOverview.SetData(m_rtuData);
         }
 

@@ -8,7 +8,7 @@ namespace Workbench.Q04plus.Model
   public abstract class DataTableMapping : Model
   {
     #region "Constructors"
-    public DataTableMapping(Q04plus.Model.Settings.Settings settings, Q04plus.Model.Schema.Schema schema)
+    public DataTableMapping(Settings.Settings settings, Schema.Schema schema)
       : base(settings, schema)
     {
     }

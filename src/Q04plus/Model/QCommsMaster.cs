@@ -90,7 +90,7 @@ namespace Workbench.Q04plus.Model
         {
             // Modules of any other type are silently ignored, so loading such a module adds
             // nothing.
-            if (!(module is _QComms.QCommsModule))
+            if (!(module is QCommsModule))
                 return;
 
             base.AddIOModule(module);

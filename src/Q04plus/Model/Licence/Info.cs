@@ -50,8 +50,13 @@ namespace Workbench.Q04plus.Model.Licence
          */
         public override string GetKeyString() { return CKeySelf; }
 
-        /* convert the object to a dictionary
+        /* convert the object to a dictionary (the licence has no file version)
          */
+        public Dictionary<string, object> ToObject()
+        {
+            return ToObject(0.0f);
+        }
+
         public override Dictionary<string, object> ToObject(float version)
         {
             Dictionary<string, object> ret = base.ToObject(version);

@@ -28,10 +28,10 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 
             // A successful clear must return a string; anything else becomes a JsonApplication
             // error.
-            if (valueReturned == null || !(valueReturned is string))
+            if (valueReturned == null || !(valueReturned is double))
             {
                 return new Response(new Result(Result.ErrorCode.JsonApplication,
-                    "BoardTemperatureClear.OnResponse: data is null or not a string"));
+                    "RunHoursClear.OnResponse: data is null or not a number"));
             }
 
             return new Response(new Result(), valueReturned);
