@@ -9,7 +9,7 @@ using Comms.Helper;
 using Comms.Base;
 using FlashMagicARMNET;
 
-namespace Workbench
+namespace Workbench.HandlerBase
 {
 	/// <summary>
 	/// Sheet for programming firmware into an ARM based device.

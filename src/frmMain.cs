@@ -809,6 +809,23 @@ namespace Workbench
       tvCategories.EndUpdate();
     }
 
+    /// <summary>
+    /// Tree images by use, as indexes into the tree's image list.
+    /// </summary>
+    public enum GuiImages
+    {
+      Svr = 0,
+      Tools = 3,
+      Print = 13,
+      Book3 = 14,
+      Signals = 27
+    }
+
+    public TreeNode AddTreeNode(String Name, Object PropsSheet, int ImageIdx)
+    {
+      return AddTreeNode(Name, PropsSheet, ImageIdx, null);
+    }
+
     public TreeNode AddTreeNode(String Name, Object PropsSheet, int ImageIdx, TreeNode ParentNode)
     {
       return AddTreeNode(0, Name, PropsSheet, ImageIdx, ParentNode);

@@ -34,6 +34,54 @@ namespace Workbench.Base
 
         }
 
+        /// <summary>
+        /// Builds the device's tree of sheets in the parent form.
+        /// </summary>
+        public virtual void Initialise()
+        {
+
+        }
+
+        /// <summary>
+        /// Opens the port the device was found on. The result is false when the port fails to open.
+        /// </summary>
+        public virtual bool ConnectToDevice(string port)
+        {
+            return _packetHandler != null && _packetHandler.OpenPort(port);
+        }
+
+        /// <summary>
+        /// Reads every setting from the connected device.
+        /// </summary>
+        public virtual void LoadFromDevice()
+        {
+
+        }
+
+        /// <summary>
+        /// Writes every setting to the connected device.
+        /// </summary>
+        public virtual void SaveToDevice()
+        {
+
+        }
+
+        /// <summary>
+        /// Writes the configuration to the sections of a configuration file.
+        /// </summary>
+        public virtual void SaveToDisk(IniFile file)
+        {
+
+        }
+
+        /// <summary>
+        /// Reads the configuration from the sections of a configuration file.
+        /// </summary>
+        public virtual void LoadFromDisk(IniFile file)
+        {
+
+        }
+
         public event DeviceFoundDelegate DeviceFound;
 
         public string SelectedSheet

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Timers;
 using System.ComponentModel;
-using VellaZa.Engine;
 
 namespace Comms
 {

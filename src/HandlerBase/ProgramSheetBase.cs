@@ -168,7 +168,7 @@ namespace Workbench.HandlerBase
         /// _asyncOperation must be created on the UI thread before this is called, or Post throws
         /// on null.
         /// </summary>
-        protected void RaiseEvent(Delegate eventDelegate, object[] args)
+        protected void RaiseEvent(Delegate eventDelegate, params object[] args)
         {
             // Post is asynchronous, so the worker does not wait for the handler to run.
             _asyncOperation.Post(delegate(object argobj)

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using Comms.Helper;
 using System.Diagnostics;
-using DevInfo;
 
 namespace Comms.Base
 {
@@ -199,7 +198,7 @@ namespace Comms.Base
         /// thread. Exceptions thrown by handlers are swallowed. A null args array invokes a handler
         /// with no parameters.
         /// </summary>
-        protected void RaiseEvent(Delegate eventDelegate, Object[] args)
+        protected void RaiseEvent(Delegate eventDelegate, params Object[] args)
         {
             _asyncOperation.Post(delegate(object argobj)
             {

@@ -1,5 +1,4 @@
 using System;
-using Workbench.CRUtils;
 using Comms.Base;
 
 namespace Comms.HopeRFV3Base

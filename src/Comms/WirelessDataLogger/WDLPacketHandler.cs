@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using System.Threading;
 
-using VellaZa.Helper;
 using VellaZa.Controls;
 using Comms.Base;
 using Comms.Helper;
