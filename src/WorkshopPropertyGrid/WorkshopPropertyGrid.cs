@@ -13,7 +13,7 @@ namespace WorkshopPropertyGrid
   /// Property grid with shared defaults. It shows validation failures as a message box or a tooltip
   /// beside the cell being edited.
   /// </summary>
-  public class WorkshopPropertyGrid : PropertyGrid
+  public class WorkshopPropertyGrid : VisualHint.SmartPropertyGrid.PropertyGrid
   {
     #region members
 
