@@ -208,6 +208,7 @@ namespace VisualHint.SmartPropertyGrid
         internal PropInPlaceButton(bool withText)
         {
             _withText = withText;
+            SuspendLayout();
             _button.FlatStyle = FlatStyle.System;
             _button.Click += (s, e) =>
             {
@@ -220,7 +221,8 @@ namespace VisualHint.SmartPropertyGrid
                 TextBox = NewTextBox();
                 Controls.Add(TextBox);
             }
-            ButtonText = "...";
+            _button.Text = "...";
+            ResumeLayout();
         }
 
         public string ButtonText
@@ -271,8 +273,8 @@ namespace VisualHint.SmartPropertyGrid
                         e.Handled = true;
                     }
                 };
-                Controls.Add(_octets[i]);
             }
+            Controls.AddRange(_octets);
             TextBox = _octets[0];
         }
 
