@@ -194,34 +194,36 @@ namespace VisualHint.SmartPropertyGrid
             _check.Text = Row.Value.DisplayString;
             _loading = false;
         }
+
+        internal void Toggle()
+        {
+            _check.Checked = !_check.Checked;
+        }
     }
 
     /// <summary>
-    /// A button, with a text box before it for editbutton rows. A click raises the grid's
-    /// PropertyButtonClicked (or runs the row's UITypeEditor), then this control's Click.
+    /// A button after the row's text (read-only for the button feel and UITypeEditors). A click raises
+    /// the grid's PropertyButtonClicked (or runs the row's UITypeEditor), then this control's Click.
     /// </summary>
     public class PropInPlaceButton : InPlaceControlBase
     {
         private readonly Button _button = new Button();
-        private readonly bool _withText;
 
-        internal PropInPlaceButton(bool withText)
+        internal PropInPlaceButton(bool textReadOnly)
         {
-            _withText = withText;
             SuspendLayout();
             _button.FlatStyle = FlatStyle.System;
+            _button.Text = "...";
             _button.Click += (s, e) =>
             {
                 Grid.OnInPlaceButtonClicked(Row);
                 OnClick(e);
             };
+            TextBox = NewTextBox();
+            TextBox.ReadOnly = textReadOnly;
+            TextBox.BackColor = SystemColors.Window;
             Controls.Add(_button);
-            if (withText)
-            {
-                TextBox = NewTextBox();
-                Controls.Add(TextBox);
-            }
-            _button.Text = "...";
+            Controls.Add(TextBox);
             ResumeLayout();
         }
 
@@ -231,19 +233,9 @@ namespace VisualHint.SmartPropertyGrid
             set { _button.Text = value; PerformLayout(); }
         }
 
-        internal bool TextReadOnly
-        {
-            set { TextBox.ReadOnly = value; }
-        }
-
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
-            if (!_withText)
-            {
-                _button.SetBounds(0, 0, Width, Height);
-                return;
-            }
             int width = Math.Min(Width / 2, Math.Max(22, TextRenderer.MeasureText(_button.Text, Font).Width + 12));
             _button.SetBounds(Width - width, 0, width, Height);
             TextBox.SetBounds(2, Math.Max(0, (Height - TextBox.Height) / 2 + 1), Math.Max(10, Width - width - 4), TextBox.Height);
@@ -306,17 +298,22 @@ namespace VisualHint.SmartPropertyGrid
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            int w = (Width - 4) / 4;
+            int w = OctetWidth;
             for (int i = 1; i < 4; i++)
-                TextRenderer.DrawText(e.Graphics, ".", Font, new Rectangle(2 + i * w - 3, 0, 6, Height), ForeColor, TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(e.Graphics, ".", Font, new Rectangle(2 + i * w - 4, 0, 6, Height), ForeColor, TextFormatFlags.VerticalCenter);
         }
 
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
-            int w = (Width - 4) / 4;
+            int w = OctetWidth;
             for (int i = 0; i < 4; i++)
-                _octets[i].SetBounds(2 + i * w + 2, Math.Max(0, (Height - _octets[i].Height) / 2 + 1), w - 6, _octets[i].Height);
+                _octets[i].SetBounds(2 + i * w, Math.Max(0, (Height - _octets[i].Height) / 2 + 1), w - 6, _octets[i].Height);
+        }
+
+        private int OctetWidth
+        {
+            get { return Math.Min((Width - 4) / 4, TextRenderer.MeasureText("0000", Font).Width + 6); }
         }
     }
 }

@@ -182,7 +182,12 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>The text shown in the value column (without unit).</summary>
         public string DisplayString
         {
-            get { return ValueToText(GetValue()); }
+            get
+            {
+                if (_owner.Grid.EditorKind(_owner) == "list")
+                    GetDisplayedValues();
+                return ValueToText(GetValue());
+            }
         }
 
         /// <summary>Index of the current value in the list of displayed values, -1 if absent.</summary>
@@ -242,12 +247,12 @@ namespace VisualHint.SmartPropertyGrid
             if (e.DisplayedValuePairs != null)
             {
                 for (int i = 0; i + 1 < e.DisplayedValuePairs.Length; i += 2)
-                    list.Add(new KeyValuePair<object, string>(ConvertToType(e.DisplayedValuePairs[i]), Convert.ToString(e.DisplayedValuePairs[i + 1])));
+                    list.Add(new KeyValuePair<object, string>(ListValue(e.DisplayedValuePairs[i]), Convert.ToString(e.DisplayedValuePairs[i + 1])));
             }
             else if (e.DisplayedValues != null)
             {
                 foreach (object o in e.DisplayedValues)
-                    list.Add(new KeyValuePair<object, string>(ConvertToType(o), Convert.ToString(o)));
+                    list.Add(new KeyValuePair<object, string>(ListValue(o), Convert.ToString(o)));
             }
             else if (_type == typeof(bool))
             {
@@ -261,6 +266,19 @@ namespace VisualHint.SmartPropertyGrid
             }
             _displayedValues = list;
             return list;
+        }
+
+        /// <summary>A value of a list as the row's type, or as given when it does not convert.</summary>
+        private object ListValue(object value)
+        {
+            try
+            {
+                return ConvertToType(value);
+            }
+            catch (Exception)
+            {
+                return value;
+            }
         }
 
         internal string ValueToText(object value)
