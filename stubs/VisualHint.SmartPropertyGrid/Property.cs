@@ -259,7 +259,7 @@ namespace VisualHint.SmartPropertyGrid
                 list.Add(new KeyValuePair<object, string>(true, ValueToText(true)));
                 list.Add(new KeyValuePair<object, string>(false, ValueToText(false)));
             }
-            else if (Converter != null && Converter.GetStandardValuesSupported())
+            else if (Converter != null && Converter.GetStandardValuesSupported() && Converter.GetStandardValues() != null)
             {
                 foreach (object o in Converter.GetStandardValues())
                     list.Add(new KeyValuePair<object, string>(o, Converter.ConvertToString(null, CultureInfo.CurrentCulture, o)));

@@ -132,5 +132,45 @@ namespace Workbench.Tests.PropertyGrid
             Assert.True(absent == absent.RightBound);
             Assert.Null(absent.Property);
         }
+        [Fact]
+        public void ListRowTakesChoicesFromDisplayedValuePairsAndWritesTheValue()
+        {
+            LoggerSettings settings = new LoggerSettings();
+            PropertyEnumerator category = _grid.AppendRootCategory(10, "Ports");
+            PropertyEnumerator port = _grid.AppendProperty(category, 11, "Port", settings, "RemotePort", "");
+            port.Property.Feel = _grid.GetRegisteredFeel("list");
+            _grid.DisplayedValuesNeeded += (s, e) => e.DisplayedValuePairs = new object[] { 502, "Modbus", 20000, "DNP3" };
+
+            Assert.Equal(-1, port.Property.Value.SelectedDisplayedValueIndex);
+            _grid.SelectProperty(port);
+            _grid.InPlaceControl.Controls.OfType<ComboBox>().Single().SelectedIndex = 1;
+
+            Assert.Equal(20000, settings.RemotePort);
+            Assert.Equal("DNP3", port.Property.Value.DisplayString);
+            Assert.Equal(1, port.Property.Value.SelectedDisplayedValueIndex);
+        }
+
+        [Fact]
+        public void EnumeratorsWalkChildrenAndAllRowsToTheirBounds()
+        {
+            _grid.SelectedObject = new LoggerSettings();
+            PropertyEnumerator children = _grid.FindProperty(2).Parent.Children;
+            int count = 0;
+            for (; children != children.RightBound; children.MoveNext())
+                count++;
+            Assert.Equal(3, count);
+            Assert.Equal(3, _grid.FindProperty(2).Parent.Children.Count);
+
+            PropertyEnumerator walk = _grid.FindProperty(3);
+            walk.MoveNext();
+            Assert.Equal("Network Authentication", walk.Property.DisplayName);
+            walk.MoveNext();
+            walk.MoveNext();
+            Assert.True(walk == _grid.RightBound);
+            walk = _grid.FirstProperty;
+            walk.MovePrev();
+            Assert.True(walk == _grid.LeftBound);
+            Assert.False(walk == _grid.RightBound);
+        }
     }
 }
