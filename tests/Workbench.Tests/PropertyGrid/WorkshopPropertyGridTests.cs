@@ -132,6 +132,7 @@ namespace Workbench.Tests.PropertyGrid
             Assert.True(absent == absent.RightBound);
             Assert.Null(absent.Property);
         }
+
         [Fact]
         public void ListRowTakesChoicesFromDisplayedValuePairsAndWritesTheValue()
         {
