@@ -207,12 +207,11 @@ namespace VisualHint.SmartPropertyGrid
     /// </summary>
     public class PropInPlaceButton : InPlaceControlBase
     {
-        private readonly Button _button = new Button();
+        private readonly Button _button = new RowButton();
 
         internal PropInPlaceButton(bool textReadOnly)
         {
             SuspendLayout();
-            _button.FlatStyle = FlatStyle.System;
             _button.Text = "...";
             _button.Click += (s, e) =>
             {
@@ -239,6 +238,34 @@ namespace VisualHint.SmartPropertyGrid
             int width = Math.Min(Width / 2, Math.Max(22, TextRenderer.MeasureText(_button.Text, Font).Width + 12));
             _button.SetBounds(Width - width, 0, width, Height);
             TextBox.SetBounds(2, Math.Max(0, (Height - TextBox.Height) / 2 + 1), Math.Max(10, Width - width - 4), TextBox.Height);
+        }
+    }
+
+    /// <summary>A button drawn by hand, so that its caption fits the height of a row.</summary>
+    internal class RowButton : Button
+    {
+        private bool _pressed;
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            _pressed = true;
+            Invalidate();
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            _pressed = false;
+            Invalidate();
+            base.OnMouseUp(e);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            ControlPaint.DrawButton(e.Graphics, ClientRectangle,
+                (_pressed ? ButtonState.Pushed : ButtonState.Normal) | (Enabled ? 0 : ButtonState.Inactive));
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? SystemColors.ControlText : SystemColors.GrayText,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.NoPadding);
         }
     }
 
