@@ -292,19 +292,16 @@ namespace VisualHint.SmartPropertyGrid
 
     public class ValueValidationEventArgs : EventArgs
     {
-        public ValueValidationEventArgs(PropertyEnumerator propertyEnum, object value,
+        public ValueValidationEventArgs(PropertyEnumerator propertyEnum,
             PropertyValue.ValueValidationResult result, string message, Exception exception)
         {
             PropertyEnum = propertyEnum;
-            Value = value;
             ValueValidationResult = result;
             Message = message;
             Exception = exception;
         }
 
         public PropertyEnumerator PropertyEnum { get; private set; }
-
-        public object Value { get; private set; }
 
         public PropertyValue.ValueValidationResult ValueValidationResult { get; private set; }
 
