@@ -173,5 +173,36 @@ namespace Workbench.Tests.PropertyGrid
             Assert.True(walk == _grid.LeftBound);
             Assert.False(walk == _grid.RightBound);
         }
+
+        [Fact]
+        public void ButtonRowRaisesPropertyButtonClickedAndTheButtonHookedOnceServesEveryRow()
+        {
+            LoggerSettings settings = new LoggerSettings();
+            PropertyEnumerator category = _grid.AppendRootCategory(20, "Outputs");
+            for (int id = 21; id <= 22; id++)
+                _grid.AppendProperty(category, id, "Output " + id, settings, "PDPUserName", "").Property.Feel = _grid.GetRegisteredFeel("button");
+            int clickedId = 0, changedId = 0, hookedClickId = 0;
+            bool hooked = false;
+            _grid.InPlaceCtrlVisible += (s, e) =>
+            {
+                PropInPlaceButton btn = e.InPlaceCtrl as PropInPlaceButton;
+                btn.ButtonText = "Toggle";
+                if (!hooked)
+                    btn.Click += (bs, be) => hookedClickId = ((PropInPlaceButton)bs).OwnerPropertyEnumerator.Property.Id;
+                hooked = true;
+            };
+            _grid.PropertyButtonClicked += (s, e) => { clickedId = e.PropertyEnum.Property.Id; e.PropertyChanged = true; };
+            _grid.PropertyChanged += (s, e) => changedId = e.PropertyEnum.Property.Id;
+
+            _grid.SelectProperty(_grid.FindProperty(21));
+            _grid.SelectProperty(_grid.FindProperty(22));
+            Button button = _grid.InPlaceControl.Controls.OfType<Button>().Single();
+            Assert.Equal("Toggle", button.Text);
+            button.PerformClick();
+
+            Assert.Equal(22, clickedId);
+            Assert.Equal(22, changedId);
+            Assert.Equal(22, hookedClickId);
+        }
     }
 }
