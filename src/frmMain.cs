@@ -90,7 +90,7 @@ namespace Workbench
     private ToolStripMenuItem menuAbout;
     private ToolStripMenuItem menuContents;
     private ToolStripSeparator toolStripMenuItem2;
-    private WorkshopPropertyGrid.WorkshopPropertyGrid pgSettings;
+    private global::WorkshopPropertyGrid.WorkshopPropertyGrid pgSettings;
     private ContextMenuStrip treeViewContextMenuStrip;
 
     public frmMain()
@@ -1304,7 +1304,7 @@ namespace Workbench
       lblTitle = new Label();
       btnSaveRTU = new Button();
       btnLoadRTU = new Button();
-      pgSettings = new WorkshopPropertyGrid.WorkshopPropertyGrid();
+      pgSettings = new global::WorkshopPropertyGrid.WorkshopPropertyGrid();
       ledOffline = new LED();
       menuStrip.SuspendLayout();
       panelInstruction.SuspendLayout();
@@ -1336,6 +1336,9 @@ namespace Workbench
       // ilTVIcons
       // 
       ilTVIcons.ImageStream = ((ImageListStreamer)(resources.GetObject("ilTVIcons.ImageStream")));
+      // No image stream is shipped: the 33 tree images are blank placeholders, named below.
+      for (int i = ilTVIcons.Images.Count; i < 33; i++)
+        ilTVIcons.Images.Add(new Bitmap(16, 16));
       ilTVIcons.TransparentColor = Color.Transparent;
       ilTVIcons.Images.SetKeyName(0, "folder.png");
       ilTVIcons.Images.SetKeyName(1, "application.png");

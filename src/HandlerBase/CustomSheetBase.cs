@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using Comms.XL4;
-using Workbench.Business;
 using Workbench.XL4;
 
 
