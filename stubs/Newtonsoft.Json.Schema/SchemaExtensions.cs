@@ -23,11 +23,26 @@ namespace Newtonsoft.Json.Schema
             NJsonSchema.JsonSchema validator = Task.Run(() => NJsonSchema.JsonSchema.FromJsonAsync(json)).Result;
 
             errorMessages = new List<ValidationError>();
+            // Missing required properties are reported once per object, naming them all, as the
+            // callers expect ("Required properties are missing from object: DF1.").
+            Dictionary<string, List<string>> missing = new Dictionary<string, List<string>>();
             foreach (NJsonSchema.Validation.ValidationError error in validator.Validate(source))
             {
                 string path = error.Path ?? "";
                 if (path.StartsWith("#/"))
                     path = path.Substring(2);
+                if (error.Kind == NJsonSchema.Validation.ValidationErrorKind.PropertyRequired && error.Property != null)
+                {
+                    string parent = path.EndsWith(error.Property) ? path.Substring(0, path.Length - error.Property.Length).TrimEnd('.') : path;
+                    List<string> names;
+                    if (!missing.TryGetValue(parent, out names))
+                    {
+                        missing[parent] = names = new List<string>();
+                        errorMessages.Add(new ValidationError { Path = parent, LineNumber = error.LineNumber, LinePosition = error.LinePosition });
+                    }
+                    names.Add(error.Property);
+                    continue;
+                }
                 errorMessages.Add(new ValidationError
                 {
                     Path = path,
@@ -35,6 +50,11 @@ namespace Newtonsoft.Json.Schema
                     LinePosition = error.LinePosition,
                     Message = error.Property != null ? error.Kind + ": " + error.Property : error.Kind.ToString()
                 });
+            }
+            foreach (ValidationError error in errorMessages)
+            {
+                if (error.Message == null)
+                    error.Message = "Required properties are missing from object: " + string.Join(", ", missing[error.Path]) + ".";
             }
             return errorMessages.Count == 0;
         }
