@@ -3,6 +3,7 @@
 // minimum, maximum, multipleOf and the other top-level data such as "definitions"). Validation is
 // handed on to NJsonSchema (see SchemaExtensions.cs).
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace Newtonsoft.Json.Schema
@@ -23,6 +24,7 @@ namespace Newtonsoft.Json.Schema
         readonly JObject _json;
         readonly JSchema _root;
         IDictionary<string, JSchema> _properties;
+        NJsonSchema.JsonSchema _validator;
 
         public JSchema() : this(new JObject(), null)
         {
@@ -47,8 +49,23 @@ namespace Newtonsoft.Json.Schema
             return new JSchema(json, null);
         }
 
+        /// <summary>The NJsonSchema form of this schema, read once.</summary>
+        internal NJsonSchema.JsonSchema Validator
+        {
+            get
+            {
+                if (_validator == null)
+                {
+                    string json = ToValidationJson();
+                    // Run off the caller's thread so that no UI synchronisation context waits on itself.
+                    _validator = Task.Run(() => NJsonSchema.JsonSchema.FromJsonAsync(json)).Result;
+                }
+                return _validator;
+            }
+        }
+
         /// <summary>The schema as JSON, with the root's definitions when this is a sub-schema.</summary>
-        internal string ToValidationJson()
+        string ToValidationJson()
         {
             if (_root == this)
                 return _json.ToString();

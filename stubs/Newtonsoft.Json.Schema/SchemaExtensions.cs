@@ -1,7 +1,6 @@
 // Stand-in for Json.NET Schema's validation entry point and error type: IsValid hands the work on to
 // NJsonSchema and reports its errors with the path, line, position and message the callers read.
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace Newtonsoft.Json.Schema
@@ -18,10 +17,7 @@ namespace Newtonsoft.Json.Schema
     {
         public static bool IsValid(this JToken source, JSchema schema, out IList<ValidationError> errorMessages)
         {
-            string json = schema.ToValidationJson();
-            // Run off the caller's thread so that no UI synchronisation context waits on itself.
-            NJsonSchema.JsonSchema validator = Task.Run(() => NJsonSchema.JsonSchema.FromJsonAsync(json)).Result;
-
+            NJsonSchema.JsonSchema validator = schema.Validator;
             errorMessages = new List<ValidationError>();
             // Missing required properties are reported once per object, naming them all, as the
             // callers expect ("Required properties are missing from object: DF1.").
