@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Timers;
 using System.ComponentModel;
-using VellaZa.Engine;
 
 namespace Comms
 {
@@ -188,9 +187,8 @@ namespace Comms
                 string firmwareVersion = String.Format("v{0}.{1:00}", packet[i++], packet[i++]);
                 // Three-byte big-endian CRC, shown as six hex digits.
                 string firmwareCRC = String.Format("{0:X6}", packet[i++] * 65536 + packet[i++] * 256 + packet[i++]);
-                // Serial number is read from fixed offsets 8 and 9, which are not where the
-                // running index i points after the CRC.
-                string serialNumber = String.Format("{0:D5}", packet[8] * 256 + packet[9]);
+                // Two-byte big-endian serial number, after the CRC.
+                string serialNumber = String.Format("{0:D5}", packet[i++] * 256 + packet[i++]);
 
                 RaiseEvent(PacketVersionInfoReplyEvent, new object[] { model, firmwareVersion, firmwareCRC, serialNumber });
             }
@@ -219,12 +217,12 @@ namespace Comms
 
             public SmsLitePacketHandler()
             {
-                // Only ping and version replies are registered, so other reply types are dropped
-                // without stopping the timeout.
+                // Other reply types are dropped without stopping the timeout.
                 _htPacketHandlers = new Hashtable();
 
                 _htPacketHandlers.Add(CMD_PING, new PktHandler(this.Internal_PingReply));
                 _htPacketHandlers.Add(CMD_VERSION_INFO, new PktHandler(this.Internal_VersionInfoReply));
+                _htPacketHandlers.Add(CMD_LOAD_FACTORY, new PktHandler(this.Internal_LoadFactoryReply));
             }
 
             protected override void PacketTimeout()

@@ -3,10 +3,7 @@ using VisualHint.SmartPropertyGrid.Edit;
 using System.Windows.Forms;
 using FlashMagicARMNET;
 using VellaZa.Controls;
-using Comms.Q04plus;
 using Comms.Q48CDL;
-using Comms.Q04plus.Base.Settings;
-using VellaZa.Windows;
 
 namespace Workbench.Q48CDL
 {
@@ -22,6 +19,7 @@ namespace Workbench.Q48CDL
         private sheetSMS _sheetSMS;
         private sheetGPRS _sheetGPRS;
         private sheetLogging _sheetLogging;
+        private sheetPrinting _sheetPrinting;
         /// <summary>
         /// Counts replies still expected from the current load or save; PacketReceived finishes the
         /// operation when it reaches zero.
@@ -61,6 +59,7 @@ namespace Workbench.Q48CDL
             _sheetSMS = new sheetSMS(this, (Q48CDLPacketHandler)_packetHandler);
             _sheetGPRS = new sheetGPRS(this, (Q48CDLPacketHandler)_packetHandler);
             _sheetLogging = new sheetLogging(this, (Q48CDLPacketHandler)_packetHandler);
+            _sheetPrinting = new sheetPrinting(this);
             // The string array and the number 10 are passed as given to the ARM programming sheet
             // for the LPC1342 part.
             _sheetProgram = new Workbench.HandlerBase.sheetARMProgram(this, _packetHandler, 10, Devices.LPC1342, new string[] { "33685267" });
@@ -88,6 +87,11 @@ namespace Workbench.Q48CDL
             // _sheetLogging is created but not added to the tree, so it is not shown.
             _parent.AddTreeNode("SMS", _sheetSMS, 28, tnRoot);
             _parent.AddTreeNode("GPRS", _sheetGPRS, 27, tnRoot);
+            // Label printing is only offered when Program.IsVellaZa() is true.
+            if (Program.IsVellaZa())
+            {
+                _parent.AddTreeNode("Label Printing", _sheetPrinting, 13, tnRoot);
+            }
             _parent.AddTreeNode("Firmware Upgrade", _sheetProgram, 14, tnRoot);
             _parent.EndInitTreeView();
         }
@@ -132,6 +136,7 @@ namespace Workbench.Q48CDL
                 if (_fLoading)
                 {
                     _sheetOverview.LoadComplete();
+                    _sheetPrinting.Initialise();
                     _parent.LoadComplete();
                 }
                 else

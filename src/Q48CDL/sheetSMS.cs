@@ -1,8 +1,6 @@
 using System;
-using VellaZa.Engine;
 using VellaZa.Controls;
 using System.Windows.Forms;
-using Config;
 using VisualHint.SmartPropertyGrid;
 using Comms.Q48CDL;
 using Comms.Base;

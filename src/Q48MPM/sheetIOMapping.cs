@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Printing;
 using Comms.Q48MPM;
-using VellaZa.Helpers;
 using VellaZa.Controls;
 using SourceGrid;
 using SourceGrid.Cells.Views;
@@ -97,6 +96,12 @@ namespace Workbench.Q48MPM
 				_packetHandler_PacketReadLinkCountReply);
 			_packetHandler.PacketReadLinkReply += new PacketReadLinkReplyDelegate(
 				_packetHandler_PacketReadLinkReply);
+			_packetHandler.PacketClearLinksReply += new PacketClearLinksReplyDelegate(
+				_packetHandler_PacketWriteLinksReply);
+			_packetHandler.PacketAddLinkReply += new PacketAddLinkReplyDelegate(
+				_packetHandler_PacketWriteLinksReply);
+			_packetHandler.PacketSaveLinksReply += new PacketSaveLinksReplyDelegate(
+				_packetHandler_PacketWriteLinksReply);
 		}
 		/// <summary>
 		/// Clears the grid and asks the device for its link count. The returned 1 is the number of
@@ -164,6 +169,11 @@ namespace Workbench.Q48MPM
 			_packetHandler.SendSaveLinksPacket();
 
 			return numlinks + 2;
+		}
+
+		private void _packetHandler_PacketWriteLinksReply()
+		{
+			_parent.PacketReceived();
 		}
 
 		public void SaveToDisk(IniFile saveFile)

@@ -298,6 +298,7 @@ namespace Workbench.Q48MPM
             _packetHandler.PacketVersionInfoReply += new Comms.HopeRFV3Base.PacketVersionInfoReplyDelegate(_packetHandler_PacketVersionInfoReply);
             _packetHandler.PacketFactoryDefaultReply += new Comms.HopeRFV3Base.PacketFactoryDefaultReplyDelegate(_packetHandler_PacketFactoryDefaultReply);
             _packetHandler.PacketReadRuntimeReply += new Comms.HopeRFV3Base.PacketReadRuntimeReplyDelegate(_packetHandler_PacketReadRuntimeReply);
+            _packetHandler.PacketWriteRuntimeReply += new Comms.HopeRFV3Base.PacketWriteRuntimeReplyDelegate(_packetHandler_PacketWriteRuntimeReply);
             _packetHandler.PacketReadCommsSettingsReply += new Comms.Q48MPM.PacketReadCommsSettingsReplyDelegate(_packetHandler_PacketReadCommsSettingsReply);
             _packetHandler.PacketReadCommsFailOptionsReply += new Comms.Q48MPM.PacketReadCommsFailOptionsReplyDelegate(_packetHandler_PacketReadCommsFailOptionsReply);
             _packetHandler.PacketWriteCommsFailOptionsReply += new Comms.Q48MPM.PacketWriteCommsFailOptionsReplyDelegate(_packetHandler_PacketWriteCommsFailOptionsReply);
@@ -429,6 +430,11 @@ namespace Workbench.Q48MPM
         }
 
         void _packetHandler_PacketWriteCommsSettingsReply()
+        {
+            _parent.PacketReceived();
+        }
+
+        void _packetHandler_PacketWriteRuntimeReply()
         {
             _parent.PacketReceived();
         }

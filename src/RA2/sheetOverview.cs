@@ -3,15 +3,12 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.ComponentModel;
 
-using VellaZa.Helpers;
 using VellaZa.Controls;
 
 using Comms.RA2;
 
-using GPIO.FileLoadSave;
 
 using Workbench;
-using Workbench.PropertyGridHacks;
 
 
 
@@ -28,7 +25,7 @@ namespace Workbench.RA2
 		/// The handler is subscribed straight away, so a reply that comes in before LoadRTUData is
 		/// called still updates the fields.
 		/// </summary>
-		public sheetOverview(Workbench.guiRA2 Parent, RA2PacketHandler pktHandler)
+		public sheetOverview(guiRA2 Parent, RA2PacketHandler pktHandler)
 		{
 			_parent = Parent;
             _packetHandler = pktHandler;

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Controls;
-using Skybound.VisualTips;
 
 namespace Workbench.RA2_V3
 {
@@ -231,6 +229,11 @@ namespace Workbench.RA2_V3
         public string MACAddress
         {
             get { return _sheetProps.MACAddress; }
+        }
+
+        public string FirmwareVersion
+        {
+            get { return _sheetProps.FirmwareVer; }
         }
 
         public void ClearMACAddress()

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Workbench.HandlerBase;
 using VisualHint.SmartPropertyGrid;
-using VisualHint.SmartPropertyGrid.PropertyGrid;
 using WorkshopPropertyGrid;
 
 namespace Workbench.RA2_V3

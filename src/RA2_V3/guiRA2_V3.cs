@@ -2,8 +2,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using VellaZa.Controls;
-using Workbench.AX1.GUI.Sheets;
-using Workbench.Com;
 using Comms.HopeRFV3Base;
 
 namespace Workbench.RA2_V3
@@ -86,6 +84,11 @@ namespace Workbench.RA2_V3
     public override int GetDefaultOperatingMode()
     {
       return 5;
+    }
+
+    public override string FirmwareVersion
+    {
+      get { return _sheetOverview.FirmwareVersion; }
     }
 
     /// <summary>

@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Controls;
 using Comms.SmsLite;
-using Skybound.VisualTips;
 
 namespace Workbench.SmsLite
 {
@@ -87,6 +85,7 @@ namespace Workbench.SmsLite
         private void InitialisePacketHandlers()
         {
             _packetHandler.PacketVersionInfoReply +=new PacketVersionInfoReplyDelegate(_packetHandler_PacketVersionInfoReply);
+            _packetHandler.PacketFactoryDefaultReply += new PacketFactoryDefaultReplyDelegate(_packetHandler_PacketFactoryDefaultReply);
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using System.Net.NetworkInformation;
 using System.ComponentModel;
 using System.Windows.Forms;
-using VellaZa.Helper;
 
 namespace Workbench.SmsLite
 {

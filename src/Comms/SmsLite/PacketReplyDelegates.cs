@@ -1,4 +1,3 @@
-using Workbench.CRUtils;
 
 namespace Comms.SmsLite
 {
