@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using VellaZa.Helpers;
 using VellaZa.Controls;
 
 namespace Workbench.XL4

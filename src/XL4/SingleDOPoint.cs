@@ -1,4 +1,3 @@
-using Comms.MtxP2P;
 
 namespace Workbench.XL4
 {

@@ -1,4 +1,3 @@
-using Comms.MtxP2P;
 using VisualHint.SmartPropertyGrid;
 using WorkshopPropertyGrid;
 

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Workbench.Comms.XL4;
+using Comms.XL4;
 
 namespace Workbench.XL4
 {

@@ -35,7 +35,7 @@ namespace Workbench.XL4
 		private Int32 _bufIndex = 0;
 		private Timer _tmrInterchar;
 
-		public frmDiagnostics(Workbench.XL4.guiXL4 Parent, Workbench.Comms.XL4.XL4PacketHandler pktHandler)
+		public frmDiagnostics(Workbench.XL4.guiXL4 Parent, Comms.XL4.XL4PacketHandler pktHandler)
 		{
 			InitializeComponent();
 			ResizeColumns();
@@ -44,7 +44,7 @@ namespace Workbench.XL4
 			_tmrInterchar = new Timer();
 			_tmrInterchar.Interval = 250;
 			_tmrInterchar.Tick += new EventHandler(_tmrInterchar_Tick);
-			_packetHandler.PacketMonitoringData += new Workbench.Comms.XL4.PacketMonitoringDataDelegate(_packetHandler_PacketMonitoringData);
+			_packetHandler.PacketMonitoringData += new Comms.XL4.PacketMonitoringDataDelegate(_packetHandler_PacketMonitoringData);
 		}
 
 		/// <summary>

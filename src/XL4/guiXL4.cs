@@ -5,8 +5,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using VellaZa.Controls;
-using VellaZa.Win32;
-using SourceGrid;
 using Workbench.Base;
 using Comms.Base;
 

@@ -4,9 +4,7 @@ using VisualHint.SmartPropertyGrid;
 using Comms.XL4;
 using WorkshopPropertyGrid;
 using VellaZa.Controls;
-using VellaZa.Helpers;
 
-using Workbench.DataHandler.Dataset;
 
 namespace Workbench.XL4
 {

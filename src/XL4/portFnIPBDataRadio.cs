@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using VisualHint.SmartPropertyGrid;
-using Workbench.Comms.XL4;
+using Comms.XL4;
 using VellaZa.Controls;
 namespace Workbench.XL4
 {

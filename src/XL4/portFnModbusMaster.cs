@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using VellaZa.Controls;
 using WorkshopPropertyGrid;
-using Workbench.XL4.Comms.XL4;
+using Comms.XL4;
 using VisualHint.SmartPropertyGrid;
 using System.ComponentModel;
 using Workbench.HandlerBase;

@@ -1,7 +1,7 @@
 using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.SpgSfpeAdapter;
 
-using Workbench.Comms.XL4;
+using Comms.XL4;
 using WorkshopPropertyGrid;
 using VellaZa.Controls;
 

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Resources;
 
 using VisualHint.SmartPropertyGrid;
-using VisualHint.SpecializedProperties;
 using WorkshopPropertyGrid;
 using Workbench.Controls;
 using Comms.XL4;

@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using VisualHint.SmartPropertyGrid;
 using Workbench.HandlerBase;
-using Workbench.Comms.XL4;
+using Comms.XL4;
 
 #endregion
 

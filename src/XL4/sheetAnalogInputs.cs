@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using VisualHint.SmartPropertyGrid.PropertyGrid;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.Resources;

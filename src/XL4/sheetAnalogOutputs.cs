@@ -1,9 +1,4 @@
 using System;
-using SourceGrid.Cells.Editors;
-using ComboBox = SourceGrid.Cells.Editors.ComboBox;
-using SourceGrid.Cells;
-using SourceGrid;
-using SourceGrid.Cells.Models;
 using System.ComponentModel;
 
 namespace Workbench.XL4

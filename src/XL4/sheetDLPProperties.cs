@@ -3,7 +3,6 @@ using System.ComponentModel;
 
 using Comms.XL4;
 using VisualHint.SmartPropertyGrid;
-using WSxml;
 
 namespace Workbench.XL4
 {

@@ -1,4 +1,3 @@
-using datatool;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

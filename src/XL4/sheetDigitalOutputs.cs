@@ -5,7 +5,7 @@ using VisualHint.SmartPropertyGrid;
 using System.Threading;
 using Workbench.Q04plus.GUI;
 using Workbench.Q04plus.Comms;
-using Workbench.Comms.XL4;
+using Comms.XL4;
 
 namespace Workbench.XL4
 {

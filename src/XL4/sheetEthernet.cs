@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using VisualHint.SmartPropertyGrid;
 using WorkshopPropertyGrid;
 using VellaZa.Controls;
-using Workbench.CustomSheets;
 using Workbench.HandlerBase;
 using Workbench.Controls;
 

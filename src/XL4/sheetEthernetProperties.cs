@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using SourceGrid.Cells.Editors;
 using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.SpgSfpeAdapter;
 

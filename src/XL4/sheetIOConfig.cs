@@ -7,9 +7,6 @@ using VellaZa.Controls;
 
 using Workbench.Controls;
 using Workbench.HandlerBase;
-using Workbench.DataDefinitions;
-using Workbench.PropertyGridTypes;
-using Workbench.DataDefinitions.AccessLayer;
 
 using Comms;
 

@@ -2,18 +2,15 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 
-using VellaZa.Helpers;
 using VellaZa.Controls;
 
 using Comms;
 using Comms.XL4;
 
-using GPIO.FileLoadSave;
 
 using VisualHint.SmartPropertyGrid;
 
 using Workbench;
-using Workbench.PropertyGridHacks;
 
 namespace Workbench.XL4
 {
@@ -24,7 +21,7 @@ namespace Workbench.XL4
     public class sheetLEDMask
     {
         #region Construction
-        public sheetLEDMask(Workbench.guiXL4 Parent, XL4PacketHandler pktHandler)
+        public sheetLEDMask(guiXL4 Parent, XL4PacketHandler pktHandler)
         {
             _parent = Parent;
             _packetHandler = pktHandler;

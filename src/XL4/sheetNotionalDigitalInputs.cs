@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Workbench.Comms.XL4;
+using Comms.XL4;
 using Workbench.HandlerBase;
 
 namespace Workbench.XL4

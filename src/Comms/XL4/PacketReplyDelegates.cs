@@ -1,5 +1,4 @@
 using System;
-using Workbench.CRUtils;
 
 namespace Comms.XL4
 {

@@ -248,7 +248,13 @@ namespace Comms.XL4
             Range0to20mA = 2,
 
             [Description("4-20mA")]
-            Range4to20mA = 3
+            Range4to20mA = 3,
+
+            /// <summary>
+            /// No range read from the unit yet; never sent.
+            /// </summary>
+            [Description("Offline")]
+            RangeOffline = 0xFF
         }
 
         /// <summary>
@@ -300,7 +306,24 @@ namespace Comms.XL4
             iPort = 3,
 
             [Description("Maxon EM770W Modem")]
-            Maxon = 4
+            Maxon = 4,
+
+            [Description("Communicate GSM Modem")]
+            CommunicateGSM = 5,
+
+            [Description("NXT CDMA Modem")]
+            NXTModemCDMA = 6,
+
+            [Description("Active 5350 Modem")]
+            Active5350 = 7
+        }
+
+        /// <summary>
+        /// IPB module addresses that a data device takes in the module table.
+        /// </summary>
+        public static class XL4JalvevikDataDeviceType
+        {
+            public const byte MODBUS_SLAVE_SETUP = 242;
         }
 
         public enum ModbusProtocol
@@ -1662,14 +1685,13 @@ namespace Comms.XL4
             bool Q04EnabledFeature = ((codeFlags & 0x00008000) != 0);
             bool GPRSFeature = ((codeFlags & 0x00020000) != 0);
 
-            // Note the event order: Q04 comes before PLC, unlike the order of the local variables
-            // above.
+            // Raised in the delegate's order: PLC, IPB (Q04), Modbus, DNP3, then analog and GPRS.
             RaiseEvent(PacketReadFirmwareCodeFeaturesReply,
-                dnpFeature,
-                modbusFeature,
-                analogFeature,
-                Q04EnabledFeature,
                 plcFeature,
+                Q04EnabledFeature,
+                modbusFeature,
+                dnpFeature,
+                analogFeature,
                 GPRSFeature);
         }
 
@@ -2267,7 +2289,9 @@ namespace Comms.XL4
                 PDPAddress = PacketExtractString(ref packet, ref pos, 32);
                 PDPUserId = PacketExtractString(ref packet, ref pos, 32);
             }
-            RaiseEvent(PacketReadGPRSSettingsReply, ipAddr, tcpPort, simSerialNo, PDPAddress, PDPUserId, rsrp, gprsEnabled);
+            // Raised in the delegate's order: APN, user id, password (never sent back by the unit),
+            // signal, then the status text in the modem firmware field.
+            RaiseEvent(PacketReadGPRSSettingsReply, ipAddr, tcpPort, PDPAddress, PDPUserId, string.Empty, rsrp, gprsEnabled);
         }
 
         public event PacketVerifyGPRSSettingsReplyDelegate PacketVerifyGPRSSettingsReply;
@@ -2955,6 +2979,13 @@ namespace Comms.XL4
             // The handler for this reply does nothing. It is registered so that a reply to
             // SendSetTxLevel still clears the timeout and lets the queue move on.
             _htPacketHandlers.Add(CFG_TX_CAL, new PktHandler(Internal_CFG_TX_CAL));
+            // The monitor on/off commands are answered with an empty reply, handled the same way.
+            _htPacketHandlers.Add(CFG_RS232_MON, new PktHandler(Internal_CFG_TX_CAL));
+            _htPacketHandlers.Add(CFG_232MON_OFF, new PktHandler(Internal_CFG_TX_CAL));
+            _htPacketHandlers.Add(CFG_COM_MON, new PktHandler(Internal_CFG_TX_CAL));
+            _htPacketHandlers.Add(CFG_COMMON_OFF, new PktHandler(Internal_CFG_TX_CAL));
+            _htPacketHandlers.Add(CFG_IPB_MON, new PktHandler(Internal_CFG_TX_CAL));
+            _htPacketHandlers.Add(CFG_IPBMON_OFF, new PktHandler(Internal_CFG_TX_CAL));
             _htPacketHandlers.Add(CFG_RX_PKTCFG, new PktHandler(Internal_CFG_RX_PKTCFG));
             _htPacketHandlers.Add(CFG_TX_PKTCFG, new PktHandler(Internal_CFG_TX_PKTCFG));
             _htPacketHandlers.Add(CFG_RX_RADIOCFG, new PktHandler(Internal_CFG_RX_RADIOCFG));

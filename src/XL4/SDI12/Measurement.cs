@@ -1,6 +1,6 @@
 using System;
 
-using Workbench.Comms.XL4;
+using Comms.XL4;
 using WorkshopPropertyGrid;
 using VisualHint.SmartPropertyGrid;
 using VellaZa.Controls;
