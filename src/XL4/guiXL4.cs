@@ -80,6 +80,16 @@ namespace Workbench.XL4
             ((Comms.XL4.XL4PacketHandler)_packetHandler).PacketReadFirmwareCodeFeaturesReply += 
                 new Comms.XL4.PacketReadFirmwareCodeFeaturesReplyDelegate(guiXL4_PacketReadFirmwareCodeFeaturesReply);
 
+            // The write acknowledgements counted by the sheets' SaveRTUData.
+            Comms.XL4.XL4PacketHandler xl4Handler = (Comms.XL4.XL4PacketHandler)_packetHandler;
+            xl4Handler.PacketWriteBatteryConfigReply += new Comms.XL4.PacketWriteBatteryConfigReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteLEDMaskReply += new Comms.XL4.PacketWriteLEDMaskReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteTCPSettingsReply += new Comms.XL4.PacketWriteTCPSettingsReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteCOSMaskReply += new Comms.XL4.PacketWriteCOSMaskReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteRS232ASettingsReply += new Comms.XL4.PacketWriteRS232ASettingsReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteRS232BSettingsReply += new Comms.XL4.PacketWriteRS232BSettingsReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteDNP3DeadbandReply += new Comms.XL4.PacketWriteDNP3DeadbandReplyDelegate(_packetHandler_PacketWriteReply);
+
             // Port functions are built before the sheets, which may query them.
             InitialisePortFunctions();
 
@@ -135,6 +145,11 @@ namespace Workbench.XL4
             }
         }
         
+        private void _packetHandler_PacketWriteReply()
+        {
+            PacketReceived();
+        }
+
         private void _packetHandler_USBDisconnected()
         {
             // A USB disconnect takes the whole application offline.
@@ -274,11 +289,9 @@ namespace Workbench.XL4
                 return false;
             }
 
-            // Initialise the RTU time.
+            // Initialise the RTU time. The TCP settings are read by the load that follows the
+            // connection, which counts that reply.
             ((Comms.XL4.XL4PacketHandler)_packetHandler).SendReadRtuTime();
-            
-            // Read the TCP settings to see if device is online
-            ((Comms.XL4.XL4PacketHandler)_packetHandler).SendReadTCPSettings();
 
             return true;
         }
@@ -315,12 +328,8 @@ namespace Workbench.XL4
             _outstandingPacketReplies += _sheetRS232B.LoadRTUData();
             _outstandingPacketReplies += _sheetAnalogConfig.LoadRTUData();
             _outstandingPacketReplies += _sheetAnalogCalibration.LoadRTUData();
-            // Deadbands are read only when the firmware has reported DNP3 support, which depends
-            // on the features reply arriving before this line runs.
-            if (_supportsDNP3 == true)
-            {
-                _outstandingPacketReplies += _sheetDNP3Deadbands.LoadRTUData();
-            }    
+            // Deadbands are read by the features reply, once the firmware has reported DNP3
+            // support.
         }
 
         private void StopAllDiagnostics()
@@ -339,6 +348,12 @@ namespace Workbench.XL4
             _supportsDNP3 = supportsDNP3;
             if (_supportsDNP3 == true)
             {
+                // The features reply comes before the load's other replies, so the deadbands
+                // join the load still in progress.
+                if (_fLoading == true && _outstandingPacketReplies > 0)
+                {
+                    _outstandingPacketReplies += _sheetDNP3Deadbands.LoadRTUData();
+                }
                 BuildDNP3Tree();
             }
             else
@@ -358,9 +373,9 @@ namespace Workbench.XL4
             _outstandingPacketReplies+=_sheetLEDMask.SaveRTUData();
             _outstandingPacketReplies+=_sheetDLP.SaveRTUData();
             _outstandingPacketReplies+=_sheetEthernet.SaveRTUData();
-            // RS485 settings are sent with no reply count, so no reply is waited for from this
-            // sheet.
-            _sheetRS485.SaveRTUData();
+            // RS485 settings go out with the IPB module write; its count is the COS read that
+            // follows that write.
+            _outstandingPacketReplies += _sheetRS485.SaveRTUData();
 
             // This IO Config sheet must be saved before the COS sheet
             _outstandingPacketReplies+=_sheetIOConfig.SaveRTUData();

@@ -135,7 +135,6 @@ namespace Workbench.XL4
             // The argument order here is low, high, highDelay, lowDelay, which is not the order of
             // the reply fields; it must match the SendWriteBatteryConfig signature.
             _packetHandler.SendWriteBatteryConfig(lowVoltage, highVoltage, highDelay, lowDelay);
-            _parent.PacketReceived();
         }
 
         private void btnUpdate_Click(object sender, EventArgs e)

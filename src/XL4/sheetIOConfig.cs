@@ -665,8 +665,9 @@ namespace Workbench.XL4
         //-----------------------------------------------------------------------------
         public int SaveRTUData()
         {
+            // The COS read that follows the IPB write is the counted reply (none on DNP3 firmware).
             SaveIPBChanges();
-            return 1;
+            return _parent.SupportsDNP3 ? 0 : 1;
         }
 
         //-----------------------------------------------------------------------------

@@ -374,9 +374,6 @@ namespace Workbench.XL4
         private void SendLEDErrorMasks()
         {
             _packetHandler.SendWriteLEDEnableMask(_errorLED, _errorRDO, _errorRAI);
-            // The parent is told a packet arrived as soon as the write is sent, without waiting
-            // for a reply.
-            _parent.PacketReceived();
         }
         #endregion
 

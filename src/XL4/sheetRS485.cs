@@ -161,12 +161,12 @@ namespace Workbench.XL4
         #region New Serial Port Sheet Button Handlers
         /// <summary>
         /// Each value is narrowed to a byte, so a timeout or retry count above 255 wraps. The
-        /// method always returns 0.
+        /// IPB write is followed by a COS read unless the firmware is DNP3; that reply is counted.
         /// </summary>
         public int SaveRTUData()
         {
             _parent.SetRS485PortSettings((byte)_rs485Properties.BaudRate, (byte)_rs485Properties.Timeout, (byte)_rs485Properties.NumRetries);
-            return 0;		// Everything OK
+            return _parent.SupportsDNP3 ? 0 : 1;
         }
 
         private void btnUpdate_Click(object sender, System.EventArgs e)
