@@ -1,3 +1,4 @@
+#if XL4_HANDLER_IN_BUILD // Comms/XL4 enters the build with the foundation and the property grid
 // XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): ping/identify,
 // the settings write and read behind each sheet, and an SDI-12 measurement round trip.
 using System;
@@ -190,3 +191,4 @@ namespace Workbench.Tests.XL4
         }
     }
 }
+#endif
