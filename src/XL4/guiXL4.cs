@@ -373,9 +373,9 @@ namespace Workbench.XL4
             _outstandingPacketReplies+=_sheetLEDMask.SaveRTUData();
             _outstandingPacketReplies+=_sheetDLP.SaveRTUData();
             _outstandingPacketReplies+=_sheetEthernet.SaveRTUData();
-            // RS485 settings go out with the IPB module write; its count is the COS read that
-            // follows that write.
-            _outstandingPacketReplies += _sheetRS485.SaveRTUData();
+            // RS485 settings are sent with no reply count, so no reply is waited for from this
+            // sheet.
+            _sheetRS485.SaveRTUData();
 
             // This IO Config sheet must be saved before the COS sheet
             _outstandingPacketReplies+=_sheetIOConfig.SaveRTUData();

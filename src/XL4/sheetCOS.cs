@@ -19,6 +19,8 @@ namespace Workbench.XL4
         /// is bit 2 of byte 1. Thirty-two bytes cover 256 inputs.
         /// </summary>
         private byte[] _cosMask = new byte[32];
+        // Set by LoadRTUData: only that read is counted, not the reads that follow IPB writes.
+        private bool _loadReplyPending = false;
         private System.ComponentModel.IContainer components = null;
         private VisualHint.SmartPropertyGrid.PropertyGrid pgSettings;
         private Button btnUpdate;
@@ -239,6 +241,7 @@ namespace Workbench.XL4
 
         public int LoadRTUData()
         {
+            _loadReplyPending = true;
             _packetHandler.SendReadCOSMask();
             // Always returns 1. The values arrive later through
             // _packetHandler_PacketReadCOSMaskReply.
@@ -271,7 +274,11 @@ namespace Workbench.XL4
                 _cosList[t].COSEnabled = BitFromByteArray(_cosMask, t);
             }
 
-            _parent.PacketReceived();
+            if (_loadReplyPending)
+            {
+                _loadReplyPending = false;
+                _parent.PacketReceived();
+            }
         }
 
         #endregion

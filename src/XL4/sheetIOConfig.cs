@@ -665,9 +665,10 @@ namespace Workbench.XL4
         //-----------------------------------------------------------------------------
         public int SaveRTUData()
         {
-            // The COS read that follows the IPB write is the counted reply (none on DNP3 firmware).
+            // The IPB write and the COS read after it are not counted: the same pair also follows
+            // every module, master address and RS485 change.
             SaveIPBChanges();
-            return _parent.SupportsDNP3 ? 0 : 1;
+            return 0;
         }
 
         //-----------------------------------------------------------------------------

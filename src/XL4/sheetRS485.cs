@@ -161,12 +161,12 @@ namespace Workbench.XL4
         #region New Serial Port Sheet Button Handlers
         /// <summary>
         /// Each value is narrowed to a byte, so a timeout or retry count above 255 wraps. The
-        /// IPB write is followed by a COS read unless the firmware is DNP3; that reply is counted.
+        /// method always returns 0.
         /// </summary>
         public int SaveRTUData()
         {
             _parent.SetRS485PortSettings((byte)_rs485Properties.BaudRate, (byte)_rs485Properties.Timeout, (byte)_rs485Properties.NumRetries);
-            return _parent.SupportsDNP3 ? 0 : 1;
+            return 0;		// Everything OK
         }
 
         private void btnUpdate_Click(object sender, System.EventArgs e)
