@@ -7,9 +7,6 @@ using VellaZa.Controls;
 
 using Workbench.Controls;
 using Workbench.HandlerBase;
-using Workbench.DataDefinitions;
-using Workbench.PropertyGridTypes;
-using Workbench.DataDefinitions.AccessLayer;
 
 using Comms;
 
@@ -668,8 +665,10 @@ namespace Workbench.XL4
         //-----------------------------------------------------------------------------
         public int SaveRTUData()
         {
+            // The IPB write and the COS read after it are not counted: the same pair also follows
+            // every module, master address and RS485 change.
             SaveIPBChanges();
-            return 1;
+            return 0;
         }
 
         //-----------------------------------------------------------------------------
