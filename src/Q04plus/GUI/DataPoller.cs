@@ -6,6 +6,8 @@ using Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
 
 namespace Workbench.Q04plus.GUI
 {
+	using RtuIO = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
+
 	/// <summary>
 	/// Timer-driven poller that asks the controller for one range of I/O values at a time and
 	/// raises OnDataRetrieved with the reply.

@@ -1,12 +1,6 @@
 using System;
 using Workbench.Q04plus.Model;
-using Comms.Q04PlusPacketHandler;
-using Comms.Q04PlusPacketHandler.MemPackets;
 using VellaZa.Controls;
-using SourceGrid2;
-using Workbench.Q04plus.GUI.SettingsControls;
-using Workbench.Q04plus.GUI.Helpers;
-using Q04MpmPacketHandler;
 using Workbench.Q04plus.GUI.Sheets;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.GUI;
-using FlashMagicARM;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {
@@ -37,7 +36,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 			return true;
 		}
 
-		protected override void PopulateView(Q04plus.Model.RtuSpecific configuration, ViewMode viewMode)
+		protected override void PopulateView(Workbench.Q04plus.Model.RtuSpecific configuration, ViewMode viewMode)
 		{
 			// Clear first so only the current configuration's points are shown.
 			this.pgSettings.Clear();
@@ -52,7 +51,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		protected override AIOPointCalibration GetPointReference(int idx)
 		{
-			Workbench.Q04plus.Model.RtuSpecific configuration = m_viewModel.Model as Workbench.Q04plus.Model.RtuSpecific;
+			Workbench.Q04plus.Model.RtuSpecific configuration = ef.Model as Workbench.Q04plus.Model.RtuSpecific;
 
 			// idx indexes RAICalibration directly and must be within its range.
 			Workbench.Q04plus.Model.AIOPointCalibration point = configuration.RAICalibration[idx] as Workbench.Q04plus.Model.AIOPointCalibration;
@@ -61,7 +60,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		protected override List<IOPointConfiguration> GetPointsCollection()
 		{
-			Workbench.Q04plus.Model.RtuSpecific config = this.m_viewModel.Model as Workbench.Q04plus.Model.RtuSpecific;
+			Workbench.Q04plus.Model.RtuSpecific config = this.ef.Model as Workbench.Q04plus.Model.RtuSpecific;
 			return config.RAICalibration;
 		}
 	}

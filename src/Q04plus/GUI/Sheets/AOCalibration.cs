@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.GUI;
-using FlashMagicARM;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {
@@ -39,7 +38,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 			return true;
 		}
 
-		protected override void PopulateView(Q04plus.Model.RtuSpecific configuration, ViewMode viewMode)
+		protected override void PopulateView(Workbench.Q04plus.Model.RtuSpecific configuration, ViewMode viewMode)
 		{
 			// Clearing first stops rows from an earlier configuration staying in the grid when the
 			// view is redrawn.
@@ -57,7 +56,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		{
 			// Assumes the model is an RtuSpecific; any other model gives null and the next line
 			// throws.
-			Workbench.Q04plus.Model.RtuSpecific configuration = m_viewModel.Model as Workbench.Q04plus.Model.RtuSpecific;
+			Workbench.Q04plus.Model.RtuSpecific configuration = ef.Model as Workbench.Q04plus.Model.RtuSpecific;
 
 			// idx indexes RAOCalibration directly, so it must be within that list's range.
 			Workbench.Q04plus.Model.AIOPointCalibration point = configuration.RAOCalibration[idx] as Workbench.Q04plus.Model.AIOPointCalibration;
@@ -66,7 +65,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		protected override List<IOPointConfiguration> GetPointsCollection()
 		{
-			Workbench.Q04plus.Model.RtuSpecific config = this.m_viewModel.Model as Workbench.Q04plus.Model.RtuSpecific;
+			Workbench.Q04plus.Model.RtuSpecific config = this.ef.Model as Workbench.Q04plus.Model.RtuSpecific;
 			return config.RAOCalibration;
 		}
 	}

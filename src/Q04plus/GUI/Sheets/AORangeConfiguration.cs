@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using Workbench.Q04plus.GUI;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema;
-using Workbench.Q04plus.GUI.Model.Toggles;
-using Workbench.Q04plus.GUI.Sheets.Validation;
 
 
 namespace Workbench.Q04plus.GUI.Sheets

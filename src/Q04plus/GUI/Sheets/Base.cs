@@ -398,7 +398,7 @@ namespace Workbench.Q04plus.GUI.Sheets
                 RangeOption ro = m_schema.GetDiscreteRangeProperty(rangePathInSchema);
                 // Schema bounds are truncated to int by the cast before the range validator is
                 // built.
-                pe.Property.Value.Validator = new PropertyValidatorRange((int)ro.Min, (int)ro.Max);
+                pe.Property.Value.Validator = new PropertyValidatorRange((int)(double)ro.Min, (int)(double)ro.Max);
             }
         }
 
@@ -419,7 +419,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         protected object[] SchemaPortSettingsDisplayedValuePairs(string rootKey, string propertyName, List<object> values)
         {
             RangeOption ro = m_schema.GetDiscreteRangeProperty(new string[3] {rootKey, "com port settings", propertyName});
-            return GetDisplayedValuePairs(values, (int)ro.Min, (int)ro.Max);
+            return GetDisplayedValuePairs(values, (int)(double)ro.Min, (int)(double)ro.Max);
         }
 
         #endregion

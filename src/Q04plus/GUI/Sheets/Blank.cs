@@ -4,7 +4,6 @@ using Workbench.HandlerBase;
 using Workbench.Q04plus.GUI.Sheets.ViewModel ;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema ;
-using Workbench.Q04plus.Model.Validation ;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {

@@ -96,25 +96,25 @@ namespace Workbench.Q04plus.GUI.Sheets
 			IOModulesListView.DragDrop += IOModulesList_DragDrop;
 		}
 
-		private void SetIOModules(Dictionary<string, Master> masters)
+		private void SetIOModules(Dictionary<string, Model.Master> masters)
 		{
 			IOModule[] allModules = m_rtu.GetModulesList(true);
 			m_ioModules = new List<IOModule>(allModules);
 		}
 
-		private void SetSlaves(Dictionary<string, Task> slaves)
+		private void SetSlaves(Dictionary<string, Model.Task> slaves)
 		{
-			m_slaves = new List<Task>();
-			foreach (KeyValuePair<string, Task> t in slaves)
+			m_slaves = new List<Model.Task>();
+			foreach (KeyValuePair<string, Model.Task> t in slaves)
 			{
 				m_slaves.Add(t.Value);
 			}
 		}
 
-		private void SetMasters(Dictionary<string, Master> masters)
+		private void SetMasters(Dictionary<string, Model.Master> masters)
 		{
-			m_masters = new List<Master>();
-			foreach (KeyValuePair<string, Master> t in masters)
+			m_masters = new List<Model.Master>();
+			foreach (KeyValuePair<string, Model.Master> t in masters)
 			{
 				m_masters.Add(t.Value);
 			}
@@ -195,7 +195,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		{
 			List<MasterCommsOverviewEntry> retVal = new List<MasterCommsOverviewEntry>();
 
-			foreach (Master master in m_masters)
+			foreach (Model.Master master in m_masters)
 			{
 				MasterCommsOverviewEntry entry = new MasterCommsOverviewEntry();
 				entry.DisplayName = m_parent.GetTaskDisplayName(master.Name);
@@ -214,7 +214,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		{
 			List<SlaveCommsOverviewEntry> retVal = new List<SlaveCommsOverviewEntry>();
 
-			foreach (Task slave in m_slaves)
+			foreach (Model.Task slave in m_slaves)
 			{
 				SlaveCommsOverviewEntry entry = new SlaveCommsOverviewEntry();
 				entry.DisplayName = m_parent.GetTaskDisplayName(slave.Name);
@@ -239,7 +239,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 			foreach (IOModule module in m_ioModules)
 			{
-				var modOwner = (module.Owner as Master);
+				var modOwner = (module.Owner as Model.Master);
 				ModuleCommsOverviewEntry entry = new ModuleCommsOverviewEntry();
 				entry.Enabled = modOwner != null ? modOwner.Enabled : false;
 				entry.DisplayName = m_parent.GetIOModuleDisplayName(module);
@@ -275,9 +275,9 @@ namespace Workbench.Q04plus.GUI.Sheets
 		/// <summary>
 		/// A placeholder container has no real port, so an empty cell is shown.
 		/// </summary>
-		private string MasterPort(Master task)
+		private string MasterPort(Model.Master task)
 		{
-			if (task is PlaceHolderContainer)
+			if (task is Model.PlaceHolderContainer)
 			{
 				return string.Empty;
 			}
@@ -297,41 +297,41 @@ namespace Workbench.Q04plus.GUI.Sheets
 				int address = commsModule.Address;
 				return address.ToString();
 			}
-			else if (module is PlaceHolder)
+			else if (module is Model.PlaceHolder)
 			{
 				return (module.Index + 1).ToString();
 			}
 			return string.Empty;
 		}
 
-		private string ModuleAddress(Task slave)
+		private string ModuleAddress(Model.Task slave)
 		{
-			if (slave is Slave)
+			if (slave is Model.Slave)
 			{
-				Slave modbusSlave = slave as Slave;
+				Model.Slave modbusSlave = slave as Model.Slave;
 				int address = modbusSlave.Address;
 				return address.ToString();
 			}
-			else if (slave is Server)
+			else if (slave is Model.Server)
 			{
-				Server server = slave as Server;
+				Model.Server server = slave as Model.Server;
 				return server.Address.ToString();
 			}
 
 			return string.Empty;
 		}
 
-		private string ModuleAddress(Master master)
+		private string ModuleAddress(Model.Master master)
 		{
-			if (master is ModbusMaster)
+			if (master is Model.ModbusMaster)
 			{
-				ModbusMaster modbusMaster = master as ModbusMaster;
+				Model.ModbusMaster modbusMaster = master as Model.ModbusMaster;
 				int address = modbusMaster.Address;
 				return address.ToString();
 			}
-			else if (master is IPBMaster)
+			else if (master is Model.IPBMaster)
 			{
-				IPBMaster ipbMaster = master as IPBMaster;
+				Model.IPBMaster ipbMaster = master as Model.IPBMaster;
 				return ipbMaster.Address.ToString();
 			}
 
@@ -343,7 +343,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		/// Otherwise the output is baud, data bits, parity and stop bits joined by commas. For
 		/// example, 9600 baud, 8 data bits and 1 stop bit give "9600, 8, &lt;parity&gt;, 1".
 		/// </summary>
-		private string GetCommPortSettings(Task task)
+		private string GetCommPortSettings(Model.Task task)
 		{
 			if (task.CommPort == "none")
 			{
@@ -373,10 +373,10 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		private string ModuleAdditionalInformation(IOModule ioModule)
 		{
-			if (ioModule is ModbusModule)
+			if (ioModule is Model.ModbusModule)
 			{
 				List<string> additionalInformation = new List<string>();
-				ModbusModule module = ioModule as ModbusModule;
+				Model.ModbusModule module = ioModule as Model.ModbusModule;
 				foreach (Workbench.Q04plus.Model.Modbus.Action entry in module.Actions)
 				{
 					// Entity numbers are zero-padded to five digits, so a range from 1 to 16 reads
@@ -387,7 +387,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 				return string.Join(", ", additionalInformation.ToArray());
 			}
-			else if (ioModule is PlaceHolder)
+			else if (ioModule is Model.PlaceHolder)
 			{
 				// Placeholders show their point counts instead of address ranges.
 				return string.Format("DI: {0}, DO: {1}, AI: {2}, AO: {3}", 
@@ -402,8 +402,8 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		private Q04plus m_parent;
 
-		private List<Task> m_slaves;
-		private List<Master> m_masters;
+		private List<Model.Task> m_slaves;
+		private List<Model.Master> m_masters;
 
 		private List<IOModule> m_ioModules;
 		private Rtu m_rtu;
@@ -535,7 +535,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 			try
 			{
 				int index = SlavesListView.SelectedIndices[0];
-				Task slave = m_slaves[index];
+				Model.Task slave = m_slaves[index];
 				m_parent.GoToPage(slave.Name);
 			}
 			catch (Exception )
@@ -557,7 +557,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 			try
 			{
 				int index = MastersListView.SelectedIndices[0];
-				Master master = m_masters[index];
+				Model.Master master = m_masters[index];
 				m_parent.GoToPage(master.Name);
 			}
 			catch (Exception )

@@ -1,4 +1,3 @@
-using Workbench.Q04plus.Comms.Settings;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
 using Workbench.Q04plus.Model;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SourceGrid;
 using VisualHint.SmartPropertyGrid;
 using Workbench.Q04plus.Comms.WorkbenchProtocol;
 using Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
@@ -8,6 +7,9 @@ using Workbench.Q04plus.Model;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {
+	using RtuIO = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO;
+	using Request = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.Request;
+
 	/// <summary>
 	/// Sheet for digital outputs; values are only "0" or "1" and can be written to the unit.
 	/// </summary>

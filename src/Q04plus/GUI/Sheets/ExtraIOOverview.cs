@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using Skybound.VisualTips;
 using VellaZa.Controls;
 
 using Workbench.Q04plus.Model;
@@ -17,7 +16,7 @@ namespace Workbench.Q04plus.GUI.Sheets
     private const string C_Totals = @"Totals";
 
     private Q04plus m_owner;
-    private PlaceHolderContainer m_placeHolderContainer;
+    private Model.PlaceHolderContainer m_placeHolderContainer;
 
     public ExtraIOOverview( Q04plus parent )
     {
@@ -33,7 +32,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
     public override void SheetSelected( object data )
     {
-      PlaceHolderContainer item = data as PlaceHolderContainer;
+      Model.PlaceHolderContainer item = data as Model.PlaceHolderContainer;
       if ( null == item )
         return;
 
@@ -67,7 +66,7 @@ namespace Workbench.Q04plus.GUI.Sheets
       IOModulesListView.Items.Clear();
       foreach ( IOModule module in modulesList )
       {
-        if ( !( module is PlaceHolder ) )
+        if ( !( module is Model.PlaceHolder ) )
         {
           cumulativeDI += module.DI;
           cumulativeDO += module.DO;
@@ -76,7 +75,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         }
         else
         {
-          PlaceHolder placeHolder = module as PlaceHolder;
+          Model.PlaceHolder placeHolder = module as Model.PlaceHolder;
           // Totals count placeholder IO only, not real modules.
           placeholderMaxDI += placeHolder.DI;
           placeholderMaxDO += placeHolder.DO;

@@ -207,7 +207,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
             // Moving to another property drops an unfinished reading and restores its backup
             // value.
-            if (m_poller.AState == DataPoller.State.Started)
+            if (m_poller.AState == DataPoller.State.Running)
                 CancelRead();
 
             PointValueIndex pvi = GetPointValueIndex(selectedPropertyId);

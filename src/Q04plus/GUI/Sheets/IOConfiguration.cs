@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using SmartPropertyGrid = VisualHint.SmartPropertyGrid ;
-using SmartPropertyGrid_extensions ;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema ;

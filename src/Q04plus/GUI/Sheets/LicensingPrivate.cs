@@ -5,12 +5,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using TIConsts = Workbench.Q04plus.Comms.WorkbenchProtocol.ThinIo.Constants;
 using ResponseType = Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC.Response;
 
-using Workbench.Comms;
-using Workbench.Comms.IO;
-using Workbench.Config;
 using Workbench.Controls;
 using Workbench.Q04plus.Model.Licence;
 using Workbench.Q04plus.Model.Schema;
@@ -232,7 +228,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         if (!ValidateLicenceInfo(licenceInfo)) { return; }
 
         // cut off the ----- at the end of the line
-        string licence = cree.GenerateLicence(licenceInfo).Substring(0, 16);
+        string licence = ee.GenerateLicence(licenceInfo).Substring(0, 16);
         licenceInfo.Code = licence;
 
         // Redraws the sheet so the new Code shows in the grid.
@@ -255,7 +251,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         if (!ValidateLicenceInfo(licenceInfo)) { return; }
 
         // cut off the ----- at the end of the line
-        string licence = cree.GenerateLicence(licenceInfo).Substring(0, 16);
+        string licence = ee.GenerateLicence(licenceInfo).Substring(0, 16);
         // The comparison is ordinal and case-sensitive, so a code typed in a different case counts
         // as a mismatch.
         if (licence != licenceInfo.Code) {
@@ -271,7 +267,7 @@ namespace Workbench.Q04plus.GUI.Sheets
     private void SerialWriteButton_Click (Object sender, EventArgs e)
     {
       // When the unit is offline the click is ignored silently, with no message.
-      if (!cree.IsOnline) { return; }
+      if (!ee.IsOnline) { return; }
 
       Info licenceInfo = ef.GetModel<Info>();
 
@@ -281,7 +277,7 @@ namespace Workbench.Q04plus.GUI.Sheets
       }
       // The serial number is sent as it stands. It is not checked against the licence fields
       // first.
-      cree.WriteSerialNumber(licenceInfo.SerialNumber);
+      ee.WriteSerialNumber(licenceInfo.SerialNumber);
     }
 
     private void ExportLicenceButton_Click (Object sender, EventArgs e)

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Workbench.Q04plus.GUI.Sheets.ViewModel ;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema ;
-using Workbench.Q04plus.Model.Validation ;
 using SmartPropertyGrid = VisualHint.SmartPropertyGrid;
 
 namespace Workbench.Q04plus.GUI.Sheets

@@ -1,14 +1,8 @@
 using Workbench.Q04plus.Comms;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
-using Workbench.Q04plus.GUI.UserControls;
-using Workbench.Q04plus.GUI.ViewModel;
 using Workbench.Q04plus.Model;
-using Workbench.Q04plus.Model.Validation;
-using Modbus = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.TcpAddrs;
-using Setup = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup;
 using VisualHint.SmartPropertyGrid;
 using Workbench.Q04plus.Model.Schema;
-using NamedMeta = Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.NamedMeta;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {
@@ -29,9 +23,9 @@ namespace Workbench.Q04plus.GUI.Sheets
         protected override Model.ModbusModule PrepareDataAndProperties(object data)
         {
             Model.ModbusTcpModule datum = data as Model.ModbusTcpModule;
-            m_propertyMasks = new ViewModel.ModbusTcpModule();
-            m_propertyMasks.Model = datum;
-            pgSettings.SelectedObject = m_propertyMasks;
+            ef = new ViewModel.ModbusTcpModule();
+            ef.Model = datum;
+            pgSettings.SelectedObject = ef;
 
             // The walk stops before LastProperty, so that row is never checked. It stops at the
             // first match, so only one row is renamed.

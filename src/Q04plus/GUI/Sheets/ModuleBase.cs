@@ -50,12 +50,12 @@ namespace Workbench.Q04plus.GUI.Sheets
                 return "No Title";
             }
 
-            return ee.GetIOModuleDisplayName(ef.Model as IOModule);
+            return ee.GetIOModuleDisplayName(ef.Model as Model.IOModule);
         }
 
-        private IOModule GetData()
+        private Model.IOModule GetData()
         {
-            IOModule ret = ef.Model as IOModule;
+            Model.IOModule ret = ef.Model as Model.IOModule;
 
             return ret;
         }
@@ -88,16 +88,16 @@ namespace Workbench.Q04plus.GUI.Sheets
         {
             RangeOption ro;
             ro = m_schema.GetDiscreteRangeDefinition(new string[2] { "point count", "digital inputs" });
-            AddPointCountValidator(1001, "DI", (int)ro.Min, (int)ro.Max, (int)ro.MultipleOf);
+            AddPointCountValidator(1001, "DI", (int)(double)ro.Min, (int)(double)ro.Max, (int)(double)ro.MultipleOf);
 
             ro = m_schema.GetDiscreteRangeDefinition(new string[2] { "point count", "digital outputs" });
-            AddPointCountValidator(1002, "DO", (int)ro.Min, (int)ro.Max, (int)ro.MultipleOf);
+            AddPointCountValidator(1002, "DO", (int)(double)ro.Min, (int)(double)ro.Max, (int)(double)ro.MultipleOf);
 
             ro = m_schema.GetDiscreteRangeDefinition(new string[2] { "point count", "analogue inputs" });
-            AddPointCountValidator(1003, "AI", (int)ro.Min, (int)ro.Max, (int)ro.MultipleOf);
+            AddPointCountValidator(1003, "AI", (int)(double)ro.Min, (int)(double)ro.Max, (int)(double)ro.MultipleOf);
 
             ro = m_schema.GetDiscreteRangeDefinition(new string[2] { "point count", "analogue outputs" });
-            AddPointCountValidator(1004, "AO", (int)ro.Min, (int)ro.Max, (int)ro.MultipleOf);
+            AddPointCountValidator(1004, "AO", (int)(double)ro.Min, (int)(double)ro.Max, (int)(double)ro.MultipleOf);
         }
     }
 }

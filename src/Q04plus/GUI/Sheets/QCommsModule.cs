@@ -37,8 +37,8 @@ using WorkshopPropertyGrid;
 		{
 			this.InitializeComponent();
 			// The view model is created after InitializeComponent and before any SheetSelected
-			// call, so GetData can read m_viewModel.Model without a null check on the view model.
-			m_viewModel = new Workbench.Q04plus.GUI.Sheets.ViewModel.QCommsModule();
+			// call, so GetData can read ef.Model without a null check on the view model.
+			ef = new Workbench.Q04plus.GUI.Sheets.ViewModel.QCommsModule();
 		}
 
 		protected override string GetSheetTitle()
@@ -49,7 +49,7 @@ using WorkshopPropertyGrid;
 			{
 				// The title comes from the owner form's display name for this module; with no
 				// module selected the base title is used.
-				return m_ownerForm.GetIOModuleDisplayName(m);
+				return ee.GetIOModuleDisplayName(m);
 			}
 
 			return base.GetSheetTitle();
@@ -58,7 +58,7 @@ using WorkshopPropertyGrid;
 		private Workbench.Q04plus.Model.QCommsModule GetData()
 		{
 			Workbench.Q04plus.Model.QCommsModule m =
-				m_viewModel.Model as Workbench.Q04plus.Model.QCommsModule;
+				ef.Model as Workbench.Q04plus.Model.QCommsModule;
 			return m;
 		}
 
@@ -68,10 +68,10 @@ using WorkshopPropertyGrid;
 
 			// A null is stored when data is not a QCommsModule, which leaves GetSheetTitle falling
 			// back to the base title.
-			m_viewModel.Model = moduleData;
+			ef.Model = moduleData;
 
 			// Init the property grids
-			pgSettings.SelectedObject = m_viewModel;
+			pgSettings.SelectedObject = ef;
 
 			base.SheetSelected(data);
 		}
@@ -79,7 +79,7 @@ using WorkshopPropertyGrid;
 		protected override bool SetHelpComments()
 		{
 			// Only the Name property gets sheet help, looked up under CSheetName in the help file.
-			SetPropertyHelp("Name", m_ownerForm.GetPropertyHelpText(CSheetName, "Name"));
+			SetPropertyHelp("Name", ee.GetPropertyHelpText(CSheetName, "Name"));
 			return true;
 		}
 	}

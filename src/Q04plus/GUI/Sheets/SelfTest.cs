@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using VellaZa.Controls;
 using Workbench.Q04plus.RtuState;
-using PropertyChangedEventHandler = SmartPropertyGrid.PropertyChangedEventHandler;
 
 namespace Workbench.Q04plus.GUI.Sheets
 {
@@ -55,7 +54,7 @@ namespace Workbench.Q04plus.GUI.Sheets
             Init();
         }
 
-        public SelfTest(Q04plus owner, Q04plus.Model.Schema.Schema schema) : base(owner, schema)
+        public SelfTest(Q04plus owner, Workbench.Q04plus.Model.Schema.Schema schema) : base(owner, schema)
         {
             Init();
         }

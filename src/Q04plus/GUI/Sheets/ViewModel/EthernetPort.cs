@@ -2,7 +2,7 @@ using System.ComponentModel;
 using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.SpgSfpeAdapter;
 using Workbench.XL4;
-using Workbench.Q04plus.RtuState.SystemData;
+using static Workbench.Q04plus.RtuState.SystemData;
 
 namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 {

@@ -6,7 +6,6 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 
     using Workbench.Q04plus.Model;
     using Workbench.Q04plus.Model.Licence;
-    using Workbench.Q04plus.GUI.SettingsControls;
 
     public class LicenceInfo : ViewModel
     {

@@ -3,13 +3,9 @@ using System.ComponentModel;
 using VisualHint.SmartPropertyGrid;
 using WorkshopPropertyGrid;
 
-using Workbench.Framework;
 using Workbench.Q04plus.Model;
-using Workbench.Q04plus.Model.Constraint;
 using Workbench.Q04plus.Model.Schema;
 using Workbench.Q04plus.Model.Settings;
-using Workbench.Q04plus.Model.Program;
-using Workbench.Q04plus.Model.Reports;
 using Workbench.Q04plus.Model.Modbus;
 
 namespace Workbench.Q04plus.GUI.Sheets.ViewModel
@@ -20,10 +16,10 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
     public class ModbusServer : SlaveWithDataTableOffset
     {
         [Browsable(false)]
-        public ModbusSlave Data
+        public Model.ModbusSlave Data
         {
             // Returns null if the model is not a ModbusSlave, and the properties below then throw.
-            get { return (m_model as ModbusSlave); }
+            get { return (m_model as Model.ModbusSlave); }
 		    set
 		    {
 				m_model = value;

@@ -3,8 +3,6 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
     using System.ComponentModel;
     using System.IO.Ports;
     using Comms.WorkbenchProtocol;
-    using Model;
-    using WorkshopPropertyGrid;
     using VisualHint.SmartPropertyGrid;
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Globalization;
 using System.ComponentModel.Design;
-using SourceGrid2.Editors;
 
 namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 {

@@ -1,4 +1,3 @@
-using Workbench.Objects;
 using VisualHint.SmartPropertyGrid;
 using Workbench.Q04plus.Model;
 

@@ -1,4 +1,3 @@
-using Workbench.Objects;
 using VisualHint.SmartPropertyGrid;
 using System.ComponentModel;
 

@@ -1,4 +1,3 @@
-using Workbench.Objects;
 using System.ComponentModel;
 
 namespace Workbench.Q04plus.GUI.Sheets.ViewModel

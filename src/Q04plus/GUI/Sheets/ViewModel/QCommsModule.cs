@@ -1,17 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.QComms;
-using Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.TcpAddrs;
-using Workbench.Q04plus.GUI.Sheets.ViewProperties;
 using Workbench.Q04plus.Model;
-using Workbench.Q04plus.Model.Settings.validate;
-using Workbench.Q04plus.Model.Validation;
-using Modbus = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.TcpAddrs;
-using Q471 = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.Q471;
-using QCommsMeta = Workbench.Q04plus.Comms.WorkbenchProtocol.Q71;
-using RTU = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup.Rtu;
-using Setup = Workbench.Q04plus.Comms.WorkbenchProtocol.Setup;
 using VisualHint.SmartPropertyGrid;
 using WorkshopPropertyGrid;
 

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using VisualHint.SmartPropertyGrid;
-using Workbench.Q04plus.Component;
 using System.ComponentModel.Design;
 using Workbench.Q04plus.Model.QComms;
 using WorkshopPropertyGrid;
@@ -98,11 +97,11 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 			#region Data Properties
 
 			[Browsable(false)]
-			public Q04plus.Model.QCommsSlave Data
+			public Workbench.Q04plus.Model.QCommsSlave Data
 			{
 				get
 				{
-					return m_model as Q04plus.Model.QCommsSlave;
+					return m_model as Workbench.Q04plus.Model.QCommsSlave;
 				}
 				set
 				{
@@ -306,7 +305,7 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 					{
 						// A hard cast, unlike Data, so a model of another type throws here instead
 						// of giving null.
-						Q04plus.Model.QCommsSlave slaveData = (Q04plus.Model.QCommsSlave)m_model;
+						Workbench.Q04plus.Model.QCommsSlave slaveData = (Workbench.Q04plus.Model.QCommsSlave)m_model;
 
 						// Get the connection settings for the specified port mode
 						EquipmentSettings modeSettings = slaveData.GetActiveEquipmentSettings();

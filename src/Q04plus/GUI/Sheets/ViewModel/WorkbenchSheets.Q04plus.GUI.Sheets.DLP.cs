@@ -1,10 +1,6 @@
 using System.Windows.Forms;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
-using Comms.Q04plus;
-using Comms.Q04plus.Base.Settings.Enumerations;
 using VellaZa.Controls;
-using Comms.Q04plus.Base.Settings;
-using Comms.Q04plus.Base.Settings.Dlp;
 using Comms.Base;
 
 namespace Workbench.Q04plus.GUI.Sheets.ViewModel
