@@ -775,6 +775,7 @@ namespace Workbench.Q04plus
             BulkTransfer.ReadData dataReceived = data as BulkTransfer.ReadData;
 
             SaveBytes(sfd.FileName, dataReceived.Data);
+            m_sheetDataLogging.OnDataloggingDownloadCompletedEvent();
             return false;
         }
 
@@ -1160,6 +1161,7 @@ namespace Workbench.Q04plus
                 });
             if (!result.IsError())
             {
+                NotifyEvent(RtuEvent.RtuBTBusy);
                 _parent.ShowSpinner("Reading " + description);
                 return;
             }
@@ -1196,6 +1198,7 @@ namespace Workbench.Q04plus
             });
             if (!result.IsError())
             {
+                NotifyEvent(RtuEvent.RtuBTBusy);
                 _parent.ShowSpinner("Writing " + description);
                 return;
             }
@@ -1213,6 +1216,7 @@ namespace Workbench.Q04plus
                 return;
             }
             _parent.HideSpinner();
+            NotifyEvent(RtuEvent.RtuBTAvailable);
             try
             {
                 // A callback returning true means it has already reported the outcome itself, so

@@ -34,8 +34,13 @@ namespace Workbench.Q04plus.GUI
         /// <param name="message">The message to be displayed.</param>
         public void AddMessage(string message)
         {
-            // Touches the list view, so this must run on the UI thread. EnsureVisible scrolls to
-            // the newest message.
+            // Touches the list view, so this runs on the UI thread: messages from another thread
+            // are passed to it. EnsureVisible scrolls to the newest message.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new System.Action<string>(AddMessage), message);
+                return;
+            }
             System.Windows.Forms.ListViewItem item = listView.Items.Add(new System.Windows.Forms.ListViewItem(message));
             item.EnsureVisible();
         }

@@ -18,6 +18,8 @@ namespace Workbench.Q04plus.GUI.Sheets
         public AnalogueIOCalibration(Q04plus parent, Model.Schema.Schema schema, int pollingInterval)
             : base(parent, schema, pollingInterval)
         {
+            // The ADC is read as an input for both lists, as on the AI and AO calibration sheets.
+            m_poller.ADirection = DataPoller.Direction.Input;
         }
 
         protected override string GetSheetTitle()

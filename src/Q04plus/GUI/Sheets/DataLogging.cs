@@ -71,6 +71,12 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		public void OnDataloggingDownloadCompletedEvent()
 		{
+			// Called when the reply has been saved, off the UI thread; the label is set on it.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new System.Windows.Forms.MethodInvoker(OnDataloggingDownloadCompletedEvent));
+				return;
+			}
 			lblResult.Text = "Data log downloaded";
 			lblResult.Visible = true;
 		}

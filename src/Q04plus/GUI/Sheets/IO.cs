@@ -557,6 +557,13 @@ namespace Workbench.Q04plus.GUI.Sheets {
         /// </summary>
         public void OnValuesRetrieved(IOPoint[] values, int start, int quantity, DataType type)
         {
+            // The poller's timer thread delivers the values; the list view is updated on the UI
+            // thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new ValuesRetrievedDelegate(OnValuesRetrieved), values, start, quantity, type);
+                return;
+            }
             try 
             {
                 m_readValues = values;

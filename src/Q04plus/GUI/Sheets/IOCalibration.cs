@@ -220,6 +220,12 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         private void OnPollerDataRetrieved(IOPoint[] values, int start, int quantity, DataType type)
         {
+            // The poller's timer thread delivers the values; the grid is updated on the UI thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new ValuesRetrievedDelegate(OnPollerDataRetrieved), values, start, quantity, type);
+                return;
+            }
             SetValues(values, start, quantity);
         }
 

@@ -224,6 +224,12 @@ namespace Workbench.Q04plus.GUI.Sheets
         /// </summary>
         public void SetData(object data)
         {
+            // Replies arrive off the UI thread; the grid and the clock label are updated on it.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<object>(SetData), data);
+                return;
+            }
             Workbench.Q04plus.RtuState.SystemData systemData = data as Workbench.Q04plus.RtuState.SystemData;
             if (systemData == null)
             {

@@ -125,6 +125,13 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		public void AddMessage(string message)
 		{
+			// Messages arrive on the packet handler's thread; the text box is updated on the UI
+			// thread.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new Action<string>(AddMessage), message);
+				return;
+			}
 			LogsTextBox.AppendText(message + "\n");
 			LogsTextBox.ScrollToCaret();
 		}

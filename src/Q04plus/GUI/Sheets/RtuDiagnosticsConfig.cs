@@ -83,6 +83,12 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		public void SetData(object data)
 		{
+			// Replies arrive off the UI thread; the grid is updated on it.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new System.Action<object>(SetData), data);
+				return;
+			}
 			var systemData = data as Workbench.Q04plus.RtuState.SystemData;
 			// Null data or null categories keep the previous view unchanged.
 			if (systemData == null || systemData.DiagnosticsCategories == null)

@@ -183,6 +183,12 @@ namespace Workbench.Q04plus.GUI.Sheets
         /// </summary>
         public void OnTestPerformed(SystemData.CSelfTestTestResult testResult)
         {
+            // Results arrive off the UI thread; the grid is updated on it.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new System.Action<SystemData.CSelfTestTestResult>(OnTestPerformed), testResult);
+                return;
+            }
             DataGridUpdateResult(m_currentTest, testResult);
             PerformOneTest();
         }
