@@ -154,6 +154,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		{
 			List<ValidationError> errors = new List<ValidationError>();
 			m_rtu.Validate(ref errors);
+			m_errors = errors;
 
 			List<SlaveCommsOverviewEntry> slavesOverview = CollectSlavesInfo();
 			this.SlavesListView.Items.Clear();
@@ -203,6 +204,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 				entry.ComPortInfo = GetCommPortSettings(master);
 				entry.Address = ModuleAddress(master);
 				entry.Enabled = master.Enabled;
+				entry.ErrorDescription = GetErrorDescription(master);
 
 				retVal.Add(entry);
 			}
@@ -222,6 +224,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 				entry.ComPortInfo = GetCommPortSettings(slave);
 				entry.Address = ModuleAddress(slave);
 				entry.Enabled = slave.Enabled;
+				entry.ErrorDescription = GetErrorDescription(slave);
 
 				retVal.Add(entry);
 			}
@@ -247,11 +250,29 @@ namespace Workbench.Q04plus.GUI.Sheets
 				entry.OwnerPort = modOwner != null ? MasterPort(modOwner) : "<no master>";
 				entry.Address = ModuleAddress(module);
 				entry.ExtraInformation = ModuleAdditionalInformation(module);
+				entry.ErrorDescription = GetErrorDescription(module);
 
 				retVal.Add(entry);
 			}
 
 			return retVal;
+		}
+
+		/// <summary>
+		/// The messages of the validation errors that name the item as their source or their
+		/// reference, one per line, or null when there are none.
+		/// </summary>
+		private string GetErrorDescription(object item)
+		{
+			List<string> messages = new List<string>();
+			foreach (ValidationError error in m_errors)
+			{
+				if (error.Source == item || error.Ref == item)
+				{
+					messages.Add(error.Message);
+				}
+			}
+			return messages.Count > 0 ? string.Join("\n", messages.ToArray()) : null;
 		}
 
 		/// <summary>
@@ -402,6 +423,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
 		private Q04plus m_parent;
 
+		private List<ValidationError> m_errors = new List<ValidationError>();
 		private List<Model.Task> m_slaves;
 		private List<Model.Master> m_masters;
 

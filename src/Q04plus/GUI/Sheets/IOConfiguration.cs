@@ -134,7 +134,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 				{
                     string name = string.Format(s, i + 1);
 					SmartPropertyGrid.PropertyEnumerator fieldType = pgSettings.AppendProperty(
-                        rootCat, id, name, 
+                        rootCat, id++, name, 
                         points[i], memberName, helpText);
                     fieldType.Property.Feel = pgSettings.GetRegisteredFeel("list");
                 }

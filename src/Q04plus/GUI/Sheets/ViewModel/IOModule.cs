@@ -163,10 +163,10 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
         public class ModbusModule: CommsIOModule
         {
 
-        public const int CSummaryPCDI = 201;
-        public const int CSummaryPCDO = 202;
-        public const int CSummaryPCAI = 203;
-        public const int CSummaryPCAO = 204;
+        public const int CSummaryPCDI = 101;
+        public const int CSummaryPCDO = 102;
+        public const int CSummaryPCAI = 103;
+        public const int CSummaryPCAO = 104;
 
         public ModbusModule() { }
         /// <summary>

@@ -21,6 +21,22 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
         }
 
         #endregion
+
+        /// <summary>
+        /// The module type sets the point counts; the sheet fills the list from the "ipb modules"
+        /// options.
+        /// </summary>
+        [SortedProperty(TypePropertyId)]
+        [PropertyFeel("list")]
+        [Category("\tConfiguration")]
+        [DisplayName(CIPBTypeLabel)]
+        [SortedCategory("\tConfiguration", 1)]
+        [Description("Specifies the type of the expansion module, which sets its point counts.")]
+        public string IPBType
+        {
+            get { return Data.IPBType; }
+            set { Data.IPBType = value; }
+        }
     }
 
    

@@ -10,8 +10,8 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
     /// </summary>
     public class ModbusTcpModule : ModbusModule
     {
-        public const int IpAddressPropertyId = 2;
-        public const int TcpPortPropertyId = 3;
+        public const int IpAddressPropertyId = 9;
+        public const int TcpPortPropertyId = 10;
 
         public ModbusTcpModule() { }
 
@@ -19,6 +19,7 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
         public new Model.ModbusTcpModule Data { get { return m_model as Model.ModbusTcpModule; } set { m_model = value; } }
 
         [SortedProperty(IpAddressPropertyId)]
+        [PropertyId(IpAddressPropertyId)]
         [PropertyFeel("FeelIpAddress")]
         [Category("\tConfiguration")]
         [DisplayName("IP Address")]
@@ -31,6 +32,7 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
         }
 
         [SortedProperty(TcpPortPropertyId)]
+        [PropertyId(TcpPortPropertyId)]
         [PropertyFeel("maskededit")]
         [PropertyValidator(typeof(WorkshopPropertyGrid.PropertyValidatorRange), 1, 65535)]
         [Category("\tConfiguration")]
