@@ -61,8 +61,8 @@ namespace Workbench.Q04plus.GUI.Sheets
         {
             // The help keys "Fast Counter" and "Sampling Interval" have to match the entries
             // stored under CSheetName in the help text source.
-            SetPropertyHelp(nameof(Model.DigitalConfiguration.FastCounter), ee.GetPropertyHelpText(CSheetName, "Fast Counter"));
-            SetPropertyHelp(nameof(Model.DigitalConfiguration.SamplingInterval), ee.GetPropertyHelpText(CSheetName, "Sampling Interval"));
+            SetPropertyHelp(nameof(ViewModel.DigitalConfiguration.FastCounter), ee.GetPropertyHelpText(CSheetName, "Fast Counter"));
+            SetPropertyHelp(nameof(ViewModel.DigitalConfiguration.SamplingInterval), ee.GetPropertyHelpText(CSheetName, "Sampling Interval"));
 
             return true;
         }
