@@ -38,6 +38,7 @@ using IOModule = Workbench.Q04plus.Model.IOModule;
 using Master = Workbench.Q04plus.Model.Master;
 using Slave = Workbench.Q04plus.Model.Slave;
 using Server = Workbench.Q04plus.Model.Server;
+using CommsIOModule = Workbench.Q04plus.Model.CommsIOModule;
 
 /*
  * NOTES
