@@ -134,10 +134,17 @@ namespace Workbench.Q04plus.GUI.Sheets
                 task.Parity = equipSettings.CommPortSettings.Parity;
             }
 
-            PropertyEnumerator connection = FindPropertyByDisplayName(ViewModel.QCommsSlave.CConnectionSettingsLabel);
-            if (connection != null)
+            // Categories share one id, so the connection settings category is found by its label.
+            bool hasConnection = equipSettings != null && equipSettings.ConnectionSettings != null;
+            PropertyEnumerator pe = pgSettings.FirstProperty;
+            while (pe != pgSettings.RightBound)
             {
-                pgSettings.ShowProperty(connection, equipSettings != null && equipSettings.ConnectionSettings != null);
+                if (pe.Property.DisplayName == ViewModel.QCommsSlave.CConnectionSettingsLabel)
+                {
+                    pgSettings.ShowProperty(pe, hasConnection);
+                    break;
+                }
+                pe.MoveNext();
             }
 
             pgSettings.RefreshProperties();
