@@ -132,5 +132,77 @@ namespace Workbench.Tests.PropertyGrid
             Assert.True(absent == absent.RightBound);
             Assert.Null(absent.Property);
         }
+
+        [Fact]
+        public void ListRowTakesChoicesFromDisplayedValuePairsAndWritesTheValue()
+        {
+            LoggerSettings settings = new LoggerSettings();
+            PropertyEnumerator category = _grid.AppendRootCategory(10, "Ports");
+            PropertyEnumerator port = _grid.AppendProperty(category, 11, "Port", settings, "RemotePort", "");
+            port.Property.Feel = _grid.GetRegisteredFeel("list");
+            _grid.DisplayedValuesNeeded += (s, e) => e.DisplayedValuePairs = new object[] { 502, "Modbus", 20000, "DNP3" };
+
+            Assert.Equal(-1, port.Property.Value.SelectedDisplayedValueIndex);
+            _grid.SelectProperty(port);
+            _grid.InPlaceControl.Controls.OfType<ComboBox>().Single().SelectedIndex = 1;
+
+            Assert.Equal(20000, settings.RemotePort);
+            Assert.Equal("DNP3", port.Property.Value.DisplayString);
+            Assert.Equal(1, port.Property.Value.SelectedDisplayedValueIndex);
+        }
+
+        [Fact]
+        public void EnumeratorsWalkChildrenAndAllRowsToTheirBounds()
+        {
+            _grid.SelectedObject = new LoggerSettings();
+            PropertyEnumerator children = _grid.FindProperty(2).Parent.Children;
+            int count = 0;
+            for (; children != children.RightBound; children.MoveNext())
+                count++;
+            Assert.Equal(3, count);
+            Assert.Equal(3, _grid.FindProperty(2).Parent.Children.Count);
+
+            PropertyEnumerator walk = _grid.FindProperty(3);
+            walk.MoveNext();
+            Assert.Equal("Network Authentication", walk.Property.DisplayName);
+            walk.MoveNext();
+            walk.MoveNext();
+            Assert.True(walk == _grid.RightBound);
+            walk = _grid.FirstProperty;
+            walk.MovePrev();
+            Assert.True(walk == _grid.LeftBound);
+            Assert.False(walk == _grid.RightBound);
+        }
+
+        [Fact]
+        public void ButtonRowRaisesPropertyButtonClickedAndTheButtonHookedOnceServesEveryRow()
+        {
+            LoggerSettings settings = new LoggerSettings();
+            PropertyEnumerator category = _grid.AppendRootCategory(20, "Outputs");
+            for (int id = 21; id <= 22; id++)
+                _grid.AppendProperty(category, id, "Output " + id, settings, "PDPUserName", "").Property.Feel = _grid.GetRegisteredFeel("button");
+            int clickedId = 0, changedId = 0, hookedClickId = 0;
+            bool hooked = false;
+            _grid.InPlaceCtrlVisible += (s, e) =>
+            {
+                PropInPlaceButton btn = e.InPlaceCtrl as PropInPlaceButton;
+                btn.ButtonText = "Toggle";
+                if (!hooked)
+                    btn.Click += (bs, be) => hookedClickId = ((PropInPlaceButton)bs).OwnerPropertyEnumerator.Property.Id;
+                hooked = true;
+            };
+            _grid.PropertyButtonClicked += (s, e) => { clickedId = e.PropertyEnum.Property.Id; e.PropertyChanged = true; };
+            _grid.PropertyChanged += (s, e) => changedId = e.PropertyEnum.Property.Id;
+
+            _grid.SelectProperty(_grid.FindProperty(21));
+            _grid.SelectProperty(_grid.FindProperty(22));
+            Button button = _grid.InPlaceControl.Controls.OfType<Button>().Single();
+            Assert.Equal("Toggle", button.Text);
+            button.PerformClick();
+
+            Assert.Equal(22, clickedId);
+            Assert.Equal(22, changedId);
+            Assert.Equal(22, hookedClickId);
+        }
     }
 }
