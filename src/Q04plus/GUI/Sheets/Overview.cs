@@ -106,6 +106,13 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         public override void OnRtuEvent(RtuEvent rtuEvent)
         {
+            // Bulk-transfer events come with the transfer's replies, off the UI thread; the poll
+            // timer is a Windows Forms timer, so it is started and stopped on the UI thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<RtuEvent>(OnRtuEvent), rtuEvent);
+                return;
+            }
             if (rtuEvent == RtuEvent.RtuDisconnected)
             {
                 this.ResetState();
