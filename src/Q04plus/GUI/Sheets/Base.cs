@@ -357,17 +357,15 @@ namespace Workbench.Q04plus.GUI.Sheets
         protected PropertyEnumerator FindPropertyByName(string propName)
         {
             // Linear scan over the grid contents. The first property with a matching name wins,
-            // and null means none was found.
-            foreach (var obj in pgSettings)
+            // and null means none was found. The enumerator of the scan is returned, because
+            // rows may share an id (categories, and rows numbered by their sort order).
+            PropertyEnumerator pe = pgSettings.FirstProperty;
+            while (pe != pgSettings.RightBound)
             {
-                Property p = obj as Property;
-                if (p == null)
-                    continue;
+                if (pe.Property.Name == propName)
+                    return pe;
 
-                if (p.Name != propName)
-                    continue;
-
-                return pgSettings.FindProperty(p.Id);
+                pe.MoveNext();
             }
 
             return null;
@@ -375,16 +373,13 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         protected PropertyEnumerator FindPropertyByDisplayName(string propName)
         {
-            foreach (var obj in pgSettings)
+            PropertyEnumerator pe = pgSettings.FirstProperty;
+            while (pe != pgSettings.RightBound)
             {
-                Property p = obj as Property;
-                if (p == null)
-                    continue;
+                if (pe.Property.DisplayName == propName)
+                    return pe;
 
-                if (p.DisplayName != propName)
-                    continue;
-
-                return pgSettings.FindProperty(p.Id);
+                pe.MoveNext();
             }
 
             return null;

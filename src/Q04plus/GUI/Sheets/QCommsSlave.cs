@@ -134,17 +134,10 @@ namespace Workbench.Q04plus.GUI.Sheets
                 task.Parity = equipSettings.CommPortSettings.Parity;
             }
 
-            // Categories share one id, so the connection settings category is found by its label.
-            bool hasConnection = equipSettings != null && equipSettings.ConnectionSettings != null;
-            PropertyEnumerator pe = pgSettings.FirstProperty;
-            while (pe != pgSettings.RightBound)
+            PropertyEnumerator connection = FindPropertyByDisplayName(ViewModel.QCommsSlave.CConnectionSettingsLabel);
+            if (connection != null)
             {
-                if (pe.Property.DisplayName == ViewModel.QCommsSlave.CConnectionSettingsLabel)
-                {
-                    pgSettings.ShowProperty(pe, hasConnection);
-                    break;
-                }
-                pe.MoveNext();
+                pgSettings.ShowProperty(connection, equipSettings != null && equipSettings.ConnectionSettings != null);
             }
 
             pgSettings.RefreshProperties();
