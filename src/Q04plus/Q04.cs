@@ -38,6 +38,7 @@ using IOModule = Workbench.Q04plus.Model.IOModule;
 using Master = Workbench.Q04plus.Model.Master;
 using Slave = Workbench.Q04plus.Model.Slave;
 using Server = Workbench.Q04plus.Model.Server;
+using CommsIOModule = Workbench.Q04plus.Model.CommsIOModule;
 
 /*
  * NOTES
@@ -776,6 +777,7 @@ namespace Workbench.Q04plus
             BulkTransfer.ReadData dataReceived = data as BulkTransfer.ReadData;
 
             SaveBytes(sfd.FileName, dataReceived.Data);
+            m_sheetDataLogging.OnDataloggingDownloadCompletedEvent();
             return false;
         }
 
@@ -1161,6 +1163,7 @@ namespace Workbench.Q04plus
                 });
             if (!result.IsError())
             {
+                NotifyEvent(RtuEvent.RtuBTBusy);
                 _parent.ShowSpinner("Reading " + description);
                 return;
             }
@@ -1197,6 +1200,7 @@ namespace Workbench.Q04plus
             });
             if (!result.IsError())
             {
+                NotifyEvent(RtuEvent.RtuBTBusy);
                 _parent.ShowSpinner("Writing " + description);
                 return;
             }
@@ -1214,6 +1218,7 @@ namespace Workbench.Q04plus
                 return;
             }
             _parent.HideSpinner();
+            NotifyEvent(RtuEvent.RtuBTAvailable);
             try
             {
                 // A callback returning true means it has already reported the outcome itself, so

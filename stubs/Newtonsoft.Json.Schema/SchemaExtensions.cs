@@ -1,7 +1,6 @@
 // Stand-in for Json.NET Schema's validation entry point and error type: IsValid hands the work on to
 // NJsonSchema and reports its errors with the path, line, position and message the callers read.
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace Newtonsoft.Json.Schema
@@ -18,16 +17,28 @@ namespace Newtonsoft.Json.Schema
     {
         public static bool IsValid(this JToken source, JSchema schema, out IList<ValidationError> errorMessages)
         {
-            string json = schema.ToValidationJson();
-            // Run off the caller's thread so that no UI synchronisation context waits on itself.
-            NJsonSchema.JsonSchema validator = Task.Run(() => NJsonSchema.JsonSchema.FromJsonAsync(json)).Result;
-
+            NJsonSchema.JsonSchema validator = schema.Validator;
             errorMessages = new List<ValidationError>();
+            // Missing required properties are reported once per object, naming them all, as the
+            // callers expect ("Required properties are missing from object: DF1.").
+            Dictionary<string, List<string>> missing = new Dictionary<string, List<string>>();
             foreach (NJsonSchema.Validation.ValidationError error in validator.Validate(source))
             {
                 string path = error.Path ?? "";
                 if (path.StartsWith("#/"))
                     path = path.Substring(2);
+                if (error.Kind == NJsonSchema.Validation.ValidationErrorKind.PropertyRequired && error.Property != null)
+                {
+                    string parent = path.EndsWith(error.Property) ? path.Substring(0, path.Length - error.Property.Length).TrimEnd('.') : path;
+                    List<string> names;
+                    if (!missing.TryGetValue(parent, out names))
+                    {
+                        missing[parent] = names = new List<string>();
+                        errorMessages.Add(new ValidationError { Path = parent, LineNumber = error.LineNumber, LinePosition = error.LinePosition });
+                    }
+                    names.Add(error.Property);
+                    continue;
+                }
                 errorMessages.Add(new ValidationError
                 {
                     Path = path,
@@ -35,6 +46,11 @@ namespace Newtonsoft.Json.Schema
                     LinePosition = error.LinePosition,
                     Message = error.Property != null ? error.Kind + ": " + error.Property : error.Kind.ToString()
                 });
+            }
+            foreach (ValidationError error in errorMessages)
+            {
+                if (error.Message == null)
+                    error.Message = "Required properties are missing from object: " + string.Join(", ", missing[error.Path]) + ".";
             }
             return errorMessages.Count == 0;
         }
