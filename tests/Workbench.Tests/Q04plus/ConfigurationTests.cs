@@ -1,5 +1,5 @@
 // Q04 Plus configuration model: a file saved, loaded, changed and saved again, the version and
-// device-type refusals, and validation against the shipped schema.
+// device-type refusals, and the model's output valid against the shipped schema.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,16 +79,14 @@ namespace Workbench.Tests.Q04plus
         }
 
         [Fact]
-        public void ConfigurationIsValidatedAgainstTheSchema()
+        public void ConfigurationWrittenByTheModelIsValid()
         {
-            var obj = JObject.FromObject(new Model.Q04Plus(m_settings, m_schema).ToObject());
+            // What Save and SaveToDevice write must pass the shipped schema (SaveToDevice refuses
+            // to send otherwise); bad files are covered by Stubs4/SchemaValidationTests.
+            string json = JsonConvert.SerializeObject(new Model.Q04Plus(m_settings, m_schema).ToObject());
             var errors = new List<Model.ValidationError>();
-            Assert.True(m_schema.Validate(obj.ToString(), ref errors));
+            Assert.True(m_schema.Validate(json, ref errors));
             Assert.Empty(errors);
-
-            obj["modbus master"]["address"] = 300;
-            Assert.False(m_schema.Validate(obj.ToString(), ref errors));
-            Assert.Contains("modbus master", (string)Assert.Single(errors).Source);
         }
     }
 }
