@@ -575,6 +575,12 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 
 			int payloadLength = (int)data[0x02];
 			int pos=0x03; //payload starts here
+			if (payloadLength == EXT_LENGTH_FLAG)
+			{
+				// extended header: the 16-bit length follows, then the payload
+				payloadLength = (data[0x03] << 8) + data[0x04];
+				pos = 0x05;
+			}
 
 			string str = GetPrintableMessage(data, pos, Math.Min(payloadLength, data.Length - pos));
 
