@@ -222,7 +222,7 @@ namespace Workbench.WirelessP2P
             ushort Remainder = 0;
 
             // Splits the radio code into channel (CID), customer id and a remainder.
-            HandlerBase.RadioCodeEditor.RadioCodeToComponents(_radioCode, out CID, out CustID, out Remainder);
+            HandlerBase.RadioCodeEditor.RadioCodeToComponents(_radioCode, ref CID, ref CustID, ref Remainder);
 
             // The site id packs the remainder above the 4-bit slave id: remainder 3 and SlaveId 5
             // give 3*16+5 = 53 (0x35). SlaveId must stay within 0 to 15 or it spills into the
