@@ -1,0 +1,215 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Comms.GenericIdentity;
+using Workbench.Base;
+using Workbench.Tests.Device;
+using Xunit;
+
+namespace Workbench.Tests.Start
+{
+    /// <summary>
+    /// The jobs of the main window, run through frmMain as the program joins it (created under
+    /// Xvfb, not shown).
+    /// </summary>
+    public class FrmMainTests
+    {
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static object Call(object target, string name, params object[] args)
+        {
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length
+                    && m.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
+            try
+            {
+                return method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        /// <summary>The six handlers frmMain adds only on the company domain, made directly.</summary>
+        private static DeviceHandlerBase[] DomainOnlyHandlers(frmMain form)
+        {
+            return new DeviceHandlerBase[]
+            {
+                new Workbench.RA2.guiRA2(form), new Workbench.RA2_V3.guiRA2_V3(form),
+                new Workbench.WirelessDataLogger.guiWDL(form), new Workbench.WirelessP2P.guiWP2P(form),
+                new Workbench.WirelessP2P_V3.guiWP2P_V3(form), new Workbench.WirelessP2P_Analog.guiWP2P_Analog(form)
+            };
+        }
+
+        [Fact]
+        public void TheDeviceMenuSelectsEachDevice_AndEverySheetOfItsTreeOpens()
+        {
+            using (frmMain form = new frmMain())
+            {
+                ToolStripMenuItem menu = (ToolStripMenuItem)Field(form, "menuDeviceType");
+                TreeView tree = (TreeView)Field(form, "tvCategories");
+                List<DeviceHandlerBase> devices = new List<DeviceHandlerBase>();
+                // Off the company domain the menu holds the eight devices sold to everyone.
+                Assert.Equal(8, menu.DropDownItems.Count);
+                foreach (ToolStripMenuItem item in menu.DropDownItems)
+                {
+                    Call(form, "OnDeviceMenuClick", item, EventArgs.Empty);
+                    DeviceHandlerBase device = (DeviceHandlerBase)Field(form, "_curDevice");
+                    Assert.Equal(item.Name, device.DeviceShortName);
+                    Assert.True(item.Checked);
+                    devices.Add(device);
+                }
+                foreach (DeviceHandlerBase device in devices.Concat(DomainOnlyHandlers(form)))
+                {
+                    if (devices.Contains(device))
+                        Call(form, "SelectDevice", device.DeviceShortName);
+                    else
+                        device.Initialise();
+                    List<TreeNode> nodes = AllNodes(tree.Nodes).ToList();
+                    Assert.True(nodes.Count > 2, device.DeviceShortName);
+                    foreach (TreeNode node in nodes)
+                        form.tvSelectNode(node.Name);
+                }
+            }
+        }
+
+        [Fact]
+        public void EachDeviceConfigurationSavedAndReopenedSavesTheSameAgain()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                using (frmMain form = new frmMain())
+                {
+                    Hashtable handlers = (Hashtable)Field(form, "_deviceHandlers");
+                    List<string> silent = new List<string>();
+                    foreach (DeviceHandlerBase device in handlers.Values.Cast<DeviceHandlerBase>().Concat(DomainOnlyHandlers(form)))
+                    {
+                        // Selected as the Device Type menu selects it.
+                        typeof(frmMain).GetField("_curDevice", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, device);
+                        device.Initialise();
+                        string first = Path.Combine(dir, device.DeviceShortName + ".1");
+                        string second = Path.Combine(dir, device.DeviceShortName + ".2");
+                        Workbench.Q04plus.Q04plus q04plus = device as Workbench.Q04plus.Q04plus;
+                        if (q04plus != null)
+                        {
+                            Assert.True(q04plus.Save(first));
+                            Assert.True(q04plus.LoadConfiguration(first));
+                            Assert.True(q04plus.Save(second));
+                        }
+                        else
+                        {
+                            Call(form, "Save", device, first);
+                            device.LoadFromDisk(new VellaZa.Controls.IniFile(first));
+                            Call(form, "Save", device, second);
+                        }
+                        if (File.Exists(first))
+                            Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
+                        else
+                            silent.Add(device.DeviceShortName);
+                    }
+                    // SAC, SAC Q50, SMS Lite and the data logger keep nothing in files, as their handlers are written.
+                    Assert.Equal(new[] { "SAC", "SACQ50", "SMSLITE", "WDL" }, silent.OrderBy(n => n));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ClosingAsksToSaveOnlyAModifiedConfiguration()
+        {
+            using (frmMain form = new frmMain())
+            {
+                Call(form, "SelectDevice", Workbench.Q04plus.Q04plus.StaticDeviceShortName);
+                Workbench.Q04plus.Q04plus q04plus = (Workbench.Q04plus.Q04plus)Field(form, "_curDevice");
+
+                List<string> prompts = new List<string>();
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
+                answer.Tick += delegate
+                {
+                    // Answers the save prompt with Cancel.
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                        if (open != form && open.Modal)
+                        {
+                            prompts.Add(open.Text);
+                            open.DialogResult = DialogResult.Cancel;
+                        }
+                };
+                answer.Start();
+
+                FormClosingEventArgs unmodified = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Call(form, "frmMain_FormClosing", form, unmodified);
+                Assert.False(unmodified.Cancel);
+                Assert.Empty(prompts);
+
+                q04plus.OnPropertyChanged();
+                FormClosingEventArgs modified = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Call(form, "frmMain_FormClosing", form, modified);
+                answer.Stop();
+                Assert.True(modified.Cancel);
+                Assert.Single(prompts);
+            }
+        }
+
+        [Fact]
+        public void TheIdentityPingFindsTheDevice_AndFrmMainPicksTheHandlerWithItsProductId()
+        {
+            using (DeviceStandIn device = new DeviceStandIn("a5", "product = 002A\n"))
+            {
+                // Made outside the test runner's synchronization context: without a message loop
+                // the search's result is posted to the thread pool.
+                GIDPacketHandler gid = System.Threading.Tasks.Task.Run(() => new GIDPacketHandler()).Result;
+                string foundPort = null;
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                gid.DeviceFound += (found, port) => { foundPort = found ? port : null; done.Set(); };
+                gid.FindDevice(new[] { "COM1", device.PortName });
+                Assert.True(done.Wait(5000), device.Log);
+                Assert.Equal(device.PortName, foundPort);
+                Assert.Equal("0x002A", gid.ProductId);
+
+                using (frmMain form = new frmMain())
+                {
+                    typeof(frmMain).GetField("_gidPacketHandler", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, gid);
+                    // The read that follows the choice shows a modal wait form: it is closed as
+                    // soon as it opens.
+                    System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
+                    close.Tick += delegate
+                    {
+                        foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                            if (open != form && open.Modal)
+                                open.Close();
+                    };
+                    close.Start();
+                    Call(form, "_gidPacketHandler_DeviceFound", true, foundPort);
+                    close.Stop();
+                    DeviceHandlerBase chosen = (DeviceHandlerBase)Field(form, "_curDevice");
+                    Assert.IsType<Workbench.SmsLite.guiSmsLite>(chosen);
+                    chosen.DisconnectFromDevice();
+                }
+            }
+        }
+    }
+}
