@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Skybound.VisualTips;
 
 namespace Workbench.RA2_V3
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Comms.SmsLite;
+using Skybound.VisualTips;
 
 namespace Workbench.SmsLite
 {
