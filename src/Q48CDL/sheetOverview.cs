@@ -226,8 +226,6 @@ namespace Workbench.Q48CDL
 
         public string MACAddress { get { return _sheetProps.MACAddress; } }
 
-        public string FirmwareVersion { get { return _sheetProps.FirmwareVer; } }
-
         #region packet handlers
 
         void InitialisePacketHandlers()
