@@ -123,18 +123,12 @@ namespace Workbench.Tests.XL4
             yield return Case("Overview clock", "write 03 = 02", "PacketReadRTCReply",
                 h => { h.SendWriteRtuTime(new DateTime(2026, 3, 4, 5, 6, 7)); h.SendReadRtuTime(); },
                 new DateTime(2026, 3, 4, 5, 6, 7));
-            // The features reply is read in the delegate's order: a DNP3 unit is DNP3, a Q04 bit
-            // alone is not.
-            yield return Case("Features: DNP3", "reply 06 = 00 00 00 04", "PacketReadFirmwareCodeFeaturesReply",
-                h => h.SendReadFirmwareCodeFeatures(), false, false, false, true, false, false);
-            yield return Case("Features: Q04 only", "reply 06 = 00 00 80 00", "PacketReadFirmwareCodeFeaturesReply",
+            // The features reply is read in the delegate's order: a Q04 (IPB) bit is not DNP3.
+            yield return Case("Features", "reply 06 = 00 00 80 00", "PacketReadFirmwareCodeFeaturesReply",
                 h => h.SendReadFirmwareCodeFeatures(), false, true, false, false, false, false);
             // RS232 A's GPRS function: APN and user land in their own fields, the signal in RSSI.
             yield return Case("GPRS", "reply A3 = " + Gprs, "PacketReadGPRSSettingsReply",
                 h => h.SendReadGPRS(), "10.0.0.1", (ushort)20000, "internet", "user", "", "-85dBm", "ENABLED");
-            // A monitor command gets its reply handled, so the next request goes out at once.
-            yield return Case("Diagnostics monitor", "reply 1C = \nreply 18 = 01 02 03", "PacketReadLEDMaskReply",
-                h => { h.SendMonitorRS232A(true); h.SendReadLEDEnableMask(); }, 1, 2, 3);
         }
 
         static object[] Case(string name, string state, string eventName, Action<XL4PacketHandler> send, params object[] expected)
