@@ -2,7 +2,7 @@ using Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC;
 
 namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
 {
-    public class RunHoursClear : Request
+    public class RunHoursClear : JsonRPC.Request
     {
         //-----------------------------------------------------
         // constants
@@ -23,15 +23,15 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
             if (response.Result.IsError())
                 return response;
 
-            Response rpcResponse = response as Response;
+            JsonRPC.Response rpcResponse = response as JsonRPC.Response;
             object valueReturned = rpcResponse.ReturnValue;
 
             // A successful clear must return a string; anything else becomes a JsonApplication
             // error.
-            if (valueReturned == null || !(valueReturned is string))
+            if (valueReturned == null || !(valueReturned is double))
             {
                 return new Response(new Result(Result.ErrorCode.JsonApplication,
-                    "BoardTemperatureClear.OnResponse: data is null or not a string"));
+                    "RunHoursClear.OnResponse: data is null or not a number"));
             }
 
             return new Response(new Result(), valueReturned);
