@@ -1,10 +1,10 @@
-#if XL4_HANDLER_IN_BUILD // Comms/XL4 enters the build with the foundation and the property grid
 // XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): ping/identify,
 // the settings write and read behind each sheet, and an SDI-12 measurement round trip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 using Comms.XL4;
 using Workbench.Tests.Device;
@@ -38,11 +38,21 @@ namespace Workbench.Tests.XL4
             }
         }
 
+        /// <summary>
+        /// A plain synchronization context, so the handler's events are posted to the thread pool
+        /// (no message loop runs in a test).
+        /// </summary>
+        static XL4PacketHandler NewHandler()
+        {
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            return new XL4PacketHandler();
+        }
+
         static object[] RunOnDevice(string state, string eventName, Action<XL4PacketHandler> send)
         {
             using (var device = new DeviceStandIn("xl4", "product = 0\n" + state))
             {
-                var handler = new XL4PacketHandler();
+                var handler = NewHandler();
                 Assert.True(handler.OpenSerialPort(device.PortName), device.Log);
                 try
                 {
@@ -60,7 +70,7 @@ namespace Workbench.Tests.XL4
         {
             using (var device = new DeviceStandIn("xl4", "product = 0"))
             {
-                var handler = new XL4PacketHandler();
+                var handler = NewHandler();
                 var done = new TaskCompletionSource<Tuple<bool, string>>();
                 handler.DeviceFound += (found, port) => done.TrySetResult(Tuple.Create(found, port));
                 handler.FindDevice(new[] { device.PortName });
@@ -185,4 +195,3 @@ namespace Workbench.Tests.XL4
         }
     }
 }
-#endif
