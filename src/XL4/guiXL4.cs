@@ -89,6 +89,7 @@ namespace Workbench.XL4
             xl4Handler.PacketWriteRS232ASettingsReply += new Comms.XL4.PacketWriteRS232ASettingsReplyDelegate(_packetHandler_PacketWriteReply);
             xl4Handler.PacketWriteRS232BSettingsReply += new Comms.XL4.PacketWriteRS232BSettingsReplyDelegate(_packetHandler_PacketWriteReply);
             xl4Handler.PacketWriteDNP3DeadbandReply += new Comms.XL4.PacketWriteDNP3DeadbandReplyDelegate(_packetHandler_PacketWriteReply);
+            xl4Handler.PacketWriteHardwareConfigReply += new Comms.XL4.PacketWriteHardwareConfigReplyDelegate(_packetHandler_PacketWriteReply);
 
             // Port functions are built before the sheets, which may query them.
             InitialisePortFunctions();
@@ -434,6 +435,9 @@ namespace Workbench.XL4
                 // channel setup that calibration depends on.
                 _sheetAnalogConfig.LoadComplete();          // analog config may change channels config
                 _sheetAnalogCalibration.LoadComplete();     // so reload it once we have channel data
+                // The RS485 sheet takes the bus settings the IPB read brought, so that writing
+                // everything back sends them unchanged.
+                _sheetRS485.SheetSelected();
             }
             else
             {

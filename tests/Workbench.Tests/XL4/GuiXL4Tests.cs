@@ -1,0 +1,116 @@
+// The XL4 handler's read-all and write-all through frmMain, against the device stand-in.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Comms.XL4;
+using Workbench.Tests.Device;
+using Workbench.XL4;
+using Xunit;
+
+namespace Workbench.Tests.XL4
+{
+    public class GuiXL4Tests
+    {
+        static string Hex(string text, int width)
+        {
+            return string.Concat(text.PadRight(width, '\0').Select(c => ((byte)c).ToString("X2") + " "));
+        }
+
+        static string Bytes(string hex, int count)
+        {
+            return string.Concat(Enumerable.Repeat(hex + " ", count));
+        }
+
+        // What the unit holds: every read of a load, and the writes of a save paired with them.
+        static readonly string State = "product = 0\n" +
+            "reply 06 = 00 00 00 00\n" +
+            "reply 01 = " + Hex("Q221234", 7) + "00 11 22 33 44 55 00 00 00 00 01 " + Hex("1.00", 4) + Hex("1.2.3", 5) + Hex("1023", 4) + Hex("14 Dec 2026", 11) + "\n" +
+            "reply 02 = 0C 1E 00 01 0E 0C 07 EA\nwrite 03 = 02\n" +
+            "reply 04 = 00 00 00 00 6A 32 20 00 01 19 14 1E\n" +
+            "reply 69 = 32 6A 6A 73 2C 01 3C 00\nwrite 68 = 69\n" +
+            "reply 18 = 01 02 03\nwrite 19 = 18\n" +
+            "reply 08 = 00 00 00 00 0A\nreply 13 =\n" +
+            "reply 63 = 00 C0 A8 01 0A FF FF FF 00 C0 A8 01 01 4E 20 0A 00 00 02 4E 21\nwrite 62 = 63\n" +
+            "reply 22 = 33 0A 03 00 00 22 FF 08 08 00 00 06 02 00 00 " + Bytes("FF", 220) + "\n" +
+            "reply 28 = " + Bytes("00", 32) + "05 03 3C 01\nwrite 29 = 28\n" +
+            "reply 2E = 05 0A 00 01 01 03 0A FF\nwrite 2F = 2E\n" +
+            "reply 6F = 03 0A 00 FF 01\nwrite 6E = 6F\n" +
+            "reply 6B = 0F 0F 0F 0F 0F 0F\nwrite 6A = 6B\n" +
+            "reply 6D = " + Bytes("00", 116) + "\n" +
+            "reply C5 = 01\nwrite C4 = C5\n";
+
+        static object Field(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (field != null)
+                    return field.GetValue(target);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        static void Call(object target, string name, params object[] args)
+        {
+            try
+            {
+                target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>
+        /// Runs a read or write of everything and waits until frmMain is told it completed (its
+        /// completion timer starts); false when it never completes.
+        /// </summary>
+        static bool Completes(frmMain form, Action step)
+        {
+            Timer done = (Timer)Field(form, "_tmrDelay");
+            done.Stop();
+            step();
+            for (int i = 0; i < 150 && !done.Enabled; i++)
+                System.Threading.Thread.Sleep(100);
+            return done.Enabled;
+        }
+
+        [Fact]
+        public void ReadAllThenWriteAllCompleteAgainstTheStandIn()
+        {
+            // No message loop runs here (under Mono its port check would drop the stand-in's pty),
+            // so the handler's replies are posted to the thread pool.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
+            using (DeviceStandIn device = new DeviceStandIn("xl4", State))
+            using (frmMain form = new frmMain())
+            {
+                Call(form, "SelectDevice", "Q22");
+                guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                List<string> failures = new List<string>();
+                ((XL4PacketHandler)Field(xl4, "_packetHandler")).PacketReplyFailure += reason => failures.Add(reason);
+                Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
+
+                // Online, Load from RTU reads everything.
+                ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
+                Assert.True(Completes(form, xl4.LoadFromDevice), "read all never completed:\n" + device.Log);
+                Assert.Equal("00-11-22-33-44-55", xl4.GetMacAddress());
+                Assert.Equal(new DateTime(2026, 12, 14, 12, 30, 0), xl4.RTUTime);
+                Assert.Equal("192.168.1.10", xl4.IPAddress);
+                Assert.Equal(XL4PacketHandler.PortDeviceType.BASECOMS, xl4.GetRS232APortDeviceType());
+
+                // Update RTU writes back what was read: RS232 A with the packet config's timeout,
+                // the battery alarms, and the RS485 bus settings of the IPB read.
+                Assert.True(Completes(form, xl4.SaveToDevice), "write all never completed:\n" + device.Log);
+                Assert.Contains("-> 2F [05 0a 00 01 01 03 0a ff]", device.Log);
+                Assert.Contains("-> 68 [32 6a 6a 73 2c 01 3c 00]", device.Log);
+                Assert.Contains("-> 23 [33 0a 03 ", device.Log);
+                Assert.Empty(failures);
+                xl4.DisconnectFromDevice();
+            }
+        }
+    }
+}
