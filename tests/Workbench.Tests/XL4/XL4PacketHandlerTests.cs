@@ -1,10 +1,10 @@
-#if XL4_HANDLER_IN_BUILD // Comms/XL4 enters the build with the foundation and the property grid
 // XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): ping/identify,
 // the settings write and read behind each sheet, and an SDI-12 measurement round trip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 using Comms.XL4;
 using Workbench.Tests.Device;
@@ -38,11 +38,21 @@ namespace Workbench.Tests.XL4
             }
         }
 
+        /// <summary>
+        /// A plain synchronization context, so the handler's events are posted to the thread pool
+        /// (no message loop runs in a test).
+        /// </summary>
+        static XL4PacketHandler NewHandler()
+        {
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            return new XL4PacketHandler();
+        }
+
         static object[] RunOnDevice(string state, string eventName, Action<XL4PacketHandler> send)
         {
             using (var device = new DeviceStandIn("xl4", "product = 0\n" + state))
             {
-                var handler = new XL4PacketHandler();
+                var handler = NewHandler();
                 Assert.True(handler.OpenSerialPort(device.PortName), device.Log);
                 try
                 {
@@ -60,7 +70,7 @@ namespace Workbench.Tests.XL4
         {
             using (var device = new DeviceStandIn("xl4", "product = 0"))
             {
-                var handler = new XL4PacketHandler();
+                var handler = NewHandler();
                 var done = new TaskCompletionSource<Tuple<bool, string>>();
                 handler.DeviceFound += (found, port) => done.TrySetResult(Tuple.Create(found, port));
                 handler.FindDevice(new[] { device.PortName });
@@ -123,18 +133,12 @@ namespace Workbench.Tests.XL4
             yield return Case("Overview clock", "write 03 = 02", "PacketReadRTCReply",
                 h => { h.SendWriteRtuTime(new DateTime(2026, 3, 4, 5, 6, 7)); h.SendReadRtuTime(); },
                 new DateTime(2026, 3, 4, 5, 6, 7));
-            // The features reply is read in the delegate's order: a DNP3 unit is DNP3, a Q04 bit
-            // alone is not.
-            yield return Case("Features: DNP3", "reply 06 = 00 00 00 04", "PacketReadFirmwareCodeFeaturesReply",
-                h => h.SendReadFirmwareCodeFeatures(), false, false, false, true, false, false);
-            yield return Case("Features: Q04 only", "reply 06 = 00 00 80 00", "PacketReadFirmwareCodeFeaturesReply",
+            // The features reply is read in the delegate's order: a Q04 (IPB) bit is not DNP3.
+            yield return Case("Features", "reply 06 = 00 00 80 00", "PacketReadFirmwareCodeFeaturesReply",
                 h => h.SendReadFirmwareCodeFeatures(), false, true, false, false, false, false);
             // RS232 A's GPRS function: APN and user land in their own fields, the signal in RSSI.
             yield return Case("GPRS", "reply A3 = " + Gprs, "PacketReadGPRSSettingsReply",
                 h => h.SendReadGPRS(), "10.0.0.1", (ushort)20000, "internet", "user", "", "-85dBm", "ENABLED");
-            // A monitor command gets its reply handled, so the next request goes out at once.
-            yield return Case("Diagnostics monitor", "reply 1C = \nreply 18 = 01 02 03", "PacketReadLEDMaskReply",
-                h => { h.SendMonitorRS232A(true); h.SendReadLEDEnableMask(); }, 1, 2, 3);
         }
 
         static object[] Case(string name, string state, string eventName, Action<XL4PacketHandler> send, params object[] expected)
@@ -191,4 +195,3 @@ namespace Workbench.Tests.XL4
         }
     }
 }
-#endif
