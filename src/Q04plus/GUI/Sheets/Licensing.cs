@@ -204,9 +204,10 @@ namespace Workbench.Q04plus.GUI.Sheets
       PropertyEnumerator category = pgSettings.AppendRootCategory(CFeaturesCategoryId, "Features");
       int id = ViewModel.LicenceInfo.FirstFeaturePropertyId;
       foreach (KeyValuePair<string, Info.Feature> feature in licenceInfo.Features) {
-        PropertyEnumerator row = pgSettings.AppendManagedProperty(category, id++,
-          ee.GetPrefixedString("LicenceInfo", feature.Key), typeof(bool), feature.Value.Enabled,
-          ee.GetString("PropertyHelp_LicenceInfo_Feature"));
+        // A feature without a label of its own is shown under its key.
+        string label = ee.GetPrefixedString("LicenceInfo", feature.Key, false) ?? feature.Key;
+        PropertyEnumerator row = pgSettings.AppendManagedProperty(category, id++, label, typeof(bool),
+          feature.Value.Enabled, ee.GetString("PropertyHelp_LicenceInfo_Feature"));
         row.Property.Tag = feature.Key;
         row.Property.Feel = pgSettings.GetRegisteredFeel("checkbox");
         row.Property.Look = new PropertyCheckboxLook();
