@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using SmartPropertyGrid = VisualHint.SmartPropertyGrid ;
-using SmartPropertyGrid_extensions ;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
 using Workbench.Q04plus.Model;
 using Workbench.Q04plus.Model.Schema ;
@@ -135,7 +134,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 				{
                     string name = string.Format(s, i + 1);
 					SmartPropertyGrid.PropertyEnumerator fieldType = pgSettings.AppendProperty(
-                        rootCat, id, name, 
+                        rootCat, id++, name, 
                         points[i], memberName, helpText);
                     fieldType.Property.Feel = pgSettings.GetRegisteredFeel("list");
                 }
