@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using Comms.QDR;
 using Xunit;
@@ -6,64 +6,33 @@ using Xunit;
 namespace Workbench.Tests.Device
 {
     /// <summary>
-    /// A packet handler against the device stand-in over a pty. No message loop runs here, so the
-    /// handler's 100 ms WinForms timer (timeouts and the USB-disconnect check) does not tick: a reply
-    /// moves the queue on, and the handler's events are posted to the thread pool.
+    /// A packet handler's queue against the device stand-in over a pty. No message loop runs here,
+    /// so the handler's 100 ms WinForms timer (timeouts and the USB-disconnect check) does not tick:
+    /// only a reply moves the queue on, and the handler's events are posted to the thread pool.
+    /// (Reading replies and a write followed by a read are in DevicesA/QDRTests.)
     /// </summary>
     public class DeviceStandInTests
     {
-        private static QDRPacketHandler OpenQdr(DeviceStandIn device)
-        {
-            SynchronizationContext.SetSynchronizationContext(null);
-            var handler = new QDRPacketHandler();
-            Assert.True(handler.OpenSerialPort(device.PortName), device.Log);
-            return handler;
-        }
-
         [Fact]
-        public void ReadRadioReplyIsParsedFromTheStateFile()
+        public void AReplyWithNoHandlerStillReleasesTheQueue()
         {
-            using (var device = new DeviceStandIn("a5", "product = 0011\nreply 20 = 41 03 05 12 34 07 40\n"))
+            // QDR registers no handler for the factory-defaults reply (0x12).
+            using (var device = new DeviceStandIn("a5", "product = 0011\nreply 12 =\nreply 1E = 00 00 01 09\n"))
             {
-                var handler = OpenQdr(device);
-                var got = new ManualResetEventSlim();
-                byte[] values = null;
-                handler.PacketReadHopeRFReply += (cust, site, radio, type, hop, power, rssi) =>
-                {
-                    values = new[] { cust, site, radio, type, hop, power, rssi };
-                    got.Set();
-                };
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                var handler = new QDRPacketHandler();
+                Assert.True(handler.OpenSerialPort(device.PortName), device.Log);
+                var runtimes = new BlockingCollection<System.TimeSpan>();
+                handler.PacketReadRuntimeReply += runtime => runtimes.Add(runtime);
 
-                handler.SendReadHopeRFPacket();
+                handler.SendFactoryDefaults();
+                handler.SendReadRuntimePacket();
 
-                Assert.True(got.Wait(5000), device.Log);
+                System.TimeSpan got;
+                Assert.True(runtimes.TryTake(out got, 5000), device.Log);
                 handler.CloseSerialPort();
-                Assert.Equal(new byte[] { 0x12, 0x34, 0x07, 0x41, 0x03, 0x05, 0x40 }, values);
-            }
-        }
-
-        [Fact]
-        public void ReadAfterWriteReturnsWhatWasWritten()
-        {
-            using (var device = new DeviceStandIn("a5", "product = 0011\nreply 20 = 01 00 00 00 00 00 00\nwrite 21 = 20\n"))
-            {
-                var handler = OpenQdr(device);
-                var written = new ManualResetEventSlim();
-                var got = new ManualResetEventSlim();
-                byte[] values = null;
-                handler.PacketWriteHopeRFReply += () => written.Set();
-                handler.PacketReadHopeRFReply += (cust, site, radio, type, hop, power, rssi) =>
-                {
-                    values = new[] { cust, site, radio, type, hop, power, rssi };
-                    got.Set();
-                };
-
-                handler.SendWriteHopeRFPacket(99, 200, 3, 65, 2, 7, 64);
-                handler.SendReadHopeRFPacket();
-
-                Assert.True(written.Wait(5000) && got.Wait(5000), device.Log);
-                handler.CloseSerialPort();
-                Assert.Equal(new byte[] { 99, 200, 3, 65, 2, 7, 64 }, values);
+                Assert.Equal(new System.TimeSpan(1, 2, 30, 0), got);
+                Assert.Contains("-> 12 []", device.Log);
             }
         }
     }
