@@ -197,6 +197,16 @@ namespace Workbench.Q48MPM
             }
         }
 
+        /// <summary>
+        /// Adds the replies that a reply asks for (the link reads after the link count) to the load
+        /// or save still in progress; once it has completed they are not counted.
+        /// </summary>
+        public void AddOutstandingReplies(int count)
+        {
+            if (_outstandingPacketReplies > 0)
+                _outstandingPacketReplies += count;
+        }
+
         public string GetMacAddress()
         {
             string strMac = string.Empty;

@@ -118,6 +118,9 @@ namespace Workbench.Q48MPM
 		}
 		private void _packetHandler_PacketReadLinkCountReply(Byte linkCount)
 		{
+			// The link replies are counted with the load that asked for the count.
+			_parent.AddOutstandingReplies(linkCount);
+
 			// send request for link x where x = 0..linkcount
 			for (Byte i = 0; i < linkCount; i++)
 			{

@@ -12,12 +12,31 @@ namespace Workbench.Tests.DevicesA
     internal static class Replies
     {
         /// <summary>
-        /// Makes the handler with a plain synchronization context, so its events are posted to the
-        /// thread pool (no message loop runs in a test), and opens it on the stand-in's port.
+        /// Runs what is posted to it one at a time, in order, on its own thread, as a UI thread
+        /// would (no message loop runs in a test).
+        /// </summary>
+        public class SerialContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+
+            public SerialContext()
+            {
+                new Thread(() => { foreach (Action action in _queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                _queue.Add(() => d(state));
+            }
+        }
+
+        /// <summary>
+        /// Makes the handler on a SerialContext, which its events are posted to, and opens it on
+        /// the stand-in's port.
         /// </summary>
         public static T Open<T>(Func<T> make, DeviceStandIn device) where T : PacketHandlerBase
         {
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(new SerialContext());
             T handler = make();
             Assert.True(handler.OpenSerialPort(device.PortName), "port did not open: " + device.Log);
             return handler;
