@@ -90,7 +90,7 @@ namespace Workbench
     private ToolStripMenuItem menuAbout;
     private ToolStripMenuItem menuContents;
     private ToolStripSeparator toolStripMenuItem2;
-    private WorkshopPropertyGrid.WorkshopPropertyGrid pgSettings;
+    private global::WorkshopPropertyGrid.WorkshopPropertyGrid pgSettings;
     private ContextMenuStrip treeViewContextMenuStrip;
 
     public frmMain()
@@ -809,6 +809,23 @@ namespace Workbench
       tvCategories.EndUpdate();
     }
 
+    /// <summary>
+    /// Tree images by use, as indexes into the tree's image list.
+    /// </summary>
+    public enum GuiImages
+    {
+      Svr = 0,
+      Tools = 3,
+      Print = 13,
+      Book3 = 14,
+      Signals = 27
+    }
+
+    public TreeNode AddTreeNode(String Name, Object PropsSheet, int ImageIdx)
+    {
+      return AddTreeNode(Name, PropsSheet, ImageIdx, null);
+    }
+
     public TreeNode AddTreeNode(String Name, Object PropsSheet, int ImageIdx, TreeNode ParentNode)
     {
       return AddTreeNode(0, Name, PropsSheet, ImageIdx, ParentNode);
@@ -1287,7 +1304,7 @@ namespace Workbench
       lblTitle = new Label();
       btnSaveRTU = new Button();
       btnLoadRTU = new Button();
-      pgSettings = new WorkshopPropertyGrid.WorkshopPropertyGrid();
+      pgSettings = new global::WorkshopPropertyGrid.WorkshopPropertyGrid();
       ledOffline = new LED();
       menuStrip.SuspendLayout();
       panelInstruction.SuspendLayout();
@@ -1319,6 +1336,9 @@ namespace Workbench
       // ilTVIcons
       // 
       ilTVIcons.ImageStream = ((ImageListStreamer)(resources.GetObject("ilTVIcons.ImageStream")));
+      // No image stream is shipped: the 33 tree images are blank placeholders, named below.
+      for (int i = ilTVIcons.Images.Count; i < 33; i++)
+        ilTVIcons.Images.Add(new Bitmap(16, 16));
       ilTVIcons.TransparentColor = Color.Transparent;
       ilTVIcons.Images.SetKeyName(0, "folder.png");
       ilTVIcons.Images.SetKeyName(1, "application.png");

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Controls;
 using Comms.SmsLite;
 using Skybound.VisualTips;
 
@@ -87,6 +86,7 @@ namespace Workbench.SmsLite
         private void InitialisePacketHandlers()
         {
             _packetHandler.PacketVersionInfoReply +=new PacketVersionInfoReplyDelegate(_packetHandler_PacketVersionInfoReply);
+            _packetHandler.PacketFactoryDefaultReply += new PacketFactoryDefaultReplyDelegate(_packetHandler_PacketFactoryDefaultReply);
         }
 
         /// <summary>

@@ -207,7 +207,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
             // Moving to another property drops an unfinished reading and restores its backup
             // value.
-            if (m_poller.AState == DataPoller.State.Started)
+            if (m_poller.AState == DataPoller.State.Running)
                 CancelRead();
 
             PointValueIndex pvi = GetPointValueIndex(selectedPropertyId);
@@ -220,6 +220,12 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         private void OnPollerDataRetrieved(IOPoint[] values, int start, int quantity, DataType type)
         {
+            // The poller's timer thread delivers the values; the grid is updated on the UI thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new ValuesRetrievedDelegate(OnPollerDataRetrieved), values, start, quantity, type);
+                return;
+            }
             SetValues(values, start, quantity);
         }
 
