@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using Comms.HopeRFV3Base;
 using Comms.SAC;
 using Comms.SACQ50;
@@ -35,6 +36,13 @@ namespace Workbench.Tests.DevicesB
             }
         }
 
+        /// <summary>Makes a handler whose events run in order on one thread, as on a UI thread.</summary>
+        private static T Make<T>(Func<T> make)
+        {
+            SynchronizationContext.SetSynchronizationContext(new DevicesA.Replies.SerialContext());
+            return make();
+        }
+
         private static void Run(string state, Comms.Base.PacketHandlerBase handler, Action test)
         {
             using (DeviceStandIn device = new DeviceStandIn("a5", state))
@@ -54,7 +62,7 @@ namespace Workbench.Tests.DevicesB
         [Fact]
         public void SacCommsGateAndAuthSettings()
         {
-            SACPacketHandler h = new SACPacketHandler();
+            SACPacketHandler h = Make(() => new SACPacketHandler());
             Replies r = new Replies();
             h.PacketReadCommsOptionReply += (type, timeout) => r.Add(type, timeout);
             h.PacketReadTCPSettingsReply += (ip, mask, gw, port) => r.Add(ip, mask, gw, port);
@@ -104,7 +112,7 @@ namespace Workbench.Tests.DevicesB
         [Fact]
         public void SacQ50ModeAndCommsSettings()
         {
-            SACQ50PacketHandler h = new SACQ50PacketHandler();
+            SACQ50PacketHandler h = Make(() => new SACQ50PacketHandler());
             Replies r = new Replies();
             h.PacketReadSACQ50ModeReply += (ipb, mode) => r.Add(ipb, mode);
             h.PacketReadCommsOptionReply += (type, timeout) => r.Add(type, timeout);
@@ -137,7 +145,7 @@ namespace Workbench.Tests.DevicesB
         [Fact]
         public void DataLoggerRadioAndClockSettings()
         {
-            WDLPacketHandler h = new WDLPacketHandler();
+            WDLPacketHandler h = Make(() => new WDLPacketHandler());
             Replies r = new Replies();
             h.PacketVersionInfoReply += (pid, fw, mac) => r.Add(pid, fw, mac);
             h.PacketReadHopeRFReply += (cust, site, mode, chan, power, rate) => r.Add(cust, site, mode, chan, power, rate);
@@ -165,7 +173,7 @@ namespace Workbench.Tests.DevicesB
         [Fact]
         public void PointToPointRadioSettings()
         {
-            WP2PPacketHandler h = new WP2PPacketHandler();
+            WP2PPacketHandler h = Make(() => new WP2PPacketHandler());
             Replies r = new Replies();
             h.PacketReadHopeRFReply += (cust, site, mode, chan, power, rate) => r.Add(cust, site, mode, chan, power, rate);
             h.PacketWriteHopeRFReply += () => r.Add();
@@ -184,7 +192,7 @@ namespace Workbench.Tests.DevicesB
         [Fact]
         public void HopeRFV3RadioSettingsAndRuntime()
         {
-            HopeRF_V3_PacketHandler h = new HopeRF_V3_PacketHandler();
+            HopeRF_V3_PacketHandler h = Make(() => new HopeRF_V3_PacketHandler());
             Replies r = new Replies();
             h.PacketReadHopeRFReply += (code, mode, flags, test, chan, power, rate, hop) => r.Add(code, mode, flags, test, chan, power, rate);
             h.PacketReadRuntimeReply += runtime => r.Add(runtime);
