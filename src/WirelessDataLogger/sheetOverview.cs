@@ -164,7 +164,7 @@ namespace Workbench.WirelessDataLogger
                 }
                 double dPeriod = 1.0;
                 if (iPeriod != 0)
-                    dPeriod = 1.0 + (1.0 / iPeriod);
+                    dPeriod = (float)1.0f + ((float)1 / ((float)iPeriod));
                 m_sheetProps.MeasuredPeriod = "" + dPeriod;
             }
             pgSettings.Refresh();
@@ -197,7 +197,7 @@ namespace Workbench.WirelessDataLogger
                 // with direction 0, and 1.001 gives -1000, which becomes direction 1 and period
                 // 1000. If the text fails to parse, TryParse sets the value to 0, which gives a
                 // period of 1.
-                int iPeriod = (int)Math.Round(1.0 / (1.0 - dPeriod));
+                int iPeriod = (int)(1.0 / (1.0 - dPeriod));
                 byte iDirection = 0;
 
                 if (iPeriod < 1)
