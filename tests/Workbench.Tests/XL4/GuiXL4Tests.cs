@@ -25,7 +25,6 @@ namespace Workbench.Tests.XL4
 
         // What the unit holds: every read of a load, and the writes of a save paired with them.
         static readonly string State = "product = 0\n" +
-            "reply 06 = 00 00 00 00\n" +
             "reply 01 = " + Hex("Q221234", 7) + "00 11 22 33 44 55 00 00 00 00 01 " + Hex("1.00", 4) + Hex("1.2.3", 5) + Hex("1023", 4) + Hex("14 Dec 2026", 11) + "\n" +
             "reply 02 = 0C 1E 00 01 0E 0C 07 EA\nwrite 03 = 02\n" +
             "reply 04 = 00 00 00 00 6A 32 20 00 01 19 14 1E\n" +
@@ -39,7 +38,8 @@ namespace Workbench.Tests.XL4
             "reply 6F = 03 0A 00 FF 01\nwrite 6E = 6F\n" +
             "reply 6B = 0F 0F 0F 0F 0F 0F\nwrite 6A = 6B\n" +
             "reply 6D = " + Bytes("00", 116) + "\n" +
-            "reply C5 = 01\nwrite C4 = C5\n";
+            "reply C5 = 01\nwrite C4 = C5\n" +
+            "reply 5C = " + Bytes("00 64", 128) + "\nwrite 5D = 5C\n";
 
         static object Field(object target, string name)
         {
@@ -78,14 +78,17 @@ namespace Workbench.Tests.XL4
             return done.Enabled;
         }
 
-        [Fact]
-        public void ReadAllThenWriteAllCompleteAgainstTheStandIn()
+        /// <summary>Firmware without and with DNP3 (features bit 0x0004: the DNP3 tree and deadbands).</summary>
+        [Theory]
+        [InlineData("00 00 00 00")]
+        [InlineData("00 00 00 04")]
+        public void ReadAllThenWriteAllCompleteAgainstTheStandIn(string features)
         {
             // No message loop runs here (under Mono its port check would drop the stand-in's pty),
             // so the handler's replies are posted to the thread pool.
             WindowsFormsSynchronizationContext.AutoInstall = false;
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
-            using (DeviceStandIn device = new DeviceStandIn("xl4", State))
+            using (DeviceStandIn device = new DeviceStandIn("xl4", State + "reply 06 = " + features + "\n"))
             using (frmMain form = new frmMain())
             {
                 Call(form, "SelectDevice", "Q22");
@@ -108,6 +111,7 @@ namespace Workbench.Tests.XL4
                 Assert.Contains("-> 2F [05 0a 00 01 01 03 0a ff]", device.Log);
                 Assert.Contains("-> 68 [32 6a 6a 73 2c 01 3c 00]", device.Log);
                 Assert.Contains("-> 23 [33 0a 03 ", device.Log);
+                Assert.Equal(xl4.SupportsDNP3, device.Log.Contains("-> 5D [00 64 00 64 "));
                 Assert.Empty(failures);
                 xl4.DisconnectFromDevice();
             }
