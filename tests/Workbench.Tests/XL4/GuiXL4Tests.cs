@@ -116,5 +116,30 @@ namespace Workbench.Tests.XL4
                 xl4.DisconnectFromDevice();
             }
         }
-    }
+            [Fact]
+        public void DataLoggingReadsTheLoggedRecords()
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
+            // The clock read of the connection, then the request, one record (none remaining after
+            // it) and its acknowledge.
+            string state = "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\nreply E5 =\nreply E6 = 01 00 00 00 00 00 " + Hex("14/12/2026 12:30,DI1,ON", 23) + "\nreply E7 =\n";
+            using (DeviceStandIn device = new DeviceStandIn("xl4", state))
+            using (frmMain form = new frmMain())
+            {
+                Call(form, "SelectDevice", "Q22");
+                guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
+                ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
+                object sheet = Field(xl4, "_sheetDataLogging");
+                Label status = (Label)Field(sheet, "lblStatus");
+                Call(sheet, "btnRead_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 50 && status.Text != "1 records read"; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal("1 records read", status.Text);
+                Assert.Equal("14/12/2026 12:30,DI1,ON", ((TextBox)Field(sheet, "txtRecords")).Text.Trim());
+                xl4.DisconnectFromDevice();
+            }
+        }
+}
 }
