@@ -259,15 +259,15 @@ namespace Workbench.Q04plus.GUI.Sheets
 		}
 
 		/// <summary>
-		/// The messages of the validation errors that name the item as their source or their
-		/// reference, one per line, or null when there are none.
+		/// The distinct messages of the validation errors that name the item as their source or
+		/// their reference, one per line, or null when there are none.
 		/// </summary>
 		private string GetErrorDescription(object item)
 		{
 			List<string> messages = new List<string>();
 			foreach (ValidationError error in m_errors)
 			{
-				if (error.Source == item || error.Ref == item)
+				if ((error.Source == item || error.Ref == item) && !messages.Contains(error.Message))
 				{
 					messages.Add(error.Message);
 				}
