@@ -76,7 +76,8 @@ namespace Workbench.Q04plus.GUI.Sheets
       // 
       // pgSettings
       // 
-      pgSettings.Size = new Size(471, 280);
+      // The grid gives up one button row at the bottom to the licence buttons.
+      pgSettings.Height -= 36;
       // 
       // LicenceReadButton
       // 
