@@ -1,0 +1,258 @@
+// Q04 Plus pages (src/Q04plus/GUI): each page family opened from its tree node with a loaded
+// configuration, edits reaching the configuration, and the page actions against the device
+// stand-in (stubs/device/framing_q04plus.py). frmMain is created under Xvfb and not shown, so no
+// message loop runs: the replies come back on the packet handler's side and reach the pages there
+// (a page passes them to the UI thread only once it has a window).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Workbench.Q04plus.GUI.Sheets;
+using Workbench.Tests.Device;
+using Xunit;
+using Model = Workbench.Q04plus.Model;
+using Spg = VisualHint.SmartPropertyGrid;
+
+namespace Workbench.Tests.Q04plusGui
+{
+    public sealed class Q04plusPagesTests : IDisposable
+    {
+        private const string State =
+            "reply readSerial = \"1234\"\n" +
+            "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":true}}}\n" +
+            "reply readRTC = {\"day\":14,\"month\":12,\"year\":2026,\"hour\":12,\"minute\":30,\"second\":5}\n" +
+            "reply readResetCounters = {\"resets\":3}\n" +
+            "reply readApplicationInfo = {\"name\":\"q04\",\"version\":\"1.2\",\"issue\":4,\"buildDate\":\"2026-01-01\"}\n" +
+            "reply readBootloaderInfo = {\"version\":\"0.9\"}\n" +
+            "reply readMAC = \"00:11:22:33:44:55\"\n" +
+            "reply readBoardTemperature = {\"min\":20,\"max\":41,\"current\":30}\n" +
+            "reply readSupplyVoltage = 12.5\n" +
+            "reply readCurrentErrors = {\"supplyVoltage\":false,\"QCOMMSSlave\":true,\"IPBMaster\":false,\"DLP\":false,\"MODBUSMaster\":false}\n" +
+            "reply readRunHours = 100.5\n" +
+            "reply readNetwork = {\"address\":\"10.1.2.3\",\"netmask\":\"255.255.0.0\",\"gateway\":\"10.1.0.1\",\"name\":\"q04-1234\"}\n" +
+            "reply readDiagnostics = {\"enabled\":[\"io\"],\"saved\":[\"system\"]}\n" +
+            "reply testHardware = {\"passed\":true,\"message\":\"all good\",\"value\":\"1\"}\n" +
+            "reply enableDLP = null\nreply disableDLP = null\nreply eraseDLP = null\n" +
+            "reply 63 0B = 00 64 00 C8\n";
+
+        private readonly bool m_autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+        private readonly SynchronizationContext m_context = SynchronizationContext.Current;
+        private readonly frmMain m_form;
+        private readonly Workbench.Q04plus.Q04plus m_q04;
+
+        public Q04plusPagesTests()
+        {
+            // Without a message loop the handlers' callbacks go to the thread pool.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(null);
+            m_form = new frmMain();
+            Call(m_form, "SelectDevice", Workbench.Q04plus.Q04plus.StaticDeviceShortName);
+            m_q04 = (Workbench.Q04plus.Q04plus)Field(m_form, "_curDevice");
+        }
+
+        public void Dispose()
+        {
+            m_form.Dispose();
+            WindowsFormsSynchronizationContext.AutoInstall = m_autoInstall;
+            SynchronizationContext.SetSynchronizationContext(m_context);
+        }
+
+        private static object Field(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                    return f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        private static object Call(object target, string name, params object[] args)
+        {
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            return method.Invoke(target, args);
+        }
+
+        private static bool WaitFor(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 5000)
+                Thread.Sleep(20);
+            return done();
+        }
+
+        /// <summary>The page shown for a tree node, as frmMain shows it.</summary>
+        private object Open(string node)
+        {
+            m_form.tvSelectNode(node);
+            return m_form.PropertyGrid.SelectedObject;
+        }
+
+        private static Spg.PropertyGrid Grid(object page)
+        {
+            return (Spg.PropertyGrid)Field(page, "pgSettings");
+        }
+
+        private static bool Shown(Spg.Property row)
+        {
+            const BindingFlags inner = BindingFlags.Instance | BindingFlags.NonPublic;
+            for (Spg.Property p = row; p != null; p = (Spg.Property)typeof(Spg.Property).GetField("ParentProperty", inner).GetValue(p))
+                if (!(bool)typeof(Spg.Property).GetField("Visible", inner).GetValue(p))
+                    return false;
+            return true;
+        }
+
+        /// <summary>The shown rows of a page's grid as "label=value".</summary>
+        private static List<string> Rows(object page)
+        {
+            return Grid(page).Cast<Spg.Property>().Where(p => p.Value != null && Shown(p))
+                .Select(p => p.DisplayName + "=" + p.Value.DisplayString).ToList();
+        }
+
+        /// <summary>A value entered in a row, as the grid's editor commits it.</summary>
+        private static void Edit(object page, string label, object value)
+        {
+            Spg.PropertyGrid grid = Grid(page);
+            Spg.Property row = grid.Cast<Spg.Property>().First(p => p.DisplayName == label && p.Value != null);
+            Call(grid, "CommitValue", row, value);
+        }
+
+        /// <summary>Connected to the stand-in and told it is online, as frmMain does once a device is found.</summary>
+        private DeviceStandIn Online()
+        {
+            DeviceStandIn device = new DeviceStandIn("q04plus", State);
+            Assert.True(m_q04.ConnectToDevice(device.PortName));
+            ((VellaZa.Controls.LED)Field(m_form, "ledOffline")).SuccessState = true;
+            m_q04.OnOnline();
+            return device;
+        }
+
+        [Fact]
+        public void OverviewPages_ShowTheLoadedConfiguration()
+        {
+            Model.Q04Plus rtu = (Model.Q04Plus)Field(m_q04, "m_RTUConfiguration");
+            rtu.AVoltageAlarm.AlmVoltage = 11.0f;
+            rtu.NetworkSettings.Address = "10.0.0.9";
+            string path = Path.GetTempFileName();
+            Assert.True(m_q04.Save(path));
+            rtu.NetworkSettings.Address = "0.0.0.0";
+            Assert.True(m_q04.LoadConfiguration(path));
+            File.Delete(path);
+
+            Assert.Contains("Low Voltage Trip=11.0", Rows(Open("Voltage Alarm")));
+            Assert.Contains("IP Address=10.0.0.9", Rows(Open("Ethernet")));
+            // One tick per licensable feature of the licence schema.
+            List<string> licence = Rows(Open("Licensing"));
+            Assert.Contains("QComms Slave=False", licence);
+            Assert.Equal(9, licence.Count(r => r.EndsWith("=False")));
+        }
+
+        [Fact]
+        public void CommsPages_ShowTasksModulesAndPortConflicts()
+        {
+            Model.Q04Plus rtu = (Model.Q04Plus)Field(m_q04, "m_RTUConfiguration");
+            object slave = Open("qcomms slave");
+            Assert.DoesNotContain(Rows(slave), r => r.StartsWith("PDP Address"));
+            Edit(slave, "Equipment", "cm910");
+            Assert.Contains("PDP Address=", Rows(slave));
+            Assert.True(m_q04.IsModified());
+
+            // A server listens on Ethernet: no serial settings.
+            Assert.DoesNotContain(Rows(Open("qcomms server")), r => r.StartsWith("Baud Rate"));
+
+            Model.IPBMaster ipb = (Model.IPBMaster)rtu.GetTask("ipb master");
+            object ipbPage = Field(m_q04, "m_sheetIPBModule");
+            ((Workbench.HandlerBase.CustomSheetBase)ipbPage).SheetSelected(rtu.AddIOModule(ipb, "Q23"));
+            Edit(ipbPage, "Expansion Module Type", "Q26");
+            Assert.Contains("Analogue Inputs=8", Rows(ipbPage));
+
+            Model.ModbusClient client = (Model.ModbusClient)rtu.GetTask("modbus client");
+            object tcpPage = Field(m_q04, "m_sheetModbusTcpModule");
+            ((Workbench.HandlerBase.CustomSheetBase)tcpPage).SheetSelected(rtu.AddIOModule(client, client.SupportedModules()[0]));
+            Assert.Contains("Uid=1", Rows(tcpPage));
+            Assert.Contains("TCP Port=502", Rows(tcpPage));
+
+            Model.Master modbus = (Model.Master)rtu.GetTask("modbus master");
+            Model.Master qcomms = (Model.Master)rtu.GetTask("qcomms master");
+            modbus.Enabled = qcomms.Enabled = true;
+            modbus.CommPort = qcomms.CommPort = "RS232B";
+            ListView masters = (ListView)Field(Open("Comms Options"), "MastersListView");
+            ListViewItem conflict = masters.Items.Cast<ListViewItem>().First(i => i.Text == "Modbus Master");
+            Assert.Equal("Port RS232B is already in use", conflict.ToolTipText);
+        }
+
+        [Fact]
+        public void LicensingPage_ReadsTicksAndWritesTheLicence()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object page = Open("Licensing");
+                Call(page, "LicenceReadButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => Rows(page).Contains("Modbus Master=True")), device.Log);
+
+                Edit(page, "IPB Master", true);
+                Call(page, "LicenceWriteButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => device.Log.Contains("\"ipb master\":true")), device.Log);
+            }
+        }
+
+        [Fact]
+        public void OverviewAndEthernetPages_ShowWhatTheRtuReports()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object overview = Open("Overview");
+                Assert.True(WaitFor(() => Rows(overview).Contains("Module Temperature (max)=41") && Rows(overview).Contains("QComms Slave=Error")), device.Log);
+                Assert.Contains("Serial Number=1234", Rows(overview));
+
+                object ethernet = Open("Ethernet");
+                Assert.True(WaitFor(() => Rows(ethernet).Count(r => r == "IP Address=10.1.2.3") == 1), device.Log);
+            }
+        }
+
+        [Fact]
+        public void AnalogueOutputsPage_PollsAndWritesThePoints()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                ListView points = (ListView)Field(Open("Analogue Outputs"), "IOListView");
+                Assert.True(WaitFor(() => points.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text == "200"))), device.Log);
+
+                var point = new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.AIOPoint(777);
+                Assert.True((bool)Call(m_form.PropertyGrid.SelectedObject, "SetIOValues", Workbench.Q04plus.GUI.DataPoller.DataViewType.Telemetry, 1, 1,
+                    new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.IOPoint[] { point }));
+                // TAO point 1 set to 777 (0x0309)
+                Assert.True(WaitFor(() => device.Log.Contains("-> 64 [0b 00 01 00 01 03 09]")), device.Log);
+            }
+        }
+
+        [Fact]
+        public void DiagnosticsSelfTestAndDlpPages_SendTheirCommands()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                DataGridView categories = (DataGridView)Field(Open("Configuration"), "CategoriesDataGrid");
+                Assert.True(WaitFor(() => categories.Rows.Cast<DataGridViewRow>().Any(r => "Input / Output".Equals(r.Cells[0].Value) && true.Equals(r.Cells[1].Value))), device.Log);
+
+                object selfTest = Field(m_q04, "m_sheetSelfTest");
+                ((Workbench.HandlerBase.CustomSheetBase)selfTest).SheetSelected(Field(m_q04, "m_rtuData"));
+                DataGridView tests = (DataGridView)Field(selfTest, "TestsDataGrid");
+                tests.Rows[0].Cells[1].Value = true; // Select All
+                Call(selfTest, "startTestButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => tests.Rows.Cast<DataGridViewRow>().Count(r => ("" + r.Cells[3].Value).StartsWith("all good")) == 7), device.Log);
+
+                object dlp = Open("DLP");
+                Call(dlp, "btnStartDLP_Click", null, EventArgs.Empty);
+                Call(dlp, "btnStopDLP_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => device.Log.Contains("disableDLP")), device.Log);
+                Assert.Contains("enableDLP", device.Log);
+            }
+        }
+    }
+}
