@@ -13,6 +13,38 @@ namespace Workbench.Tests.XL4
 {
     public class GuiXL4Tests
     {
+        /// <summary>
+        /// Selects the XL4 in a new main window and connects it to the stand-in. The handler's
+        /// replies reach the sheets through the window's messages, pumped by Pump; its timeout
+        /// timer is stopped, since under Mono its port check would drop the stand-in's pty.
+        /// </summary>
+        static guiXL4 Connect(frmMain form, DeviceStandIn device)
+        {
+            Call(form, "SelectDevice", "Q22");
+            guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+            ((Timer)Field(Field(xl4, "_packetHandler"), "tmrPacketTimeout")).Stop();
+            Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
+            ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
+            return xl4;
+        }
+
+        /// <summary>Handles the window's messages until done holds, for at most 15 s.</summary>
+        static bool Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 1500 && !done(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        static frmMain NewForm()
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            return new frmMain();
+        }
+
         static string Hex(string text, int width)
         {
             return string.Concat(text.PadRight(width, '\0').Select(c => ((byte)c).ToString("X2") + " "));
@@ -73,9 +105,7 @@ namespace Workbench.Tests.XL4
             Timer done = (Timer)Field(form, "_tmrDelay");
             done.Stop();
             step();
-            for (int i = 0; i < 150 && !done.Enabled; i++)
-                System.Threading.Thread.Sleep(100);
-            return done.Enabled;
+            return Pump(() => done.Enabled);
         }
 
         /// <summary>Firmware without and with DNP3 (features bit 0x0004: the DNP3 tree and deadbands).</summary>
@@ -84,21 +114,14 @@ namespace Workbench.Tests.XL4
         [InlineData("00 00 00 04")]
         public void ReadAllThenWriteAllCompleteAgainstTheStandIn(string features)
         {
-            // No message loop runs here (under Mono its port check would drop the stand-in's pty),
-            // so the handler's replies are posted to the thread pool.
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
             using (DeviceStandIn device = new DeviceStandIn("xl4", State + "reply 06 = " + features + "\n"))
-            using (frmMain form = new frmMain())
+            using (frmMain form = NewForm())
             {
-                Call(form, "SelectDevice", "Q22");
-                guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                guiXL4 xl4 = Connect(form, device);
                 List<string> failures = new List<string>();
                 ((XL4PacketHandler)Field(xl4, "_packetHandler")).PacketReplyFailure += reason => failures.Add(reason);
-                Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
 
                 // Online, Load from RTU reads everything.
-                ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
                 Assert.True(Completes(form, xl4.LoadFromDevice), "read all never completed:\n" + device.Log);
                 Assert.Equal("00-11-22-33-44-55", xl4.GetMacAddress());
                 Assert.Equal(new DateTime(2026, 12, 14, 12, 30, 0), xl4.RTUTime);
@@ -119,23 +142,17 @@ namespace Workbench.Tests.XL4
             [Fact]
         public void DataLoggingReadsTheLoggedRecords()
         {
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
             // The clock read of the connection, then the request, one record (none remaining after
             // it) and its acknowledge.
             string state = "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\nreply E5 =\nreply E6 = 01 00 00 00 00 00 " + Hex("14/12/2026 12:30,DI1,ON", 23) + "\nreply E7 =\n";
             using (DeviceStandIn device = new DeviceStandIn("xl4", state))
-            using (frmMain form = new frmMain())
+            using (frmMain form = NewForm())
             {
-                Call(form, "SelectDevice", "Q22");
-                guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
-                Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
-                ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
+                guiXL4 xl4 = Connect(form, device);
                 object sheet = Field(xl4, "_sheetDataLogging");
                 Label status = (Label)Field(sheet, "lblStatus");
                 Call(sheet, "btnRead_Click", null, EventArgs.Empty);
-                for (int i = 0; i < 50 && status.Text != "1 records read"; i++)
-                    System.Threading.Thread.Sleep(100);
+                Pump(() => status.Text == "1 records read");
                 Assert.Equal("1 records read", status.Text);
                 Assert.Equal("14/12/2026 12:30,DI1,ON", ((TextBox)Field(sheet, "txtRecords")).Text.Trim());
                 xl4.DisconnectFromDevice();
