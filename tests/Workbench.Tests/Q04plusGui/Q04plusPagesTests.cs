@@ -37,7 +37,8 @@ namespace Workbench.Tests.Q04plusGui
             "reply readDiagnostics = {\"enabled\":[\"io\"],\"saved\":[\"system\"]}\n" +
             "reply testHardware = {\"passed\":true,\"message\":\"all good\",\"value\":\"1\"}\n" +
             "reply enableDLP = null\nreply disableDLP = null\nreply eraseDLP = null\n" +
-            "reply 63 0B = 00 64 00 C8\n";
+            "reply 63 0B = 00 64 00 C8\n" +
+            "reply 63 0F = 03 E8\n";
 
         private readonly bool m_autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
         private readonly SynchronizationContext m_context = SynchronizationContext.Current;
@@ -74,9 +75,13 @@ namespace Workbench.Tests.Q04plusGui
 
         private static object Call(object target, string name, params object[] args)
         {
-            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
-            return method.Invoke(target, args);
+            for (Type t = target.GetType(); ; t = t.BaseType)
+            {
+                MethodInfo method = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+                if (method != null)
+                    return method.Invoke(target, args);
+            }
         }
 
         private static bool WaitFor(Func<bool> done)
@@ -229,6 +234,19 @@ namespace Workbench.Tests.Q04plusGui
                     new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.IOPoint[] { point }));
                 // TAO point 1 set to 777 (0x0309)
                 Assert.True(WaitFor(() => device.Log.Contains("-> 64 [0b 00 01 00 01 03 09]")), device.Log);
+            }
+        }
+
+        [Fact]
+        public void CalibrationPage_ReadsThePointsAdc()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object page = Open("Analogue Input Calibration");
+                Call(page, "StartButton_Click", null, EventArgs.Empty);
+                // The first point's 10% reading takes the ADC value (0x03E8).
+                Assert.True(WaitFor(() => Rows(page).Contains("Reading at 10%=1000")), device.Log);
+                Assert.Contains("-> 63 [0f 00 00 00 01]", device.Log);
             }
         }
 
