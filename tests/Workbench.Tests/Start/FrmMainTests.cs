@@ -150,11 +150,13 @@ namespace Workbench.Tests.Start
                 System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
                 answer.Tick += delegate
                 {
-                    // Answers the save prompt with Cancel.
+                    // Answers the save prompt with Cancel (boxes left by other windows' timers
+                    // are closed too, but not counted).
                     foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
                         if (open != form && open.Modal)
                         {
-                            prompts.Add(open.Text);
+                            if (open.Text == "Question")
+                                prompts.Add(open.Text);
                             open.DialogResult = DialogResult.Cancel;
                         }
                 };
