@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Buttons
 {
@@ -18,20 +19,9 @@ namespace Workbench.Tests.Buttons
     /// </summary>
     public class SheetButtonsTests
     {
-        static object Field(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (field != null)
-                    return field.GetValue(target);
-            }
-            throw new MissingFieldException(name);
-        }
-
         static void Click(object sheet, string handler)
         {
-            sheet.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
+            Call(sheet, handler, null, EventArgs.Empty);
         }
 
         static bool Pump(Func<bool> done)
@@ -51,7 +41,7 @@ namespace Workbench.Tests.Buttons
             frmMain form = new frmMain();
             if (make == null)
             {
-                form.GetType().GetMethod("SelectDevice", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, new object[] { shortName });
+                Call(form, "SelectDevice", shortName);
                 gui = (DeviceHandlerBase)Field(form, "_curDevice");
             }
             else

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Firmware
 {
@@ -16,11 +17,6 @@ namespace Workbench.Tests.Firmware
     public class FirmwareUpgradeTests
     {
         private const string GoodHex = ":020000040000FA\n:04000000DEADBEEFC4\n:0400100001020304E2\n:00000001FF\n";
-
-        private static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
 
         /// <summary>
         /// Selects the device, gives it the HEX file as the last firmware, opens its "Firmware
@@ -48,7 +44,7 @@ namespace Workbench.Tests.Firmware
             using (form)
             {
                 form.LastFirmware = Path.GetFullPath("firmware.hex");
-                typeof(frmMain).GetMethod("SelectDevice", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { device });
+                Call(form, "SelectDevice", device);
                 form.tvSelectNode("Firmware Upgrade");
                 Control sheet = (Control)((TreeView)Field(form, "tvCategories")).SelectedNode.Tag;
                 Button program = (Button)Field(sheet, "btnProgram");
@@ -63,7 +59,7 @@ namespace Workbench.Tests.Firmware
                 };
                 stop.Start();
                 // Returns when the wait form it shows is closed.
-                sheet.GetType().GetMethod("btnProgram_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sheet, new object[] { program, EventArgs.Empty });
+                Call(sheet, "btnProgram_Click", program, EventArgs.Empty);
                 stop.Stop();
                 Assert.True(program.Enabled);
                 return (Label)Field(sheet, "lblStatus");

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Workbench.Base;
 using Xunit;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Printing
 {
@@ -20,23 +21,6 @@ namespace Workbench.Tests.Printing
     public class LabelPrintingTests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-
-        private static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, Any).GetValue(target);
-        }
-
-        private static void Call(object target, string name, params object[] args)
-        {
-            try
-            {
-                target.GetType().GetMethod(name, Any).Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
 
         /// <summary>Sets the MAC address where the device's version reply puts it.</summary>
         private static void GiveMacAddress(DeviceHandlerBase device, string mac)

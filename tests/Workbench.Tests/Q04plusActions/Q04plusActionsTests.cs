@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using Workbench.Tests.Device;
 using Xunit;
 using Model = Workbench.Q04plus.Model;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Q04plusActions
 {
@@ -37,27 +38,6 @@ namespace Workbench.Tests.Q04plusActions
             m_form.Dispose();
             WindowsFormsSynchronizationContext.AutoInstall = m_autoInstall;
             SynchronizationContext.SetSynchronizationContext(m_context);
-        }
-
-        private static object Field(object target, string name)
-        {
-            for (Type t = target.GetType(); ; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return f.GetValue(target);
-            }
-        }
-
-        private static object Call(object target, string name, params object[] args)
-        {
-            for (Type t = target.GetType(); ; t = t.BaseType)
-            {
-                MethodInfo method = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
-                if (method != null)
-                    return method.Invoke(target, args);
-            }
         }
 
         private TreeNode Node(string name)

@@ -16,6 +16,7 @@ using Workbench.Tests.Device;
 using Xunit;
 using Model = Workbench.Q04plus.Model;
 using Spg = VisualHint.SmartPropertyGrid;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Q04plusGui
 {
@@ -60,28 +61,6 @@ namespace Workbench.Tests.Q04plusGui
             m_form.Dispose();
             WindowsFormsSynchronizationContext.AutoInstall = m_autoInstall;
             SynchronizationContext.SetSynchronizationContext(m_context);
-        }
-
-        private static object Field(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
-        private static object Call(object target, string name, params object[] args)
-        {
-            for (Type t = target.GetType(); ; t = t.BaseType)
-            {
-                MethodInfo method = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
-                if (method != null)
-                    return method.Invoke(target, args);
-            }
         }
 
         private static bool WaitFor(Func<bool> done)

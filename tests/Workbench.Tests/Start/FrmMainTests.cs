@@ -10,6 +10,7 @@ using Comms.GenericIdentity;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.Start
 {
@@ -19,26 +20,6 @@ namespace Workbench.Tests.Start
     /// </summary>
     public class FrmMainTests
     {
-        private static object Field(object target, string name)
-        {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-        }
-
-        private static object Call(object target, string name, params object[] args)
-        {
-            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(m => m.Name == name && m.GetParameters().Length == args.Length
-                    && m.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
-            try
-            {
-                return method.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
-
         private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)

@@ -8,6 +8,7 @@ using Comms.XL4;
 using Workbench.Tests.Device;
 using Workbench.XL4;
 using Xunit;
+using static Workbench.Tests.Reflect;
 
 namespace Workbench.Tests.XL4
 {
@@ -72,29 +73,6 @@ namespace Workbench.Tests.XL4
             "reply 6D = " + Bytes("00", 116) + "\n" +
             "reply C5 = 01\nwrite C4 = C5\n" +
             "reply 5C = " + Bytes("00 64", 128) + "\nwrite 5D = 5C\n";
-
-        static object Field(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (field != null)
-                    return field.GetValue(target);
-            }
-            throw new MissingFieldException(name);
-        }
-
-        static void Call(object target, string name, params object[] args)
-        {
-            try
-            {
-                target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
 
         /// <summary>
         /// Runs a read or write of everything and waits until frmMain is told it completed (its
