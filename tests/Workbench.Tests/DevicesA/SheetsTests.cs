@@ -28,8 +28,9 @@ namespace Workbench.Tests.DevicesA
             new[] { "CDL", Version("0029") + "reply 1E = 00 00 01 15\nwrite 41 = 40\nwrite 43 = 42\nreply 40 = 01 "
                 + Replies.Text("64220227672", 16) + Replies.Text("", 16) + Replies.Text("", 10) + "0F 04 D2\nreply 42 = 0A 00 00 01 1F 90 "
                 + Replies.Text("internet", 32) + Replies.Text("user", 20) + Replies.Text("pass", 20) + "01 00 00 0E 10 07 01\n", "41=40", "43=42" },
+            // MPC: of its two link slots, the second is empty (FF) and adds no link
             new[] { "MPC", Version("0015") + "reply 1E = 00 00 01 15\nreply 25 = 04 00 64 01 F4 05\nwrite 26 = 25\nreply 27 = 03\nwrite 28 = 27\n"
-                + "reply 33 = 01\nreply 34 00 = 01 00 02 03 01\nreply 30 =\nwrite 31 = 99\nreply 32 =\nreply 20 = C0 A8 01 02 06 03 05 01 00 00\nwrite 21 = 20\n",
+                + "reply 33 = 02\nreply 34 00 = 01 00 02 03 01\nreply 34 01 = FF\nreply 30 =\nwrite 31 = 99\nreply 32 =\nreply 20 = C0 A8 01 02 06 03 05 01 00 00\nwrite 21 = 20\n",
                 "26=25", "28=27", "31=99" },
             new[] { "QDR", Version("0011") + "reply 1E = 00 00 01 15\nreply 22 = 10 20\nreply 20 = 03 02 05 07 0C 22 40\nwrite 21 = 20\n", "21=20" },
             new[] { "RA2", Version("0012") + "reply 20 = 00 07 00 0C 03 02 05\nwrite 21 = 20\nreply 30 = 0F 42 3F\nwrite 31 = 30\n", "21=20" },

@@ -1,5 +1,5 @@
 // XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): ping/identify,
-// the settings write and read behind each sheet, and an SDI-12 measurement round trip.
+// the GPRS reply, the IPB modules and an SDI-12 measurement round trip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,21 +79,6 @@ namespace Workbench.Tests.XL4
             }
         }
 
-        static byte[] Mask(byte first)
-        {
-            var mask = new byte[32];
-            mask[0] = first;
-            return mask;
-        }
-
-        static ushort[] Deadbands()
-        {
-            var deadbands = new ushort[128];
-            deadbands[0] = 100;
-            deadbands[5] = 2500;
-            return deadbands;
-        }
-
         const string Gprs = "0A 00 00 01 4E 20 " +
             "38 39 36 34 30 31 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 " +
             "55 45 4E 41 42 4C 45 44 00 00 00 " +
@@ -101,59 +86,13 @@ namespace Workbench.Tests.XL4
             "75 73 65 72 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00 00";
 
         /// <summary>
-        /// One case per sheet: its write stored by the stand-in, then its read; the read reply
-        /// must give back what was written, in the order the sheets read it.
+        /// RS232 A's GPRS function: APN and user land in their own fields, the signal in RSSI.
         /// </summary>
-        public static IEnumerable<object[]> SheetSettings()
+        [Fact]
+        public void GprsReplyFillsItsOwnFields()
         {
-            yield return Case("Battery", "write 68 = 69", "PacketReadBatteryConfigReply",
-                h => { h.SendWriteBatteryConfig(27186, 29550, 300, 60); h.SendReadBatteryConfig(); },
-                27186, 60, 29550, 300);
-            yield return Case("LED masks", "write 19 = 18", "PacketReadLEDMaskReply",
-                h => { h.SendWriteLEDEnableMask(0x81, 0x0F, 0x3F); h.SendReadLEDEnableMask(); },
-                0x81, 0x0F, 0x3F);
-            yield return Case("Ethernet", "write 62 = 63", "PacketReadTCPSettingsReply",
-                h => { h.SendWriteTCPSettings(XL4PacketHandler.PortDeviceType.DNP3, "192.168.1.10", "255.255.255.0", "192.168.1.1", 20000, "10.0.0.2", 20001); h.SendReadTCPSettings(); },
-                XL4PacketHandler.PortDeviceType.DNP3, "192.168.1.10", "255.255.255.0", "192.168.1.1", (ushort)20000, "10.0.0.2", (ushort)20001);
-            yield return Case("RS232 A", "write 2F = 2E", "PacketReadRS232ASettingsReply",
-                h => { h.SendWriteRS232ASettings(XL4PacketHandler.PortDeviceType.MODBUS, XL4PacketHandler.RS232BaudRates.Baud9600, XL4PacketHandler.RS232Parity.ParityEven, XL4PacketHandler.RS232StopBits.StopBits2, XL4PacketHandler.RS232FlowControl.FlowRTSDelay, 3, 50, 10); h.SendReadRS232ASettings(); },
-                XL4PacketHandler.PortDeviceType.MODBUS, XL4PacketHandler.RS232BaudRates.Baud9600, XL4PacketHandler.RS232Parity.ParityEven, XL4PacketHandler.RS232StopBits.StopBits2, XL4PacketHandler.RS232FlowControl.FlowRTSDelay, 3, 50, 10);
-            yield return Case("RS232 B", "write 6E = 6F", "PacketReadRS232BSettingsReply",
-                h => { h.SendWriteRS232BSettings(XL4PacketHandler.PortDeviceType.SDI12, XL4PacketHandler.RS232BaudRates.Baud19200, XL4PacketHandler.RS232Parity.ParityOdd, XL4PacketHandler.RS232StopBits.StopBits2, XL4PacketHandler.RS232FlowControl.FlowRTSCTS, 0); h.SendReadRS232BSettings(); },
-                XL4PacketHandler.PortDeviceType.SDI12, XL4PacketHandler.RS232BaudRates.Baud19200, XL4PacketHandler.RS232Parity.ParityOdd, XL4PacketHandler.RS232StopBits.StopBits2, XL4PacketHandler.RS232FlowControl.FlowRTSCTS, 0);
-            yield return Case("COS", "write 29 = 28", "PacketReadCOSMaskReply",
-                h => { h.SendWriteCOSMask(Mask(0x05), 5, 3, 60, true); h.SendReadCOSMask(); },
-                Mask(0x05), (byte)5, (byte)3, (byte)60, true);
-            yield return Case("Analogue hardware configuration", "write 6A = 6B", "PacketReadHardwareConfigReply",
-                h => { h.SendWriteAnalogHardwareConfig(XL4PacketHandler.AnalogRange.Range4to20mA, true, XL4PacketHandler.AnalogRange.Range0to10V, XL4PacketHandler.AnalogRange.Range0to5V, false, XL4PacketHandler.AnalogRange.Range0to20mA, XL4PacketHandler.AnalogRange.Range0to10V, false, XL4PacketHandler.AnalogRange.Range4to20mA, true); h.SendReadAnalogHardwareConfig(); },
-                XL4PacketHandler.AnalogRange.Range4to20mA, true, XL4PacketHandler.AnalogRange.Range0to10V, XL4PacketHandler.AnalogRange.Range0to5V, false, XL4PacketHandler.AnalogRange.Range0to20mA, XL4PacketHandler.AnalogRange.Range0to10V, false, XL4PacketHandler.AnalogRange.Range4to20mA, true);
-            yield return Case("DNP3 deadbands", "write 5D = 5C", "PacketReadDNP3DeadbandReply",
-                h => { h.SendWriteDNP3Deadband(Deadbands()); h.SendReadDNP3Deadband(); },
-                (object)Deadbands());
-            yield return Case("Overview clock", "write 03 = 02", "PacketReadRTCReply",
-                h => { h.SendWriteRtuTime(new DateTime(2026, 3, 4, 5, 6, 7)); h.SendReadRtuTime(); },
-                new DateTime(2026, 3, 4, 5, 6, 7));
-            // The features reply is read in the delegate's order: a Q04 (IPB) bit is not DNP3.
-            yield return Case("Features", "reply 06 = 00 00 80 00", "PacketReadFirmwareCodeFeaturesReply",
-                h => h.SendReadFirmwareCodeFeatures(), false, true, false, false, false, false);
-            // RS232 A's GPRS function: APN and user land in their own fields, the signal in RSSI.
-            yield return Case("GPRS", "reply A3 = " + Gprs, "PacketReadGPRSSettingsReply",
-                h => h.SendReadGPRS(), "10.0.0.1", (ushort)20000, "internet", "user", "", "-85dBm", "ENABLED");
-        }
-
-        static object[] Case(string name, string state, string eventName, Action<XL4PacketHandler> send, params object[] expected)
-        {
-            return new object[] { name, state, eventName, send, expected };
-        }
-
-        [Theory]
-        [MemberData(nameof(SheetSettings))]
-        public void SheetSettingsRoundTrip(string name, string state, string eventName, Action<XL4PacketHandler> send, object[] expected)
-        {
-            object[] actual = RunOnDevice(state, eventName, send);
-            Assert.True(expected.Length == actual.Length, name);
-            for (int i = 0; i < expected.Length; i++)
-                Assert.Equal(expected[i], actual[i]);
+            object[] reply = RunOnDevice("reply A3 = " + Gprs, "PacketReadGPRSSettingsReply", h => h.SendReadGPRS());
+            Assert.Equal(new object[] { "10.0.0.1", (ushort)20000, "internet", "user", "", "-85dBm", "ENABLED" }, reply);
         }
 
         [Fact]

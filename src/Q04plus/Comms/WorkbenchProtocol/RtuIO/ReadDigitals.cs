@@ -45,9 +45,9 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO
         }
 
         /// <summary>
-        /// Bits are packed LSB first, and the first byte starts at bit start % BitsPerByte. For
-        /// example, start 10 with 8-bit bytes begins at bit 2 of byte 0. Later bytes start at bit
-        /// 0.
+        /// Bits are packed LSB first, and the first byte starts at bit start % NumOfDigitalsPerByte.
+        /// For example, start 10 with 8 digitals per byte begins at bit 2 of byte 0. Later bytes
+        /// start at bit 0.
         /// </summary>
         private DIOPoint[] GetIOPoints(UInt16 start, UInt16 quantity, byte[] data)
         {

@@ -26,7 +26,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
             JsonRPC.Response rpcResponse = response as JsonRPC.Response;
             object valueReturned = rpcResponse.ReturnValue;
 
-            // A successful clear must return a string; anything else becomes a JsonApplication
+            // A successful clear must return a number; anything else becomes a JsonApplication
             // error.
             if (valueReturned == null || !(valueReturned is double))
             {

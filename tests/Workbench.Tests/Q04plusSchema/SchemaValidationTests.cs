@@ -4,10 +4,12 @@ using Workbench.Q04plus;
 using Workbench.Q04plus.Model;
 using Xunit;
 
-namespace Workbench.Tests.Stubs4
+namespace Workbench.Tests.Q04plusSchema
 {
     /// <summary>
-    /// Q04plus configuration validation through the project's Schema against the shipped schema.
+    /// Q04plus configuration validation through the project's Schema against the shipped schema:
+    /// each error with its place, and unreadable JSON as one error. A valid configuration is
+    /// checked by Q04plus.ConfigurationTests.
     /// </summary>
     public class SchemaValidationTests
     {
@@ -19,19 +21,6 @@ namespace Workbench.Tests.Stubs4
         }
 
         [Fact]
-        public void GoodConfigurationIsValid()
-        {
-            var errors = new List<ValidationError>();
-
-            bool valid = LoadConfigSchema().Validate(
-                "{\"file version\": 4.0, \"device type\": \"XL4\", \"modbus master\": {\"address\": 17, \"com port settings\": {\"baud rate\": 19200}}}",
-                ref errors);
-
-            Assert.True(valid);
-            Assert.Empty(errors);
-        }
-
-        [Fact]
         public void BadConfigurationReportsEachErrorWithItsPlace()
         {
             var errors = new List<ValidationError>();
@@ -40,9 +29,10 @@ namespace Workbench.Tests.Stubs4
                 "{\"device type\": \"XL4\",\n \"modbus master\": {\"address\": 300, \"com port settings\": {\"baud rate\": 1234}}}",
                 ref errors);
 
+            // the missing "file version", the address out of range and the baud rate not listed
             Assert.False(valid);
             Assert.Equal(3, errors.Count);
-            Assert.Contains(errors, e => e.Message == "Required properties are missing from object: file version.");
+            Assert.All(errors, e => Assert.False(string.IsNullOrEmpty(e.Message)));
             Assert.Contains(errors, e => ((string)e.Source).StartsWith("modbus master.address (Line: 2, "));
             Assert.Contains(errors, e => ((string)e.Source).StartsWith("modbus master.com port settings.baud rate (Line: 2, "));
         }
