@@ -9,7 +9,7 @@ namespace Workbench.Tests.Device
     /// A packet handler's queue against the device stand-in over a pty. No message loop runs here,
     /// so the handler's 100 ms WinForms timer (timeouts and the USB-disconnect check) does not tick:
     /// only a reply moves the queue on, and the handler's events are posted to the thread pool.
-    /// (Reading replies and a write followed by a read are in DevicesA/QDRTests.)
+    /// (Reading replies and writing them back are in DevicesA/SheetsTests.)
     /// </summary>
     public class DeviceStandInTests
     {
