@@ -82,7 +82,7 @@ namespace Workbench.Tests.Q04plus
         public void ConfigurationWrittenByTheModelIsValid()
         {
             // What Save and SaveToDevice write must pass the shipped schema (SaveToDevice refuses
-            // to send otherwise); bad files are covered by Stubs4/SchemaValidationTests.
+            // to send otherwise); bad files are covered by Q04plusSchema/SchemaValidationTests.
             string json = JsonConvert.SerializeObject(new Model.Q04Plus(m_settings, m_schema).ToObject());
             var errors = new List<Model.ValidationError>();
             Assert.True(m_schema.Validate(json, ref errors));
