@@ -18,6 +18,8 @@ State file (written by the caller; '#' starts a comment; command and byte values
                                 request bytes of the read it answers
 A framing may read command names and values its own way (parse_cmd, parse_value).
 A request with no reply in the state gets no answer, as a real device would give none.
+A frame that stops for BYTE_TIMEOUT seconds before it is complete is dropped, as a real device's
+inter-byte timeout drops it, so that the next frame is answered.
 
 This file is the shared core: state file, write/read pairing, reply lookup, skip to sync.
 A framing is added as framing_<name>.py with `class Framing(device.Framing)` that overrides
@@ -25,7 +27,10 @@ read_frame and encode, and the hooks of the base class below where its requests 
 """
 import importlib
 import os
+import select
 import sys
+
+BYTE_TIMEOUT = 0.2
 
 
 class Framing:
@@ -133,9 +138,11 @@ class Device:
         return None if value is None else fr.reply_payload(cmd, payload, value)
 
     def run(self, fd_in=0, fd_out=1):
-        def read(n):
+        def read(n, timeout=BYTE_TIMEOUT):
             data = b""
             while len(data) < n:
+                if timeout and not select.select([fd_in], [], [], timeout)[0]:
+                    raise TimeoutError
                 chunk = os.read(fd_in, n - len(data))
                 if not chunk:
                     raise EOFError
@@ -145,9 +152,12 @@ class Device:
         fr = self.framing
         try:
             while True:
-                if read(1)[0] != fr.sync:
+                if read(1, None)[0] != fr.sync:
                     continue
-                frame = fr.read_frame(read)
+                try:
+                    frame = fr.read_frame(read)
+                except TimeoutError:
+                    frame = None
                 if frame is None:
                     log("bad frame")
                     continue

@@ -194,5 +194,75 @@ namespace Workbench.Tests.Start
                 }
             }
         }
+
+        /// <summary>
+        /// A new main window whose packet handlers' events come through its messages. Mono lists
+        /// serial ports by /dev path only, so the USB-disconnect check of each packet handler's
+        /// tick would drop the stand-in's COMn at once: before each tick the check is told the
+        /// port is present (by the flag it leaves after a disconnect), as on Windows; the
+        /// timeouts and the queue run unchanged.
+        /// </summary>
+        private static frmMain NewConnectingForm()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            frmMain form = new frmMain();
+            const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic;
+            MethodInfo tick = typeof(Comms.Base.PacketHandlerBase).GetMethod("tmrPacketTimeout_Tick", Members);
+            FieldInfo present = typeof(Comms.Base.PacketHandlerBase).GetField("_fIssuedDisconnectEvent", Members);
+            IEnumerable<object> handlers = ((Hashtable)Field(form, "_deviceHandlers")).Values.Cast<object>().Select(d => Field(d, "_packetHandler"));
+            foreach (Comms.Base.PacketHandlerBase handler in handlers.Concat(new[] { Field(form, "_gidPacketHandler") }).OfType<Comms.Base.PacketHandlerBase>())
+            {
+                System.Windows.Forms.Timer timer = (System.Windows.Forms.Timer)Field(handler, "tmrPacketTimeout");
+                EventHandler original = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), handler, tick);
+                timer.Tick -= original;
+                timer.Tick += delegate { present.SetValue(handler, true); };
+                timer.Tick += original;
+            }
+            return form;
+        }
+
+        /// <summary>A timer that closes the modal forms open besides the main window (a wait form, a message box).</summary>
+        private static System.Windows.Forms.Timer ModalCloser(frmMain form, int interval)
+        {
+            System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = interval };
+            close.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    if (open != form && open.Modal)
+                        open.Close();
+            };
+            close.Start();
+            return close;
+        }
+
+        /// <summary>Presses Connect and handles the window's messages until the search has ended (at most 60 s).</summary>
+        private static DeviceHandlerBase Connect(frmMain form)
+        {
+            Button connect = (Button)Field(form, "btnConnect");
+            Call(form, "btnConnect_Click", connect, EventArgs.Empty);
+            for (int i = 0; i < 6000 && connect.Text == "Searching"; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return (DeviceHandlerBase)Field(form, "_curDevice");
+        }
+
+        [Fact]
+        public void ConnectFindsTheXL4AfterTheIdentityPing_AndChoosesTheXL4Handler()
+        {
+            // The XL4 does not answer the shared identity ping (another framing): Connect then asks
+            // each handler with its own search, and the XL4's ping is answered.
+            using (DeviceStandIn device = new DeviceStandIn("xl4", "product = 0\n"))
+            using (frmMain form = NewConnectingForm())
+            using (ModalCloser(form, 100))
+            {
+                DeviceHandlerBase chosen = Connect(form);
+                Assert.True(form.IsOnline, device.Log);
+                Assert.IsType<Workbench.XL4.guiXL4>(chosen);
+                Assert.Contains("-> 00 []  <- 00 []", device.Log);
+                chosen.DisconnectFromDevice();
+            }
+        }
     }
 }
