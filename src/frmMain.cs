@@ -1070,6 +1070,7 @@ namespace Workbench
       _tmrDelay.Interval = 1000;
       _tmrDelay.Start();
       tvSelectRootNode();
+      EnableLoadButton();
     }
 
     private void btnSaveRTU_Click(object sender, EventArgs e)
@@ -1113,6 +1114,7 @@ namespace Workbench
     {
       _tmrDelay.Interval = 1000;
       _tmrDelay.Start();
+      EnableSaveButton();
     }
 
     //Fires 1 second after a load or save app complete

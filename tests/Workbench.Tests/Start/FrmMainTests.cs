@@ -264,5 +264,30 @@ namespace Workbench.Tests.Start
                 chosen.DisconnectFromDevice();
             }
         }
+
+        [Fact]
+        public void ReadFromDeviceAndWriteToDeviceCanEachBeUsedAgainOnOneConnection()
+        {
+            // A QDR: the read is its overview and settings, the write its settings, read back after it.
+            string state = "product = 0011\nreply 13 = 00 11 02 05 AB CD EF\nreply 1E = 00 00 01 15\nreply 22 = 10 20\n" +
+                "reply 20 = 03 02 05 07 0C 22 40\nwrite 21 = 20\n";
+            using (DeviceStandIn device = new DeviceStandIn("a5", state))
+            using (frmMain form = NewConnectingForm())
+            using (ModalCloser(form, 20000))
+            {
+                // Connecting reads once; each press waits in the wait form until the job completes.
+                DeviceHandlerBase chosen = Connect(form);
+                Assert.IsType<Workbench.QDR.guiQDR>(chosen);
+                foreach (string button in new[] { "btnLoadRTU", "btnLoadRTU", "btnSaveRTU", "btnSaveRTU" })
+                {
+                    Assert.True(((Button)Field(form, button)).Enabled, button + " disabled:\n" + device.Log);
+                    Call(form, button + "_Click", null, EventArgs.Empty);
+                }
+                Assert.True(((Button)Field(form, "btnSaveRTU")).Enabled);
+                Assert.Equal(5, device.Log.Split('\n').Count(line => line.StartsWith("-> 20 []  <- 20")));
+                Assert.Equal(2, device.Log.Split('\n').Count(line => line.StartsWith("-> 21 [03 02 05 07 0c 22 40]  <- 21")));
+                chosen.DisconnectFromDevice();
+            }
+        }
     }
 }
