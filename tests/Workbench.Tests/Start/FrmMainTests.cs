@@ -194,5 +194,100 @@ namespace Workbench.Tests.Start
                 }
             }
         }
+
+        /// <summary>
+        /// A new main window whose packet handlers' events come through its messages. Mono lists
+        /// serial ports by /dev path only, so the USB-disconnect check of each packet handler's
+        /// tick would drop the stand-in's COMn at once: before each tick the check is told the
+        /// port is present (by the flag it leaves after a disconnect), as on Windows; the
+        /// timeouts and the queue run unchanged.
+        /// </summary>
+        private static frmMain NewConnectingForm()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            frmMain form = new frmMain();
+            const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic;
+            MethodInfo tick = typeof(Comms.Base.PacketHandlerBase).GetMethod("tmrPacketTimeout_Tick", Members);
+            FieldInfo present = typeof(Comms.Base.PacketHandlerBase).GetField("_fIssuedDisconnectEvent", Members);
+            IEnumerable<object> handlers = ((Hashtable)Field(form, "_deviceHandlers")).Values.Cast<object>().Select(d => Field(d, "_packetHandler"));
+            foreach (Comms.Base.PacketHandlerBase handler in handlers.Concat(new[] { Field(form, "_gidPacketHandler") }).OfType<Comms.Base.PacketHandlerBase>())
+            {
+                System.Windows.Forms.Timer timer = (System.Windows.Forms.Timer)Field(handler, "tmrPacketTimeout");
+                EventHandler original = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), handler, tick);
+                timer.Tick -= original;
+                timer.Tick += delegate { present.SetValue(handler, true); };
+                timer.Tick += original;
+            }
+            return form;
+        }
+
+        /// <summary>A timer that closes the modal forms open besides the main window (a wait form, a message box).</summary>
+        private static System.Windows.Forms.Timer ModalCloser(frmMain form, int interval)
+        {
+            System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = interval };
+            close.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    if (open != form && open.Modal)
+                        open.Close();
+            };
+            close.Start();
+            return close;
+        }
+
+        /// <summary>Presses Connect and handles the window's messages until the search has ended (at most 60 s).</summary>
+        private static DeviceHandlerBase Connect(frmMain form)
+        {
+            Button connect = (Button)Field(form, "btnConnect");
+            Call(form, "btnConnect_Click", connect, EventArgs.Empty);
+            for (int i = 0; i < 6000 && connect.Text == "Searching"; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return (DeviceHandlerBase)Field(form, "_curDevice");
+        }
+
+        [Fact]
+        public void ConnectFindsTheXL4AfterTheIdentityPing_AndChoosesTheXL4Handler()
+        {
+            // The XL4 does not answer the shared identity ping (another framing): Connect then asks
+            // each handler with its own search, and the XL4's ping is answered.
+            using (DeviceStandIn device = new DeviceStandIn("xl4", "product = 0\n"))
+            using (frmMain form = NewConnectingForm())
+            using (ModalCloser(form, 100))
+            {
+                DeviceHandlerBase chosen = Connect(form);
+                Assert.True(form.IsOnline, device.Log);
+                Assert.IsType<Workbench.XL4.guiXL4>(chosen);
+                Assert.Contains("-> 00 []  <- 00 []", device.Log);
+                chosen.DisconnectFromDevice();
+            }
+        }
+
+        [Fact]
+        public void ReadFromDeviceAndWriteToDeviceCanEachBeUsedAgainOnOneConnection()
+        {
+            // A QDR: the read is its overview and settings, the write its settings, read back after it.
+            string state = "product = 0011\nreply 13 = 00 11 02 05 AB CD EF\nreply 1E = 00 00 01 15\nreply 22 = 10 20\n" +
+                "reply 20 = 03 02 05 07 0C 22 40\nwrite 21 = 20\n";
+            using (DeviceStandIn device = new DeviceStandIn("a5", state))
+            using (frmMain form = NewConnectingForm())
+            using (ModalCloser(form, 20000))
+            {
+                // Connecting reads once; each press waits in the wait form until the job completes.
+                DeviceHandlerBase chosen = Connect(form);
+                Assert.IsType<Workbench.QDR.guiQDR>(chosen);
+                foreach (string button in new[] { "btnLoadRTU", "btnLoadRTU", "btnSaveRTU", "btnSaveRTU" })
+                {
+                    Assert.True(((Button)Field(form, button)).Enabled, button + " disabled:\n" + device.Log);
+                    Call(form, button + "_Click", null, EventArgs.Empty);
+                }
+                Assert.True(((Button)Field(form, "btnSaveRTU")).Enabled);
+                Assert.Equal(5, device.Log.Split('\n').Count(line => line.StartsWith("-> 20 []  <- 20")));
+                Assert.Equal(2, device.Log.Split('\n').Count(line => line.StartsWith("-> 21 [03 02 05 07 0c 22 40]  <- 21")));
+                chosen.DisconnectFromDevice();
+            }
+        }
     }
 }
