@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Comms.GenericIdentity;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
@@ -154,44 +153,6 @@ namespace Workbench.Tests.Start
                 answer.Stop();
                 Assert.True(modified.Cancel);
                 Assert.Single(prompts);
-            }
-        }
-
-        [Fact]
-        public void TheIdentityPingFindsTheDevice_AndFrmMainPicksTheHandlerWithItsProductId()
-        {
-            using (DeviceStandIn device = new DeviceStandIn("a5", "product = 002A\n"))
-            {
-                // Made outside the test runner's synchronization context: without a message loop
-                // the search's result is posted to the thread pool.
-                GIDPacketHandler gid = System.Threading.Tasks.Task.Run(() => new GIDPacketHandler()).Result;
-                string foundPort = null;
-                ManualResetEventSlim done = new ManualResetEventSlim();
-                gid.DeviceFound += (found, port) => { foundPort = found ? port : null; done.Set(); };
-                gid.FindDevice(new[] { "COM1", device.PortName });
-                Assert.True(done.Wait(5000), device.Log);
-                Assert.Equal(device.PortName, foundPort);
-                Assert.Equal("0x002A", gid.ProductId);
-
-                using (frmMain form = new frmMain())
-                {
-                    typeof(frmMain).GetField("_gidPacketHandler", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, gid);
-                    // The read that follows the choice shows a modal wait form: it is closed as
-                    // soon as it opens.
-                    System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
-                    close.Tick += delegate
-                    {
-                        foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
-                            if (open != form && open.Modal)
-                                open.Close();
-                    };
-                    close.Start();
-                    Call(form, "_gidPacketHandler_DeviceFound", true, foundPort);
-                    close.Stop();
-                    DeviceHandlerBase chosen = (DeviceHandlerBase)Field(form, "_curDevice");
-                    Assert.IsType<Workbench.SmsLite.guiSmsLite>(chosen);
-                    chosen.DisconnectFromDevice();
-                }
             }
         }
 

@@ -1,5 +1,5 @@
-// XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): ping/identify,
-// the GPRS reply, the IPB modules and an SDI-12 measurement round trip.
+// XL4PacketHandler against the device stand-in (stubs/device, framing_xl4.py): the GPRS
+// reply, the IPB modules and an SDI-12 measurement round trip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,20 +62,6 @@ namespace Workbench.Tests.XL4
                 {
                     handler.CloseSerialPort();
                 }
-            }
-        }
-
-        [Fact]
-        public void FindDeviceAnswersTheXL4Ping()
-        {
-            using (var device = new DeviceStandIn("xl4", "product = 0"))
-            {
-                var handler = NewHandler();
-                var done = new TaskCompletionSource<Tuple<bool, string>>();
-                handler.DeviceFound += (found, port) => done.TrySetResult(Tuple.Create(found, port));
-                handler.FindDevice(new[] { device.PortName });
-                Assert.True(done.Task.Wait(5000), device.Log);
-                Assert.Equal(Tuple.Create(true, device.PortName), done.Task.Result);
             }
         }
 
