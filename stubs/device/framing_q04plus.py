@@ -6,6 +6,8 @@ CMD + length bytes + payload + CHK sum to zero (mod 256); a reply carries its re
         reply readSerial = "1234"          (the value is the JSON result)
         write writeSerial = readSerial     (the write's params become the read's result)
       and wrapped as {"jsonrpc":"2.0","id":<request id>,"result":...}; a write is answered null.
+      setLicence is always refused with a JSON-RPC error, whatever the state file says: the
+      licence check stays in force and no stand-in passes it.
    96 bulk transfer of named resources: a read returns the stored file in segments, a write
       stores it. Seed one with  reply file:config.json = <hex bytes>  or  = @<path>.
    97/98/99/100 live IO: reads answer and writes store per-type point tables, seeded from
@@ -18,6 +20,8 @@ import json
 import device
 
 CMD_REBOOT, CMD_LOAD_DEFAULTS = 17, 18
+METHOD_SET_LICENCE = "setLicence"
+LICENCE_REFUSED = {"code": -32000, "message": "Licence refused by the device stand-in"}
 CMD_BULK, CMD_READ_DIG, CMD_WRITE_DIG, CMD_READ_ANL, CMD_WRITE_ANL, CMD_JSON_RPC = 96, 97, 98, 99, 100, 102
 ACK = 0x06
 SEGMENT_SIZE = 244
@@ -80,6 +84,8 @@ class Framing(device.Framing):
         if cmd != CMD_JSON_RPC:
             return bytes.fromhex(value) if isinstance(value, str) else value
         req = json.loads(bytes(payload).decode("ascii"))
+        if value is LICENCE_REFUSED:
+            return json.dumps({"jsonrpc": "2.0", "id": req.get("id"), "error": value}).encode("ascii")
         result = value.decode("ascii") if isinstance(value, bytes) else value
         return ('{"jsonrpc":"2.0","id":%s,"result":%s}' % (json.dumps(req.get("id")), result)).encode("ascii")
 
@@ -101,6 +107,8 @@ class Framing(device.Framing):
 
     # --- requests the state lookup cannot serve
     def handle(self, dev, key, p):
+        if key == METHOD_SET_LICENCE:
+            return LICENCE_REFUSED  # before the state file: nothing is stored
         if key in (CMD_REBOOT, CMD_LOAD_DEFAULTS):
             return bytes([ACK])
         if key == CMD_BULK:

@@ -24,7 +24,8 @@ namespace Workbench.Tests.Q04plusGui
     {
         private const string State =
             "reply readSerial = \"1234\"\n" +
-            "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":true}}}\n" +
+            "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":true,\"ipb master\":false}}}\n" +
+            "write setLicence = getLicence\n" + // the stand-in refuses setLicence all the same
             "reply readRTC = {\"day\":14,\"month\":12,\"year\":2026,\"hour\":12,\"minute\":30,\"second\":5}\n" +
             "reply readResetCounters = {\"resets\":3}\n" +
             "reply readApplicationInfo = {\"name\":\"q04\",\"version\":\"1.2\",\"issue\":4,\"buildDate\":\"2026-01-01\"}\n" +
@@ -171,8 +172,22 @@ namespace Workbench.Tests.Q04plusGui
             Assert.Equal("Port RS232B is already in use", conflict.ToolTipText);
         }
 
+        /// <summary>
+        /// The text of the message box with that caption once one is open; it is then answered
+        /// OK. Replies reach the program on the thread pool here, so the box runs its own loop
+        /// there and is closed through that loop.
+        /// </summary>
+        private static string AnswerBox(string caption)
+        {
+            Form box = null;
+            Assert.True(WaitFor(() => (box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Text == caption && f.IsHandleCreated)) != null), caption);
+            string text = (string)Field(box, "msgbox_text"); // Mono's message box form
+            box.BeginInvoke((MethodInvoker)(() => box.DialogResult = DialogResult.OK));
+            return text;
+        }
+
         [Fact]
-        public void LicensingPage_ReadsTicksAndWritesTheLicence()
+        public void LicensingPage_ReadsTicksAndWritesTheLicence_WhichTheRtuRefuses()
         {
             using (DeviceStandIn device = Online())
             {
@@ -182,7 +197,12 @@ namespace Workbench.Tests.Q04plusGui
 
                 Edit(page, "IPB Master", true);
                 Call(page, "LicenceWriteButton_Click", null, EventArgs.Empty);
-                Assert.True(WaitFor(() => device.Log.Contains("\"ipb master\":true")), device.Log);
+                Assert.Equal("Error while applying the licence:\nLicence refused by the device stand-in", AnswerBox("Error"));
+                Assert.Contains("\"ipb master\":true", device.Log);
+
+                // Nothing was applied: the RTU's licence, read again, still has IPB Master off.
+                Call(page, "LicenceReadButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => Rows(page).Contains("IPB Master=False")), device.Log);
             }
         }
 
