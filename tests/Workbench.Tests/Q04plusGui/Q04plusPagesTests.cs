@@ -250,6 +250,29 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         [Fact]
+        public void CalibrationPage_StartWhilePolling_LeavesThePolledRowItsReading()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object page = Open("Analogue Input Calibration");
+                Spg.PropertyGrid grid = Grid(page);
+                Edit(page, "Reading at 10%", 6470);
+                Spg.Property low = grid.Cast<Spg.Property>().First(p => p.DisplayName == "Reading at 10%");
+                Spg.Property high = grid.Cast<Spg.Property>().First(p => p.DisplayName == "Reading at 90%");
+
+                // Enter on the first point's 10% row accepts it and polls the 90% row.
+                grid.SelectProperty(grid.FindProperty(low.Id));
+                Call(page, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x0101 /* WM_KEYUP */, (IntPtr)Keys.Return, IntPtr.Zero));
+                Assert.True(WaitFor(() => high.Value.DisplayString == "1000"), device.Log);
+
+                // Start Calibration polls the 10% row; the 90% row keeps its reading, not 6470.
+                Call(page, "StartButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => low.Value.DisplayString == "1000"), device.Log);
+                Assert.Equal("1000", high.Value.DisplayString);
+            }
+        }
+
+        [Fact]
         public void DiagnosticsSelfTestAndDlpPages_SendTheirCommands()
         {
             using (DeviceStandIn device = Online())

@@ -477,6 +477,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         private bool StartCalibration()
         {
             m_calibrationIsActive = true;
+            StopPolling();
 
             // Find the first item that can be calibrated
             int firstPointPropertyId = GetFirstPointPropertyId();
