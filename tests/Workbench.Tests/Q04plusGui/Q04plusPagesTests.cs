@@ -273,6 +273,15 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         [Fact]
+        public void DiagnosticsPage_ShowsEachMessageOnItsOwnLine()
+        {
+            Call(m_q04, "OnDiagnosticsReceived", "diag line 1");
+            TextBox logs = (TextBox)Field(Open("Diagnostics"), "LogsTextBox");
+            Call(m_q04, "OnDiagnosticsReceived", "diag line 2");
+            Assert.Equal(new[] { "diag line 1", "diag line 2" }, logs.Lines.Take(2));
+        }
+
+        [Fact]
         public void DiagnosticsSelfTestAndDlpPages_SendTheirCommands()
         {
             using (DeviceStandIn device = Online())

@@ -116,7 +116,8 @@ namespace Workbench.Q04plus.GUI.Sheets
 			// Data must be a Diagnostics instance; anything else leaves m_diagnostics null and the
 			// next line throws.
 			m_diagnostics = (data as Workbench.Q04plus.Model.Diagnostics);
-			LogsTextBox.Lines = m_diagnostics.Lines.ToArray();
+			// Each line ends with a newline, as AddMessage appends them, so the next message starts a line.
+			LogsTextBox.Text = string.Concat(m_diagnostics.Lines.Select(line => line + "\n"));
 			// Moves the caret to the end so the newest lines are in view.
 			LogsTextBox.SelectionStart = LogsTextBox.Text.Length;
 			LogsTextBox.ScrollToCaret();
