@@ -24,7 +24,8 @@ namespace Workbench.Tests.Q04plusGui
     {
         private const string State =
             "reply readSerial = \"1234\"\n" +
-            "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":true}}}\n" +
+            "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":true,\"ipb master\":false}}}\n" +
+            "write setLicence = getLicence\n" + // the stand-in refuses setLicence all the same
             "reply readRTC = {\"day\":14,\"month\":12,\"year\":2026,\"hour\":12,\"minute\":30,\"second\":5}\n" +
             "reply readResetCounters = {\"resets\":3}\n" +
             "reply readApplicationInfo = {\"name\":\"q04\",\"version\":\"1.2\",\"issue\":4,\"buildDate\":\"2026-01-01\"}\n" +
@@ -171,8 +172,22 @@ namespace Workbench.Tests.Q04plusGui
             Assert.Equal("Port RS232B is already in use", conflict.ToolTipText);
         }
 
+        /// <summary>
+        /// The text of the message box with that caption once one is open; it is then answered
+        /// OK. Replies reach the program on the thread pool here, so the box runs its own loop
+        /// there and is closed through that loop.
+        /// </summary>
+        private static string AnswerBox(string caption)
+        {
+            Form box = null;
+            Assert.True(WaitFor(() => (box = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Text == caption && f.IsHandleCreated)) != null), caption);
+            string text = (string)Field(box, "msgbox_text"); // Mono's message box form
+            box.BeginInvoke((MethodInvoker)(() => box.DialogResult = DialogResult.OK));
+            return text;
+        }
+
         [Fact]
-        public void LicensingPage_ReadsTicksAndWritesTheLicence()
+        public void LicensingPage_ReadsTicksAndWritesTheLicence_WhichTheRtuRefuses()
         {
             using (DeviceStandIn device = Online())
             {
@@ -182,7 +197,12 @@ namespace Workbench.Tests.Q04plusGui
 
                 Edit(page, "IPB Master", true);
                 Call(page, "LicenceWriteButton_Click", null, EventArgs.Empty);
-                Assert.True(WaitFor(() => device.Log.Contains("\"ipb master\":true")), device.Log);
+                Assert.Equal("Error while applying the licence:\nLicence refused by the device stand-in", AnswerBox("Error"));
+                Assert.Contains("\"ipb master\":true", device.Log);
+
+                // Nothing was applied: the RTU's licence, read again, still has IPB Master off.
+                Call(page, "LicenceReadButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => Rows(page).Contains("IPB Master=False")), device.Log);
             }
         }
 
@@ -227,6 +247,38 @@ namespace Workbench.Tests.Q04plusGui
                 Assert.True(WaitFor(() => Rows(page).Contains("Reading at 10%=1000")), device.Log);
                 Assert.Contains("-> 63 [0f 00 00 00 01]", device.Log);
             }
+        }
+
+        [Fact]
+        public void CalibrationPage_StartWhilePolling_LeavesThePolledRowItsReading()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object page = Open("Analogue Input Calibration");
+                Spg.PropertyGrid grid = Grid(page);
+                Edit(page, "Reading at 10%", 6470);
+                Spg.Property low = grid.Cast<Spg.Property>().First(p => p.DisplayName == "Reading at 10%");
+                Spg.Property high = grid.Cast<Spg.Property>().First(p => p.DisplayName == "Reading at 90%");
+
+                // Enter on the first point's 10% row accepts it and polls the 90% row.
+                grid.SelectProperty(grid.FindProperty(low.Id));
+                Call(page, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x0101 /* WM_KEYUP */, (IntPtr)Keys.Return, IntPtr.Zero));
+                Assert.True(WaitFor(() => high.Value.DisplayString == "1000"), device.Log);
+
+                // Start Calibration polls the 10% row; the 90% row keeps its reading, not 6470.
+                Call(page, "StartButton_Click", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => low.Value.DisplayString == "1000"), device.Log);
+                Assert.Equal("1000", high.Value.DisplayString);
+            }
+        }
+
+        [Fact]
+        public void DiagnosticsPage_ShowsEachMessageOnItsOwnLine()
+        {
+            Call(m_q04, "OnDiagnosticsReceived", "diag line 1");
+            TextBox logs = (TextBox)Field(Open("Diagnostics"), "LogsTextBox");
+            Call(m_q04, "OnDiagnosticsReceived", "diag line 2");
+            Assert.Equal(new[] { "diag line 1", "diag line 2" }, logs.Lines.Take(2));
         }
 
         [Fact]
