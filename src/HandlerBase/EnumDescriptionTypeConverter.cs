@@ -7,7 +7,7 @@ namespace Workbench.HandlerBase
 {
     /// <summary>
     /// Shows each enum value by the text of its [Description], and reads that text back. A value
-    /// without a description is shown by its name.
+    /// without a description is shown by its name, and one without a name by its number.
     /// </summary>
     public class EnumDescriptionTypeConverter : EnumConverter
     {
@@ -29,6 +29,9 @@ namespace Workbench.HandlerBase
                     DescriptionAttribute dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
                     return dna != null ? dna.Description : fi.Name;
                 }
+                // A value with no member (e.g. one a device reports outside the list) is shown as its
+                // number; EnumConverter would throw.
+                return value.ToString();
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }

@@ -2,6 +2,7 @@
 // editor when a value fails validation. Only the members the Workbench code calls; drawn by a
 // System.Windows.Forms.ToolTip in balloon mode.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -30,11 +31,12 @@ namespace Skybound.VisualTips
         public Font Font { get; set; } = SystemFonts.StatusFont;
     }
 
-    /// <summary>Shows one tip at a time beside a control.</summary>
+    /// <summary>Shows one tip at a time beside a control, until it is hidden or the control is no longer shown.</summary>
     public class VisualTipProvider
     {
         private ToolTip _toolTip;
         private Control _control;
+        private readonly List<Control> _watched = new List<Control>();
 
         public bool IsTipDisplayed
         {
@@ -48,7 +50,7 @@ namespace Skybound.VisualTips
         public void ShowTip(VisualTip tip, Rectangle bounds, Control control, VisualTipDisplayOptions options)
         {
             HideTip();
-            if (control == null || !control.IsHandleCreated)
+            if (control == null || !control.IsHandleCreated || !Shown(control))
                 return;
 
             _toolTip = new ToolTip();
@@ -63,11 +65,24 @@ namespace Skybound.VisualTips
             }
             _control = control;
             _control.Disposed += Control_Disposed;
+            // The tip goes with the control: when it or a parent is hidden or taken off its form.
+            for (Control c = control; c != null; c = c.Parent)
+            {
+                c.VisibleChanged += Control_Shown;
+                c.ParentChanged += Control_Shown;
+                _watched.Add(c);
+            }
             _toolTip.Show(tip.Text ?? "", control, location);
         }
 
         public void HideTip()
         {
+            foreach (Control c in _watched)
+            {
+                c.VisibleChanged -= Control_Shown;
+                c.ParentChanged -= Control_Shown;
+            }
+            _watched.Clear();
             if (_control != null)
             {
                 _control.Disposed -= Control_Disposed;
@@ -85,6 +100,18 @@ namespace Skybound.VisualTips
         private void Control_Disposed(object sender, EventArgs e)
         {
             HideTip();
+        }
+
+        private void Control_Shown(object sender, EventArgs e)
+        {
+            if (_control != null && !Shown(_control))
+                HideTip();
+        }
+
+        /// <summary>True while the control and its parents are visible on a form.</summary>
+        private static bool Shown(Control control)
+        {
+            return control.Visible && control.TopLevelControl is Form;
         }
     }
 }

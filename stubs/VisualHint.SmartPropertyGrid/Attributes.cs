@@ -20,7 +20,10 @@ namespace VisualHint.SmartPropertyGrid
         public int Order { get; private set; }
     }
 
-    /// <summary>Order of the row inside its category; also its id when it has no <see cref="PropertyIdAttribute"/>.</summary>
+    /// <summary>
+    /// Order of the row inside its category; also its id when it has no <see cref="PropertyIdAttribute"/>
+    /// and no row before it has that id.
+    /// </summary>
     [AttributeUsage(AttributeTargets.Property)]
     public class SortedPropertyAttribute : Attribute
     {

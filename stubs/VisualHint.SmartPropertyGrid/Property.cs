@@ -144,6 +144,15 @@ namespace VisualHint.SmartPropertyGrid
 
         internal AttributeCollection Attributes { get; private set; }
 
+        /// <summary>For a child row of an expanded value: the row whose current value holds this member.</summary>
+        internal Property TargetRow;
+
+        /// <summary>The object the member is read from and written to.</summary>
+        internal object Target
+        {
+            get { return TargetRow != null ? TargetRow.Value.GetValue() : _target; }
+        }
+
         internal Type UnderlyingType
         {
             get { return _type; }
@@ -165,7 +174,7 @@ namespace VisualHint.SmartPropertyGrid
 
         public object GetValue()
         {
-            return _descriptor != null ? _descriptor.GetValue(_target) : _managedValue;
+            return _descriptor != null ? _descriptor.GetValue(Target) : _managedValue;
         }
 
         /// <summary>Writes <paramref name="value"/>, converted to the row's type, through to the target and repaints.</summary>
@@ -173,7 +182,7 @@ namespace VisualHint.SmartPropertyGrid
         {
             object v = ConvertToType(value);
             if (_descriptor != null)
-                _descriptor.SetValue(_target, v);
+                _descriptor.SetValue(Target, v);
             else
                 _managedValue = v;
             _owner.Grid.OnRowChanged(_owner);
@@ -295,8 +304,16 @@ namespace VisualHint.SmartPropertyGrid
             }
             if (value == null)
                 return "";
-            if (Converter != null && Converter.CanConvertTo(typeof(string)))
-                return Converter.ConvertToString(null, CultureInfo.CurrentCulture, value);
+            // A converter that cannot name the value (e.g. an enum value with no member) leaves the
+            // value's own text, so that the row is still drawn.
+            try
+            {
+                if (Converter != null && Converter.CanConvertTo(typeof(string)))
+                    return Converter.ConvertToString(null, CultureInfo.CurrentCulture, value);
+            }
+            catch (Exception)
+            {
+            }
             return value.ToString();
         }
 

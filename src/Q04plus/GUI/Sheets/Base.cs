@@ -357,15 +357,17 @@ namespace Workbench.Q04plus.GUI.Sheets
         protected PropertyEnumerator FindPropertyByName(string propName)
         {
             // Linear scan over the grid contents. The first property with a matching name wins,
-            // and null means none was found. The enumerator of the scan is returned, because
-            // rows may share an id (categories, and rows numbered by their sort order).
-            PropertyEnumerator pe = pgSettings.FirstProperty;
-            while (pe != pgSettings.RightBound)
+            // and null means none was found.
+            foreach (var obj in pgSettings)
             {
-                if (pe.Property.Name == propName)
-                    return pe;
+                Property p = obj as Property;
+                if (p == null)
+                    continue;
 
-                pe.MoveNext();
+                if (p.Name != propName)
+                    continue;
+
+                return pgSettings.FindProperty(p.Id);
             }
 
             return null;
@@ -373,13 +375,16 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         protected PropertyEnumerator FindPropertyByDisplayName(string propName)
         {
-            PropertyEnumerator pe = pgSettings.FirstProperty;
-            while (pe != pgSettings.RightBound)
+            foreach (var obj in pgSettings)
             {
-                if (pe.Property.DisplayName == propName)
-                    return pe;
+                Property p = obj as Property;
+                if (p == null)
+                    continue;
 
-                pe.MoveNext();
+                if (p.DisplayName != propName)
+                    continue;
+
+                return pgSettings.FindProperty(p.Id);
             }
 
             return null;
