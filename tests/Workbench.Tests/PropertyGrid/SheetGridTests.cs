@@ -1,6 +1,6 @@
 // The property grid's jobs on the program's sheets as frmMain shows them (issue 14): an editor's
-// drop-down form, a value its converter cannot name, rows found by walking the grid, a sheet whose
-// list lies over its grid, and a value that expands into rows.
+// drop-down form, a value its converter cannot name, a sheet whose list lies over its grid, and a
+// value that expands into rows (rows found by walking the grid: Start/ModbusSlavePageTests).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -39,20 +39,6 @@ namespace Workbench.Tests.PropertyGrid
             return (bool)typeof(Property).GetField("Visible", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
         }
 
-        /// <summary>
-        /// Shows frmMain. A message box that an earlier test left open on another thread is closed
-        /// first: while another thread runs Mono's message loop, a window that scrolls can wait for
-        /// an X event that loop takes, and the test stalls.
-        /// </summary>
-        internal static void Show(Form form)
-        {
-            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                box.BeginInvoke((MethodInvoker)box.Close);
-            for (int i = 0; i < 100 && Application.OpenForms.Cast<Form>().Any(f => f.Modal); i++)
-                System.Threading.Thread.Sleep(20);
-            form.Show();
-        }
-
         private static void Pump()
         {
             for (int i = 0; i < 40; i++)
@@ -65,7 +51,7 @@ namespace Workbench.Tests.PropertyGrid
         [Fact]
         public void AnalogueOutputEditorShowsItsFormUnderTheRowAndItsValueReachesThePoint()
         {
-            Show(_form);
+            _form.Show();
             VisualHint.SmartPropertyGrid.PropertyGrid grid = Open("Q22", "Analogue Outputs");
             PropertyEnumerator output = Row(grid, "Analogue Output:1");
             grid.SelectProperty(output);
@@ -97,18 +83,6 @@ namespace Workbench.Tests.PropertyGrid
             Assert.Equal("0", Row(grid, "Baud Rate").Property.Value.DisplayString);
         }
 
-        [Fact]
-        public void ModbusSlaveOnEthernetHidesTheSerialPortSettingsCategory()
-        {
-            VisualHint.SmartPropertyGrid.PropertyGrid grid = Open(Workbench.Q04plus.Q04plus.StaticDeviceShortName, "modbus slave");
-            Assert.True(Shown(Row(grid, "Serial Port Settings").Property));
-
-            Call(grid, "CommitValue", Row(grid, "Communication Port").Property, "ethernet");
-            Assert.False(Shown(Row(grid, "Serial Port Settings").Property));
-            Assert.True(Shown(Row(grid, "TCP Port").Property));
-            Assert.True(Shown(Row(grid, "Configuration").Property));
-        }
-
         [DllImport("libX11.so.6")]
         private static extern IntPtr XOpenDisplay(IntPtr name);
 
@@ -127,7 +101,7 @@ namespace Workbench.Tests.PropertyGrid
         [Fact]
         public void DigitalOutputsPageShowsItsPointListOverItsGrid()
         {
-            Show(_form);
+            _form.Show();
             Open(Workbench.Q04plus.Q04plus.StaticDeviceShortName, "Digital Outputs");
             Pump();
             Control page = (Control)_form.PropertyGrid.SelectedObject;

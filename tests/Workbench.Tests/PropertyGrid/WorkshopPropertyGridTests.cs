@@ -20,7 +20,7 @@ namespace Workbench.Tests.PropertyGrid
 
         public WorkshopPropertyGridTests()
         {
-            SheetGridTests.Show(_form);
+            _form.Show();
             Call(_form, "SelectDevice", "Q22");
             _form.tvSelectNode("Battery");
             _grid = (VisualHint.SmartPropertyGrid.PropertyGrid)Field(_form.PropertyGrid.SelectedObject, "pgSettings");

@@ -35,6 +35,10 @@ namespace Workbench.Tests.Q04plusActions
 
         public void Dispose()
         {
+            // A box the connection showed on a thread-pool thread (no message loop runs here) is
+            // closed, so that it does not stall a later test's window.
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                box.Invoke((MethodInvoker)box.Close);
             m_form.Dispose();
             WindowsFormsSynchronizationContext.AutoInstall = m_autoInstall;
             SynchronizationContext.SetSynchronizationContext(m_context);

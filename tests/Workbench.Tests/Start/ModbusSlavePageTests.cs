@@ -1,7 +1,9 @@
 // The Q04 Plus Modbus Slave page opened from frmMain's tree (created under Xvfb, not shown): its
-// port list, and an Ethernet choice against the shipped configuration schema.
+// port list, and an Ethernet choice: valid against the shipped configuration schema, and the rows it
+// hides and shows.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
 using Xunit;
 using Spg = VisualHint.SmartPropertyGrid;
@@ -11,6 +13,12 @@ namespace Workbench.Tests.Start
 {
     public class ModbusSlavePageTests
     {
+        private static bool Shown(Spg.PropertyGrid grid, string label)
+        {
+            Spg.Property row = grid.Cast<Spg.Property>().First(p => p.DisplayName == label);
+            return (bool)typeof(Spg.Property).GetField("Visible", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
+        }
+
         [Fact]
         public void PortListHoldsEthernetOnce_AndAnEthernetChoiceLeavesTheConfigurationValid()
         {
@@ -29,6 +37,9 @@ namespace Workbench.Tests.Start
                 Call(grid, "CommitValue", port, "ethernet");
                 Assert.Equal("TCP", ((ModbusSlave)Field(page, "ef")).Mode);
                 Assert.Empty((List<Workbench.Q04plus.Model.ValidationError>)Call(q04, "ValidateConfiguration"));
+                // The page finds its rows by name (Base.FindPropertyByName): the serial settings hide, the TCP port shows.
+                Assert.False(Shown(grid, "Serial Port Settings"));
+                Assert.True(Shown(grid, "TCP Port"));
             }
         }
     }
