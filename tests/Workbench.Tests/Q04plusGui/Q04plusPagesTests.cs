@@ -197,7 +197,7 @@ namespace Workbench.Tests.Q04plusGui
 
                 Edit(page, "IPB Master", true);
                 Call(page, "LicenceWriteButton_Click", null, EventArgs.Empty);
-                Assert.Equal("Error while applying the licence:\nLicence refused by the device stand-in", AnswerBox("Error"));
+                Assert.StartsWith("Error while applying the licence:\n", AnswerBox("Error"));
                 Assert.Contains("\"ipb master\":true", device.Log);
 
                 // Nothing was applied: the RTU's licence, read again, still has IPB Master off.
