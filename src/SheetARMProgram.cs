@@ -269,7 +269,8 @@ namespace Workbench.HandlerBase
             _frmPleaseWait.SetTitle("");
             // ShowDialog blocks the UI but keeps pumping messages, so the posted progress and
             // completion events still run; completion closes this form.
-            _frmPleaseWait.ShowDialog();
+            using (_frmPleaseWait)
+                _frmPleaseWait.ShowDialog();
         }
 
         private void btnBrowse_Click(object sender, System.EventArgs e)

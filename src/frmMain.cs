@@ -1055,7 +1055,8 @@ namespace Workbench
       {
         _frmPleaseWait = new frmPleaseWait();
         _frmPleaseWait.SetLoading(true);
-        _frmPleaseWait.ShowDialog();
+        using (_frmPleaseWait)
+          _frmPleaseWait.ShowDialog();
       }
       catch (Exception exc)
       {
@@ -1089,7 +1090,8 @@ namespace Workbench
       SaveToDevice();
       _frmPleaseWait = new frmPleaseWait();
       _frmPleaseWait.SetLoading(false);
-      _frmPleaseWait.ShowDialog();
+      using (_frmPleaseWait)
+        _frmPleaseWait.ShowDialog();
     }
 
     private void SaveToDevice()
@@ -1144,7 +1146,8 @@ namespace Workbench
       {
         _frmPleaseWait = new frmPleaseWait();
         _frmPleaseWait.SetTitle(text);
-        _frmPleaseWait.ShowDialog();
+        using (_frmPleaseWait)
+          _frmPleaseWait.ShowDialog();
       }
       catch (Exception exc)
       {

@@ -128,7 +128,8 @@ namespace Workbench.HandlerBase
             _frmPleaseWait.SetTitle("");
             // ShowDialog blocks this handler until ThreadComplete closes the form. The thread is
             // started first, so its first progress events may arrive before the form is visible.
-            _frmPleaseWait.ShowDialog();
+            using (_frmPleaseWait)
+                _frmPleaseWait.ShowDialog();
         }
 
         private void btnBrowse_Click(object sender, EventArgs e)

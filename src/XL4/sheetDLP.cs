@@ -332,7 +332,8 @@ namespace Workbench.XL4
             _frmPleaseWait.SetTitle("Uploading DLP");
             // Modal, so the user cannot act while the upload runs; the segment reply handler
             // closes it.
-            _frmPleaseWait.ShowDialog();
+            using (_frmPleaseWait)
+                _frmPleaseWait.ShowDialog();
         }
 
         private void SendDLPSegment()

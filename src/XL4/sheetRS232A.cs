@@ -313,7 +313,8 @@ namespace Workbench.XL4
                     _frmPleaseWait.SetTitle("Verifying IP Address");
                     // ShowDialog blocks here until VerifyTidyUp closes the form on a reply, a
                     // failure or a USB disconnect.
-                    _frmPleaseWait.ShowDialog();
+                    using (_frmPleaseWait)
+                        _frmPleaseWait.ShowDialog();
                 }
             }
         }

@@ -404,7 +404,8 @@ namespace Workbench.XL4
             {
                 _frmPleaseWait = new frmPleaseWait();
                 _frmPleaseWait.SetTitle("Performing Self Tests");
-                _frmPleaseWait.ShowDialog();
+                using (_frmPleaseWait)
+                    _frmPleaseWait.ShowDialog();
             }
         }
 

@@ -235,9 +235,13 @@ namespace Workbench.Tests.Start
             using (DeviceStandIn device = new DeviceStandIn("a5", state))
             using (frmMain form = NewConnectingForm())
             using (ModalCloser(form, 20000))
+            using (System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer { Interval = 10 })
             {
                 // Connecting reads once; each press waits in the wait form until the job completes.
                 DeviceHandlerBase chosen = Connect(form);
+                HashSet<Form> waits = new HashSet<Form>();
+                watch.Tick += delegate { if (Field(form, "_frmPleaseWait") is Form wait) waits.Add(wait); };
+                watch.Start();
                 Assert.IsType<Workbench.QDR.guiQDR>(chosen);
                 foreach (string button in new[] { "btnLoadRTU", "btnLoadRTU", "btnSaveRTU", "btnSaveRTU" })
                 {
@@ -245,6 +249,8 @@ namespace Workbench.Tests.Start
                     Call(form, button + "_Click", null, EventArgs.Empty);
                 }
                 Assert.True(((Button)Field(form, "btnSaveRTU")).Enabled);
+                // Each wait form is disposed once closed (Mono's finalizer would otherwise lay it out and end the program).
+                Assert.Equal(4, waits.Count(wait => wait.IsDisposed));
                 Assert.Equal(5, device.Log.Split('\n').Count(line => line.StartsWith("-> 20 []  <- 20")));
                 Assert.Equal(2, device.Log.Split('\n').Count(line => line.StartsWith("-> 21 [03 02 05 07 0c 22 40]  <- 21")));
                 chosen.DisconnectFromDevice();
