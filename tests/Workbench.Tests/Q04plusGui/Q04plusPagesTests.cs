@@ -64,10 +64,10 @@ namespace Workbench.Tests.Q04plusGui
             SynchronizationContext.SetSynchronizationContext(m_context);
         }
 
-        private static bool WaitFor(Func<bool> done)
+        private static bool WaitFor(Func<bool> done, int milliseconds = 5000)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 5000)
+            while (!done() && watch.ElapsedMilliseconds < milliseconds)
                 Thread.Sleep(20);
             return done();
         }
@@ -109,9 +109,9 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         /// <summary>Connected to the stand-in and told it is online, as frmMain does once a device is found.</summary>
-        private DeviceStandIn Online()
+        private DeviceStandIn Online(string moreState = "")
         {
-            DeviceStandIn device = new DeviceStandIn("q04plus", State);
+            DeviceStandIn device = new DeviceStandIn("q04plus", State + moreState);
             Assert.True(m_q04.ConnectToDevice(device.PortName));
             ((VellaZa.Controls.LED)Field(m_form, "ledOffline")).SuccessState = true;
             m_q04.OnOnline();
@@ -233,6 +233,29 @@ namespace Workbench.Tests.Q04plusGui
                     new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.IOPoint[] { point }));
                 // TAO point 1 set to 777 (0x0309)
                 Assert.True(WaitFor(() => device.Log.Contains("-> 64 [0b 00 01 00 01 03 09]")), device.Log);
+            }
+        }
+
+        [Fact]
+        public void DigitalOutputsPage_WritesOnePoint_ResendingTheOtherPointsOfItsOwnDataType()
+        {
+            // Real 0,1,0,1 and Telemetry 1,0,1,0; the poller reads the two in turn.
+            using (DeviceStandIn device = Online("reply 61 01 = 0A\nreply 61 09 = 05\n"))
+            {
+                object page = Open("Digital Outputs");
+                ListView points = (ListView)Field(page, "IOListView");
+                var poller = (Workbench.Q04plus.GUI.DataPoller)Field(page, "m_dataPoller");
+                // Both columns shown, and polling stopped just after a Real read (the next would be Telemetry).
+                // The pollers share one busy flag, so a read can wait some ticks behind another page's.
+                Assert.True(WaitFor(() => poller.ADataViewType == Workbench.Q04plus.GUI.DataPoller.DataViewType.Telemetry &&
+                    points.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Count(s => s.Text == "0" || s.Text == "1") == 2), 20000), device.Log);
+                poller.Stop();
+
+                var point = new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.DIOPoint(0);
+                Assert.True((bool)Call(m_form.PropertyGrid.SelectedObject, "SetIOValues", Workbench.Q04plus.GUI.DataPoller.DataViewType.Telemetry, 2, 1,
+                    new Workbench.Q04plus.Comms.WorkbenchProtocol.RtuIO.IOPoint[] { point }), device.Log);
+                // TDO points 0-7 with point 2 cleared: 1,0,0,0
+                Assert.True(WaitFor(() => device.Log.Contains("-> 62 [09 00 00 00 08 01]")), device.Log);
             }
         }
 

@@ -82,13 +82,13 @@ namespace Workbench.Q04plus.GUI.Sheets
                 ushort actualQuantity = (ushort)(roundedEndPos - actualStart);
 
                 // Offset into the cached read values, which start at m_cacheStart; the other bits
-                // in the byte are resent with their last read values so only the target point
-                // changes.
+                // in the byte are resent with their last read values of the written data type, so
+                // only the target point changes.
                 var cacheStart = (int)actualStart - m_cacheStart;
 
                 bool[] buffer = new bool[actualQuantity];
                 for (int x = 0; x < actualQuantity; x++)
-                    buffer[x] = (m_readValues[cacheStart + x].GetValue() == 0) ? false : true;
+                    buffer[x] = (m_readValues[GetDataType(type)][cacheStart + x].GetValue() == 0) ? false : true;
 
                 // Only the first of the new values is applied, at its position within the widened
                 // range (10 - 8 = 2 in the example).

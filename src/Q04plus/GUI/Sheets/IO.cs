@@ -446,7 +446,7 @@ namespace Workbench.Q04plus.GUI.Sheets {
 
 		protected ushort m_cacheStart;
 		protected ushort m_cacheQuantity;
-		protected IOPoint[] m_readValues;
+		protected Dictionary<DataType, IOPoint[]> m_readValues = new Dictionary<DataType, IOPoint[]>();
 
         /// <summary>
         /// Writes a polled block into the list rows starting at linear point start. Row numbers add
@@ -566,7 +566,7 @@ namespace Workbench.Q04plus.GUI.Sheets {
             }
             try 
             {
-                m_readValues = values;
+                m_readValues[type] = values;
                 // start and quantity are narrowed to ushort, so values above 65535 wrap.
                 m_cacheStart = (ushort)start;
                 m_cacheQuantity = (ushort)quantity;
