@@ -1,11 +1,18 @@
-// Test helper for the devices A packet handler tests: opens a handler on the device stand-in
-// and collects the replies its events raise.
+// Test helper for the devices A and B tests: opens a handler on the device stand-in and collects
+// the replies its events raise; reads a device handler's settings from the stand-in and writes them
+// back.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Comms.Base;
+using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
+using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.DevicesA
 {
@@ -40,6 +47,56 @@ namespace Workbench.Tests.DevicesA
             T handler = make();
             Assert.True(handler.OpenSerialPort(device.PortName), "port did not open: " + device.Log);
             return handler;
+        }
+
+        /// <summary>
+        /// Makes a device handler on a SerialContext, which its packet handler's events are posted to
+        /// (no message loop runs in a test).
+        /// </summary>
+        public static DeviceHandlerBase OnSerialContext(Func<DeviceHandlerBase> make)
+        {
+            SynchronizationContext saved = SynchronizationContext.Current;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new SerialContext());
+            try
+            {
+                return make();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(saved);
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
+        }
+
+        private static bool Settled(DeviceHandlerBase gui)
+        {
+            return (int)Field(gui, "_outstandingPacketReplies") == 0;
+        }
+
+        /// <summary>Connects the handler to the stand-in and reads all its settings, as Read from Device does.</summary>
+        public static void LoadFromDevice(DeviceHandlerBase gui, DeviceStandIn device)
+        {
+            Assert.True(gui.ConnectToDevice(device.PortName), device.Log);
+            gui.LoadFromDevice();
+            Assert.True(WaitFor(() => Settled(gui)), "load incomplete:\n" + device.Log);
+        }
+
+        /// <summary>
+        /// Writes all settings back and disconnects: each "write=read" pair's write must carry what the
+        /// state file's read gave.
+        /// </summary>
+        public static void SaveToDeviceWritesBack(DeviceHandlerBase gui, DeviceStandIn device, string state, IEnumerable<string> pairs)
+        {
+            gui.SaveToDevice();
+            foreach (string pair in pairs)
+            {
+                string read = state.Split('\n').First(l => l.StartsWith("reply " + pair.Substring(3) + " "));
+                string write = "-> " + pair.Substring(0, 2) + " [" + read.Substring(read.IndexOf('=') + 1).Trim().ToLowerInvariant() + "]";
+                Assert.True(WaitFor(() => device.Log.Contains(write)), write + " missing:\n" + device.Log);
+            }
+            Assert.True(WaitFor(() => Settled(gui)), "save incomplete:\n" + device.Log);
+            gui.DisconnectFromDevice();
         }
 
         /// <summary>A fixed-width zero-padded text field as state file hex.</summary>

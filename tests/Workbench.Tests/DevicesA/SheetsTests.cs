@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
@@ -51,19 +48,6 @@ namespace Workbench.Tests.DevicesA
             }
         }
 
-        private static bool Wait(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-                Thread.Sleep(10);
-            return done();
-        }
-
-        private static string Reply(string state, string cmd)
-        {
-            string line = state.Split('\n').First(l => l.StartsWith("reply " + cmd + " "));
-            return line.Substring(line.IndexOf('=') + 1).Trim().ToLowerInvariant();
-        }
-
         [Theory]
         [InlineData("CDL")]
         [InlineData("MPC")]
@@ -79,35 +63,11 @@ namespace Workbench.Tests.DevicesA
             using (frmMain form = new frmMain())
             using (DeviceStandIn device = new DeviceStandIn("a5", state))
             {
-                SynchronizationContext saved = SynchronizationContext.Current;
-                WindowsFormsSynchronizationContext.AutoInstall = false;
-                SynchronizationContext.SetSynchronizationContext(new Replies.SerialContext());
-                DeviceHandlerBase gui;
-                try
-                {
-                    gui = Make(name, form);
-                }
-                finally
-                {
-                    SynchronizationContext.SetSynchronizationContext(saved);
-                    WindowsFormsSynchronizationContext.AutoInstall = true;
-                }
-                FieldInfo outstanding = gui.GetType().GetField("_outstandingPacketReplies", BindingFlags.Instance | BindingFlags.NonPublic);
+                DeviceHandlerBase gui = Replies.OnSerialContext(() => Make(name, form));
                 gui.Initialise();
-                Assert.True(gui.ConnectToDevice(device.PortName), device.Log);
-
-                gui.LoadFromDevice();
-                Assert.True(Wait(() => (int)outstanding.GetValue(gui) == 0), "load incomplete:\n" + device.Log);
+                Replies.LoadFromDevice(gui, device);
                 Assert.Equal("ABCDEF", gui.GetType().GetMethod("GetMacAddress").Invoke(gui, null));
-
-                gui.SaveToDevice();
-                foreach (string pair in c.Skip(2))
-                {
-                    string write = "-> " + pair.Substring(0, 2) + " [" + Reply(state, pair.Substring(3)) + "]";
-                    Assert.True(Wait(() => device.Log.Contains(write)), write + " missing:\n" + device.Log);
-                }
-                Assert.True(Wait(() => (int)outstanding.GetValue(gui) == 0), "save incomplete:\n" + device.Log);
-                gui.DisconnectFromDevice();
+                Replies.SaveToDeviceWritesBack(gui, device, state, c.Skip(2));
             }
         }
     }

@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using System.Windows.Forms;
 using VellaZa.Controls;
 using Workbench.Base;
 using Workbench.Tests.Device;
@@ -41,10 +38,7 @@ namespace Workbench.Tests.DevicesB
 
         private static DeviceHandlerBase Make(string name, frmMain form)
         {
-            SynchronizationContext saved = SynchronizationContext.Current;
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            SynchronizationContext.SetSynchronizationContext(new DevicesA.Replies.SerialContext());
-            try
+            return DevicesA.Replies.OnSerialContext(() =>
             {
                 switch (name)
                 {
@@ -55,25 +49,7 @@ namespace Workbench.Tests.DevicesB
                     case "WPPV3": return new Workbench.WirelessP2P_V3.guiWP2P_V3(form);
                     default: return new Workbench.WirelessP2P_Analog.guiWP2P_Analog(form);
                 }
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(saved);
-                WindowsFormsSynchronizationContext.AutoInstall = true;
-            }
-        }
-
-        private static bool Wait(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++)
-                Thread.Sleep(10);
-            return done();
-        }
-
-        private static string Reply(string state, string cmd)
-        {
-            string line = state.Split('\n').First(l => l.StartsWith("reply " + cmd + " "));
-            return line.Substring(line.IndexOf('=') + 1).Trim().ToLowerInvariant();
+            });
         }
 
         [Theory]
@@ -91,21 +67,9 @@ namespace Workbench.Tests.DevicesB
             using (DeviceStandIn device = new DeviceStandIn("a5", state))
             {
                 DeviceHandlerBase gui = Make(name, form);
-                FieldInfo outstanding = gui.GetType().GetField("_outstandingPacketReplies", BindingFlags.Instance | BindingFlags.NonPublic);
                 gui.Initialise();
-                Assert.True(gui.ConnectToDevice(device.PortName), device.Log);
-
-                gui.LoadFromDevice();
-                Assert.True(Wait(() => (int)outstanding.GetValue(gui) == 0), "load incomplete:\n" + device.Log);
-
-                gui.SaveToDevice();
-                foreach (string pair in c.Skip(2))
-                {
-                    string write = "-> " + pair.Substring(0, 2) + " [" + Reply(c[1], pair.Substring(3)) + "]";
-                    Assert.True(Wait(() => device.Log.Contains(write)), write + " missing:\n" + device.Log);
-                }
-                Assert.True(Wait(() => (int)outstanding.GetValue(gui) == 0), "save incomplete:\n" + device.Log);
-                gui.DisconnectFromDevice();
+                DevicesA.Replies.LoadFromDevice(gui, device);
+                DevicesA.Replies.SaveToDeviceWritesBack(gui, device, c[1], c.Skip(2));
             }
         }
 
@@ -119,10 +83,7 @@ namespace Workbench.Tests.DevicesB
                 using (DeviceStandIn device = new DeviceStandIn("a5", Cases.First(x => x[0] == "WPPV3")[1]))
                 {
                     DeviceHandlerBase gui = Make("WPPV3", form);
-                    FieldInfo outstanding = gui.GetType().GetField("_outstandingPacketReplies", BindingFlags.Instance | BindingFlags.NonPublic);
-                    Assert.True(gui.ConnectToDevice(device.PortName), device.Log);
-                    gui.LoadFromDevice();
-                    Assert.True(Wait(() => (int)outstanding.GetValue(gui) == 0), "load incomplete:\n" + device.Log);
+                    DevicesA.Replies.LoadFromDevice(gui, device);
                     gui.SaveToDisk(new IniFile(first));
                     gui.DisconnectFromDevice();
 

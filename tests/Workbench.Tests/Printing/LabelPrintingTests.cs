@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
@@ -9,6 +8,7 @@ using System.Windows.Forms;
 using Workbench.Base;
 using Xunit;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.Printing
 {
@@ -62,16 +62,6 @@ namespace Workbench.Tests.Printing
                 Call(document, "OnPrintPage", new PrintPageEventArgs(g, new Rectangle(0, 0, 94, 276), new Rectangle(0, 0, 94, 276), null));
             }
             return page;
-        }
-
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
         }
 
         private static int Differing(Bitmap a, Bitmap b)

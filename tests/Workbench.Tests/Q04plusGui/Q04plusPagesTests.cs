@@ -1,11 +1,12 @@
 // Q04 Plus pages (src/Q04plus/GUI): each page family opened from its tree node with a loaded
-// configuration, edits reaching the configuration, and the page actions against the device
-// stand-in (stubs/device/framing_q04plus.py). frmMain is created under Xvfb and not shown, so no
+// configuration, edits reaching the configuration, adding and deleting a module from the tree's
+// context menu, and the page actions against the device stand-in (stubs/device/framing_q04plus.py). frmMain is created under Xvfb and not shown, so no
 // message loop runs: the replies come back on the packet handler's side and reach the pages there
 // (a page passes them to the UI thread only once it has a window).
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -17,6 +18,7 @@ using Xunit;
 using Model = Workbench.Q04plus.Model;
 using Spg = VisualHint.SmartPropertyGrid;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.Q04plusGui
 {
@@ -59,17 +61,13 @@ namespace Workbench.Tests.Q04plusGui
 
         public void Dispose()
         {
+            // A box the connection showed on a thread-pool thread (no message loop runs here) is
+            // closed, so that it does not stall a later test's window.
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                box.Invoke((MethodInvoker)box.Close);
             m_form.Dispose();
             WindowsFormsSynchronizationContext.AutoInstall = m_autoInstall;
             SynchronizationContext.SetSynchronizationContext(m_context);
-        }
-
-        private static bool WaitFor(Func<bool> done, int milliseconds = 5000)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < milliseconds)
-                Thread.Sleep(20);
-            return done();
         }
 
         /// <summary>The page shown for a tree node, as frmMain shows it.</summary>
@@ -106,6 +104,25 @@ namespace Workbench.Tests.Q04plusGui
             Spg.PropertyGrid grid = Grid(page);
             Spg.Property row = grid.Cast<Spg.Property>().First(p => p.DisplayName == label && p.Value != null);
             Call(grid, "CommitValue", row, value);
+        }
+
+        private TreeNode Node(string name)
+        {
+            return (TreeNode)((Hashtable)Field(m_form, "_htTreeNodes"))[name];
+        }
+
+        /// <summary>The context menu item a right-click on the node offers, clicked.</summary>
+        private void ClickMenu(string node, params string[] path)
+        {
+            m_q04.SetupContextMenu(Node(node));
+            ToolStripItemCollection items = m_form.GetTreeViewContextMenu().Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().First(i => i.Text == text);
+                items = item.DropDownItems;
+            }
+            item.PerformClick();
         }
 
         /// <summary>Connected to the stand-in and told it is online, as frmMain does once a device is found.</summary>
@@ -324,6 +341,53 @@ namespace Workbench.Tests.Q04plusGui
                 Call(dlp, "btnStopDLP_Click", null, EventArgs.Empty);
                 Assert.True(WaitFor(() => device.Log.Contains("disableDLP")), device.Log);
                 Assert.Contains("enableDLP", device.Log);
+            }
+        }
+
+        [Fact]
+        public void ContextMenu_AddsAndDeletesAModule()
+        {
+            Model.Q04Plus rtu = (Model.Q04Plus)Field(m_q04, "m_RTUConfiguration");
+            Model.Master master = (Model.Master)rtu.GetTask("qcomms master");
+            int before = Node("qcomms master").Nodes.Count, modules = master.IOModules.Count;
+            Assert.False(m_q04.IsModified());
+
+            ClickMenu("qcomms master", "Add", m_q04.GetIOModuleTypeDisplayName(master.SupportedModules()[0]));
+            Assert.Equal(modules + 1, master.IOModules.Count);
+            Model.IOModule added = master.IOModules.Last();
+            string key = m_q04.GetIOModuleKeyName(added);
+            Assert.Equal(before + 1, Node("qcomms master").Nodes.Count);
+            Assert.Same(Node(key), ((TreeView)Field(m_form, "tvCategories")).SelectedNode);
+            Assert.True(m_q04.IsModified());
+
+            ClickMenu(key, "Delete");
+            Assert.DoesNotContain(added, master.IOModules);
+            Assert.Null(Node(key));
+            Assert.Equal(before, Node("qcomms master").Nodes.Count);
+        }
+
+        private const string Format = "dd MMM yyyy HH:mm:ss";
+
+        [Fact]
+        public void OverviewSyncClock_SetsTheRtuClockShownAfterThePoll()
+        {
+            using (DeviceStandIn device = Online("write writeRTC = readRTC\n"))
+            {
+                m_form.tvSelectNode("Overview");
+                object overview = m_form.PropertyGrid.SelectedObject;
+                Label clock = (Label)Field(overview, "lblRTUClock");
+                // The RTU keeps UTC; the page shows local time.
+                string before = new DateTime(2026, 12, 14, 12, 30, 5, DateTimeKind.Utc).ToLocalTime().ToString(Format);
+                Assert.True(WaitFor(() => clock.Text == before), clock.Text + "\n" + device.Log);
+
+                Call(overview, "btnSyncClock_Click", null, EventArgs.Empty);
+                DateTime now = DateTime.Now;
+                Assert.True(WaitFor(() => device.Log.Contains("writeRTC")), device.Log);
+                // The poll timer's tick, as it comes each second.
+                Call(overview, "StatePollerPoll", null, EventArgs.Empty);
+                Assert.True(WaitFor(() => clock.Text != before), device.Log);
+                DateTime shown = DateTime.ParseExact(clock.Text, Format, CultureInfo.CurrentCulture);
+                Assert.True(Math.Abs((shown - now).TotalSeconds) < 5, clock.Text + "\n" + device.Log);
             }
         }
     }

@@ -10,6 +10,7 @@ using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.Start
 {
@@ -19,16 +20,6 @@ namespace Workbench.Tests.Start
     /// </summary>
     public class FrmMainTests
     {
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
-        }
-
         /// <summary>The six handlers frmMain adds only on the company domain, made directly.</summary>
         private static DeviceHandlerBase[] DomainOnlyHandlers(frmMain form)
         {
