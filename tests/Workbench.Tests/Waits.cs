@@ -1,5 +1,5 @@
-// Helpers the test classes share: waiting for what a device stand-in or a poller brings, and the
-// nodes of frmMain's tree.
+// Helpers the test classes share: waiting for what a device stand-in or a poller brings (with or
+// without handling the window's messages), and the nodes of frmMain's tree.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,6 +16,17 @@ namespace Workbench.Tests
             Stopwatch watch = Stopwatch.StartNew();
             while (!done() && watch.ElapsedMilliseconds < milliseconds)
                 Thread.Sleep(20);
+            return done();
+        }
+
+        /// <summary>Handles the window's messages until <paramref name="done"/> holds, for at most the time given.</summary>
+        public static bool Pump(Func<bool> done, int milliseconds)
+        {
+            for (int i = 0; i < milliseconds / 10 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
             return done();
         }
 

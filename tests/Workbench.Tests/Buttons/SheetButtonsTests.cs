@@ -9,6 +9,7 @@ using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.Buttons
 {
@@ -22,16 +23,6 @@ namespace Workbench.Tests.Buttons
         static void Click(object sheet, string handler)
         {
             Call(sheet, handler, null, EventArgs.Empty);
-        }
-
-        static bool Pump(Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
         }
 
         /// <summary>A new main window, online on the stand-in with the given handler.</summary>
@@ -76,7 +67,7 @@ namespace Workbench.Tests.Buttons
                 Click(sheet, "btnEraseYes_Click");
                 string reload = "-> 12 []";
                 Assert.True(Pump(() => device.Log.Contains(reload) && device.Log.Substring(device.Log.IndexOf(reload)).Contains("-> 20 []")
-                    && Field(form, "_frmPleaseWait") == null), device.Log);
+                    && Field(form, "_frmPleaseWait") == null, 10000), device.Log);
                 guard.Stop();
                 Assert.Equal(0, (int)Field(gui, "_outstandingPacketReplies"));
                 Assert.Equal("ABCDEF", gui.GetType().GetMethod("GetMacAddress").Invoke(gui, null));
@@ -95,7 +86,7 @@ namespace Workbench.Tests.Buttons
                 object props = Field(sheet, "_smsProperties");
                 props.GetType().GetProperty("ServiceCentre").SetValue(props, "123");
                 Click(sheet, "btnUpdate_Click");
-                Assert.True(Pump(() => device.Log.Contains("-> 41 [")), device.Log);
+                Assert.True(Pump(() => device.Log.Contains("-> 41 ["), 10000), device.Log);
                 Assert.Contains("31 32 33 00", device.Log);
                 Assert.DoesNotContain("-> 43", device.Log);
                 gui.DisconnectFromDevice();
@@ -113,7 +104,7 @@ namespace Workbench.Tests.Buttons
                 Assert.Equal("???dBm", sheet.PktRSSI);
                 sheet.SheetSelected();
                 // (256 - 0x9C) / 2
-                Assert.True(Pump(() => sheet.PktRSSI == "-50dBm"), device.Log);
+                Assert.True(Pump(() => sheet.PktRSSI == "-50dBm", 10000), device.Log);
                 sheet.SheetDeselected();
                 Assert.Contains("-> 22 []", device.Log);
                 gui.DisconnectFromDevice();

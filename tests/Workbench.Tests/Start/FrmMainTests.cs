@@ -192,11 +192,7 @@ namespace Workbench.Tests.Start
         {
             Button connect = (Button)Field(form, "btnConnect");
             Call(form, "btnConnect_Click", connect, EventArgs.Empty);
-            for (int i = 0; i < 6000 && connect.Text == "Searching"; i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            Pump(() => connect.Text != "Searching", 60000);
             return (DeviceHandlerBase)Field(form, "_curDevice");
         }
 

@@ -9,6 +9,7 @@ using Workbench.Tests.Device;
 using Workbench.XL4;
 using Xunit;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Waits;
 
 namespace Workbench.Tests.XL4
 {
@@ -27,17 +28,6 @@ namespace Workbench.Tests.XL4
             Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
             ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
             return xl4;
-        }
-
-        /// <summary>Handles the window's messages until done holds, for at most 15 s.</summary>
-        static bool Pump(Func<bool> done)
-        {
-            for (int i = 0; i < 1500 && !done(); i++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-            return done();
         }
 
         static frmMain NewForm()
@@ -83,7 +73,7 @@ namespace Workbench.Tests.XL4
             Timer done = (Timer)Field(form, "_tmrDelay");
             done.Stop();
             step();
-            return Pump(() => done.Enabled);
+            return Pump(() => done.Enabled, 15000);
         }
 
         /// <summary>Firmware without and with DNP3 (features bit 0x0004: the DNP3 tree and deadbands).</summary>
@@ -130,7 +120,7 @@ namespace Workbench.Tests.XL4
                 object sheet = Field(xl4, "_sheetDataLogging");
                 Label status = (Label)Field(sheet, "lblStatus");
                 Call(sheet, "btnRead_Click", null, EventArgs.Empty);
-                Pump(() => status.Text == "1 records read");
+                Pump(() => status.Text == "1 records read", 15000);
                 Assert.Equal("1 records read", status.Text);
                 Assert.Equal("14/12/2026 12:30,DI1,ON", ((TextBox)Field(sheet, "txtRecords")).Text.Trim());
                 xl4.DisconnectFromDevice();
