@@ -2,14 +2,12 @@
 // device stand-in.
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
 using static Workbench.Tests.Reflect;
-using static Workbench.Tests.Waits;
+using static Workbench.Tests.Harness;
 
 namespace Workbench.Tests.Buttons
 {
@@ -23,24 +21,6 @@ namespace Workbench.Tests.Buttons
         static void Click(object sheet, string handler)
         {
             Call(sheet, handler, null, EventArgs.Empty);
-        }
-
-        /// <summary>A new main window, online on the stand-in with the given handler.</summary>
-        static frmMain Online(DeviceStandIn device, string shortName, Func<frmMain, DeviceHandlerBase> make, out DeviceHandlerBase gui)
-        {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            frmMain form = new frmMain();
-            if (make == null)
-            {
-                Call(form, "SelectDevice", shortName);
-                gui = (DeviceHandlerBase)Field(form, "_curDevice");
-            }
-            else
-                gui = make(form);
-            ((System.Windows.Forms.Timer)Field(Field(gui, "_packetHandler"), "tmrPacketTimeout")).Stop();
-            Assert.True(gui.ConnectToDevice(device.PortName), device.Log);
-            ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
-            return form;
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using Workbench.Base;
 using Xunit;
 using static Workbench.Tests.Reflect;
-using static Workbench.Tests.Waits;
+using static Workbench.Tests.Harness;
 
 namespace Workbench.Tests.Printing
 {

@@ -18,7 +18,7 @@ using Xunit;
 using Model = Workbench.Q04plus.Model;
 using Spg = VisualHint.SmartPropertyGrid;
 using static Workbench.Tests.Reflect;
-using static Workbench.Tests.Waits;
+using static Workbench.Tests.Harness;
 
 namespace Workbench.Tests.Q04plusGui
 {

@@ -10,7 +10,7 @@ using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
 using static Workbench.Tests.Reflect;
-using static Workbench.Tests.Waits;
+using static Workbench.Tests.Harness;
 
 namespace Workbench.Tests.Start
 {

@@ -2,45 +2,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Comms.XL4;
+using Workbench.Base;
 using Workbench.Tests.Device;
 using Workbench.XL4;
 using Xunit;
 using static Workbench.Tests.Reflect;
-using static Workbench.Tests.Waits;
+using static Workbench.Tests.Harness;
+using Replies = Workbench.Tests.DevicesA.Replies;
 
 namespace Workbench.Tests.XL4
 {
     public class GuiXL4Tests
     {
-        /// <summary>
-        /// Selects the XL4 in a new main window and connects it to the stand-in. The handler's
-        /// replies reach the sheets through the window's messages, pumped by Pump; its timeout
-        /// timer is stopped, since under Mono its port check would drop the stand-in's pty.
-        /// </summary>
-        static guiXL4 Connect(frmMain form, DeviceStandIn device)
-        {
-            Call(form, "SelectDevice", "Q22");
-            guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
-            ((Timer)Field(Field(xl4, "_packetHandler"), "tmrPacketTimeout")).Stop();
-            Assert.True(xl4.ConnectToDevice(device.PortName), device.Log);
-            ((VellaZa.Controls.LED)Field(form, "ledOffline")).SuccessState = true;
-            return xl4;
-        }
-
-        static frmMain NewForm()
-        {
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            return new frmMain();
-        }
-
-        static string Hex(string text, int width)
-        {
-            return string.Concat(text.PadRight(width, '\0').Select(c => ((byte)c).ToString("X2") + " "));
-        }
-
         static string Bytes(string hex, int count)
         {
             return string.Concat(Enumerable.Repeat(hex + " ", count));
@@ -48,7 +23,7 @@ namespace Workbench.Tests.XL4
 
         // What the unit holds: every read of a load, and the writes of a save paired with them.
         static readonly string State = "product = 0\n" +
-            "reply 01 = " + Hex("Q221234", 7) + "00 11 22 33 44 55 00 00 00 00 01 " + Hex("1.00", 4) + Hex("1.2.3", 5) + Hex("1023", 4) + Hex("14 Dec 2026", 11) + "\n" +
+            "reply 01 = " + Replies.Text("Q221234", 7) + "00 11 22 33 44 55 00 00 00 00 01 " + Replies.Text("1.00", 4) + Replies.Text("1.2.3", 5) + Replies.Text("1023", 4) + Replies.Text("14 Dec 2026", 11) + "\n" +
             "reply 02 = 0C 1E 00 01 0E 0C 07 EA\nwrite 03 = 02\n" +
             "reply 04 = 00 00 00 00 6A 32 20 00 01 19 14 1E\n" +
             "reply 69 = 32 6A 6A 73 2C 01 3C 00\nwrite 68 = 69\n" +
@@ -82,10 +57,11 @@ namespace Workbench.Tests.XL4
         [InlineData("00 00 00 04")]
         public void ReadAllThenWriteAllCompleteAgainstTheStandIn(string features)
         {
+            DeviceHandlerBase gui;
             using (DeviceStandIn device = new DeviceStandIn("xl4", State + "reply 06 = " + features + "\n"))
-            using (frmMain form = NewForm())
+            using (frmMain form = Online(device, "Q22", null, out gui))
             {
-                guiXL4 xl4 = Connect(form, device);
+                guiXL4 xl4 = (guiXL4)gui;
                 List<string> failures = new List<string>();
                 ((XL4PacketHandler)Field(xl4, "_packetHandler")).PacketReplyFailure += reason => failures.Add(reason);
 
@@ -107,16 +83,18 @@ namespace Workbench.Tests.XL4
                 xl4.DisconnectFromDevice();
             }
         }
-            [Fact]
+
+        [Fact]
         public void DataLoggingReadsTheLoggedRecords()
         {
             // The clock read of the connection, then the request, one record (none remaining after
             // it) and its acknowledge.
-            string state = "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\nreply E5 =\nreply E6 = 01 00 00 00 00 00 " + Hex("14/12/2026 12:30,DI1,ON", 23) + "\nreply E7 =\n";
+            string state = "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\nreply E5 =\nreply E6 = 01 00 00 00 00 00 " + Replies.Text("14/12/2026 12:30,DI1,ON", 23) + "\nreply E7 =\n";
+            DeviceHandlerBase gui;
             using (DeviceStandIn device = new DeviceStandIn("xl4", state))
-            using (frmMain form = NewForm())
+            using (frmMain form = Online(device, "Q22", null, out gui))
             {
-                guiXL4 xl4 = Connect(form, device);
+                guiXL4 xl4 = (guiXL4)gui;
                 object sheet = Field(xl4, "_sheetDataLogging");
                 Label status = (Label)Field(sheet, "lblStatus");
                 Call(sheet, "btnRead_Click", null, EventArgs.Empty);
@@ -126,5 +104,5 @@ namespace Workbench.Tests.XL4
                 xl4.DisconnectFromDevice();
             }
         }
-}
+    }
 }
