@@ -1,9 +1,10 @@
 // Helpers the test classes share: a main window online on the device stand-in, waiting for what the
-// stand-in or a poller brings (with or without handling the window's messages), and the nodes of
-// frmMain's tree.
+// stand-in or a poller brings (with or without handling the window's messages), whether a property
+// grid row is shown, and the nodes of frmMain's tree.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Workbench.Base;
@@ -56,6 +57,17 @@ namespace Workbench.Tests
                 Thread.Sleep(10);
             }
             return done();
+        }
+
+        /// <summary>True when the grid row and each row above it are shown (not hidden by the sheet).</summary>
+        public static bool Shown(VisualHint.SmartPropertyGrid.Property row)
+        {
+            const BindingFlags inner = BindingFlags.Instance | BindingFlags.NonPublic;
+            Type type = typeof(VisualHint.SmartPropertyGrid.Property);
+            for (var p = row; p != null; p = (VisualHint.SmartPropertyGrid.Property)type.GetField("ParentProperty", inner).GetValue(p))
+                if (!(bool)type.GetField("Visible", inner).GetValue(p))
+                    return false;
+            return true;
         }
 
         /// <summary>Every node of a tree, each before its children.</summary>

@@ -3,12 +3,12 @@
 // value that expands into rows (rows found by walking the grid: Start/ModbusSlavePageTests).
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using VisualHint.SmartPropertyGrid;
 using Xunit;
 using static Workbench.Tests.Reflect;
+using static Workbench.Tests.Harness;
 
 namespace Workbench.Tests.PropertyGrid
 {
@@ -32,20 +32,6 @@ namespace Workbench.Tests.PropertyGrid
         private static PropertyEnumerator Row(VisualHint.SmartPropertyGrid.PropertyGrid grid, string label)
         {
             return grid.FindProperty(grid.Cast<Property>().First(p => p.DisplayName == label || p.DisplayName.StartsWith(label + " (")).Id);
-        }
-
-        private static bool Shown(Property row)
-        {
-            return (bool)typeof(Property).GetField("Visible", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
-        }
-
-        private static void Pump()
-        {
-            for (int i = 0; i < 40; i++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
         }
 
         [Fact]
@@ -103,7 +89,7 @@ namespace Workbench.Tests.PropertyGrid
         {
             _form.Show();
             Open(Workbench.Q04plus.Q04plus.StaticDeviceShortName, "Digital Outputs");
-            Pump();
+            Pump(() => false, 800);
             Control page = (Control)_form.PropertyGrid.SelectedObject;
             Control list = (Control)Field(page, "ListContainer");
 

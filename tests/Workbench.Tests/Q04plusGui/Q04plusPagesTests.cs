@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Workbench.Q04plus.GUI.Sheets;
@@ -80,15 +79,6 @@ namespace Workbench.Tests.Q04plusGui
         private static Spg.PropertyGrid Grid(object page)
         {
             return (Spg.PropertyGrid)Field(page, "pgSettings");
-        }
-
-        private static bool Shown(Spg.Property row)
-        {
-            const BindingFlags inner = BindingFlags.Instance | BindingFlags.NonPublic;
-            for (Spg.Property p = row; p != null; p = (Spg.Property)typeof(Spg.Property).GetField("ParentProperty", inner).GetValue(p))
-                if (!(bool)typeof(Spg.Property).GetField("Visible", inner).GetValue(p))
-                    return false;
-            return true;
         }
 
         /// <summary>The shown rows of a page's grid as "label=value".</summary>

@@ -3,7 +3,6 @@
 // hides and shows.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Workbench.Q04plus.GUI.Sheets.ViewModel;
 using Xunit;
 using Spg = VisualHint.SmartPropertyGrid;
@@ -15,8 +14,7 @@ namespace Workbench.Tests.Start
     {
         private static bool Shown(Spg.PropertyGrid grid, string label)
         {
-            Spg.Property row = grid.Cast<Spg.Property>().First(p => p.DisplayName == label);
-            return (bool)typeof(Spg.Property).GetField("Visible", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
+            return Harness.Shown(grid.Cast<Spg.Property>().First(p => p.DisplayName == label));
         }
 
         [Fact]
