@@ -251,7 +251,8 @@ namespace Comms.Base
                             case(PortState.WAIT_REPLY):
                                 PacketTimeout();
                                 RaiseEvent(PacketReplyFailure, new object[] { string.Format("Network Packet Timeout: 0x{0:X4}", _curPacketId) });
-                                _portState = PortState.IDLE;
+                                if (_portState == PortState.WAIT_REPLY && _timeout == 0)
+                                    _portState = PortState.IDLE;
                                 ProcessQueue();
                                 break;
                             // Reached when a subclass set _timeout without changing the state.
@@ -421,6 +422,7 @@ namespace Comms.Base
                 if (_deviceSearchIndex > _deviceSearchList.GetUpperBound(0))
                 {
                     // Reached when the list is exhausted, including when it is empty.
+                    _deviceSearch = false;
                     RaiseEvent(DeviceFound, new object[] { false, "" });
                     return;
                 }
