@@ -212,11 +212,11 @@ namespace Comms.HopeRFV3Base
             if (chksum != 0)
             {
                 RaiseEvent(PacketReplyFailure, string.Format("Checksum Failed: 0x{0:X4}", _curPacketId));
-                return; // not valid, get another
             }
 
             int cmd = packet[POS_CMD];
-            PktHandler handler = (PktHandler)_htPacketHandlers[cmd];
+            // not valid, not dispatched; still removed below so the next packet can be handled
+            PktHandler handler = (chksum == 0) ? (PktHandler)_htPacketHandlers[cmd] : null;
             if (handler != null)
             {
                 handler(packet.ToArray());
