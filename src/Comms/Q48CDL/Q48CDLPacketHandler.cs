@@ -456,12 +456,16 @@ namespace Comms.Q48CDL
 
             // Calculate the checksum and report on fail
             byte localCRC = Checksum.CalcChecksum(ref pkt, pktCount-1, 1);
-            // A failed frame is left in the buffer and is not removed by this call.
+            // A failed frame loses its sync byte so the next call scans on to the following sync.
             if (localCRC != 0x00)
             {
                 RaiseEvent(PacketReplyFailure,
                     string.Format("Checksum Failed: 0x{0:X4}",_curPacketId)
                 );
+                lock (_rcvBufferLock)
+                {
+                    if (_rcvBuffer.Count > 0) _rcvBuffer.RemoveAt(0);
+                }
                 return;
             }
 
