@@ -515,6 +515,13 @@ namespace Comms.QDR
             if (sum != 0x00)
             {
                 // Checksum failed - report it.
+                lock (_rcvBufferLock)
+                {
+                    if (thisPacketLength <= _rcvBuffer.Count)
+                        _rcvBuffer.RemoveRange(0, thisPacketLength);
+                    else
+                        _rcvBuffer.Clear();
+                }
                 RaiseEvent(_replyFailure, new object[] { string.Format("Checksum Failed: 0x{0:X4}", _curPacketId) });
                 return;
             }
