@@ -274,13 +274,12 @@ namespace Comms.RA2
 
 			byte[] packetToProcess = packetBufferTemp.ToArray();
 			// Summing from offset 1 through the received checksum byte must give 0 for a valid
-			// frame. A failed frame is reported but is not removed here, so it is still in the
-			// buffer on the next call.
+			// frame. A failed frame is reported and skips its handler, but is still removed from
+			// the buffer below.
 			byte checksumTest = Checksum.CalcChecksum(ref packetToProcess, packetSize -1, 1);
 			if (checksumTest != 0)
 			{
 				RaiseEvent(PacketReplyFailure, new object[] { "Checksum Failed: 0x"+_curPacketId.ToString("X4")});
-                return;
 			}
 
 			//packet processing
@@ -289,7 +288,7 @@ namespace Comms.RA2
 			// A Hashtable lookup with an unregistered command returns null, so unknown replies are
 			// skipped without clearing the timeout.
 			PktHandler handler = (PktHandler)_htPacketHandlers[callIndex];
-			if (handler != null)
+			if (handler != null && checksumTest == 0)
 			{
 				handler.Invoke(packetBufferTemp.ToArray());
 				_timeout = 0;
