@@ -326,8 +326,8 @@ namespace Comms.SAC
             eStopBits stopBits;
             eParity parity;
 
-            // This reply is parsed with a single byte for the baud rate.
-            baudRate = (eBaudRates)(packet[pktIdx++]);
+            // The reply carries the baud rate as a 32-bit real rate, matching the write.
+            baudRate = (eBaudRates)PacketExtractUInt32(ref packet, ref pktIdx);
             dataBits = (eDataBits)packet[pktIdx++];
             stopBits = (eStopBits)packet[pktIdx++];
             parity = (eParity)packet[pktIdx++];
