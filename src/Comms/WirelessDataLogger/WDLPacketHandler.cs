@@ -329,13 +329,12 @@ namespace Comms.WirelessDataLogger
 			if (chk != 0)
 			{
 				RaiseEvent(_packetReplyFailure, new object[] { String.Format("Checksum Failed: 0x{0:X4}", _curPacketId) });
-				// On a checksum failure the packet is left in the buffer and the port is not set
-				// back to IDLE.
-				return;
+				// On a checksum failure the packet is not dispatched, but it is still removed from
+				// the buffer and the port is set back to IDLE.
 			}
 
 			int pktName = (int)pkt[POS_CMD];
-			PktHandler p = (PktHandler)_htPacketHandlers[pktName];
+			PktHandler p = (chk != 0) ? null : (PktHandler)_htPacketHandlers[pktName];
 
 			if (p != null)
 			{
