@@ -103,6 +103,17 @@ namespace Comms.WirelessP2P
             if (chksumCalc != 0)
             {
                 RaiseEvent(PacketReplyFailure, new object[] { string.Format("Checksum Failed: 0x{0:X4}", _curPacketId) });
+                lock (_rcvBufferLock)
+                {
+                    if (pktSize <= _rcvBuffer.Count)
+                    {
+                        _rcvBuffer.RemoveRange(0, pktSize);
+                    }
+                    else
+                    {
+                        _rcvBuffer.Clear();
+                    }
+                }
                 return;
             }
 
