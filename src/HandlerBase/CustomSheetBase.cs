@@ -80,9 +80,11 @@ namespace Workbench.HandlerBase
         public static String EnumDescription(System.Enum value)
         {
             // Uses the enum member's [Description] text when one is present, otherwise its name. A
-            // value with no named member, such as a combination of flags, finds no field, so fi
-            // would be null.
+            // value with no named member, such as a combination of flags, finds no field and
+            // gives its ToString text.
             FieldInfo fi = value.GetType().GetField(value.ToString());
+            if (fi == null)
+                return value.ToString();
 
             DescriptionAttribute[] attributes = (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
