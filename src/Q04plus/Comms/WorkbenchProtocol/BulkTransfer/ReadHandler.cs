@@ -40,10 +40,13 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
             };
 
             // Move is driven with a fresh success Result so the Idle step goes on to send
-            // ReadStart. Only the local result is returned, so a failed send is not seen by the
-            // caller.
+            // ReadStart. If the send fails the state stays at ReadStart and an error is returned.
             Result readResult = new Result();
             Move(requestState, readResult);
+            if (ReadState.EState.ReadStart == state.State)
+            {
+                return new Result(Result.ErrorCode.Unknown, "BulkTransfer.ReadHandler.Read - ERROR: ReadStart could not be sent");
+            }
             return readResult;
         }
 
