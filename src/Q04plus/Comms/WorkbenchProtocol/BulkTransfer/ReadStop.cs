@@ -106,7 +106,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer {
 
                 ushort resourceId = response.GetWord();
                 if (resourceId != holder.ResourceId)
-                    return new Response(new Result((Result.ErrorCode)errorCode,
+                    return new Response(new Result(Result.ErrorCode.ValidationErrorMismatchingResourceId,
                                                    string.Format(
                                                                  "ReadStop.OnResponse - mismatching file resource Id: expected {0}, found {1} instead",
                                                                  holder.ResourceId, resourceId)));
