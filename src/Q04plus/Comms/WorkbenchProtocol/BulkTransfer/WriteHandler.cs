@@ -236,9 +236,12 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                         }
                     }
                     break;
-                // The WriteStop reply is taken without checking it for errors before the transfer
-                // finishes.
+                // The WriteStop reply is checked for errors before the transfer finishes.
                 case WriteState.EState.WriteStopSent:
+                    if (response.Result.IsError())
+                    {
+                    }
+                    else
                     {
                         writeState.State = WriteState.EState.WriteStopConfirmed;
                         Result requestResult = WriteDone(requestState);
