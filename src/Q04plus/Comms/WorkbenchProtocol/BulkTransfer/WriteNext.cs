@@ -109,7 +109,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 if (resourceId != state.ResourceId)
                 {
                     Result result = new Result(
-						(Result.ErrorCode) errorCode,
+						Result.ErrorCode.ValidationErrorMismatchingResourceId,
                         String.Format("WriteNext.OnResponse - mismatching file resource Id: expected {0}, found {1} instead", 
                         state.ResourceId, resourceId));
 
@@ -123,7 +123,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 if (segmentNumber != state.SegmentNumber)
                 {
                     Result result = new Result(
-						(Result.ErrorCode) errorCode,
+						Result.ErrorCode.ValidationErrorMismatchingSegment,
                         String.Format("WriteNext.OnResponse - mismatching segment: expected {0}, found {1} instead", 
                         state.SegmentNumber, segmentNumber));
 
