@@ -47,7 +47,7 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
         private const int C_ChecksumLenght = 1;
 
         // Buffer size
-        private const int C_BufferSize = C_HeaderLenght + C_MaxPayloadLenght + C_ChecksumLenght;
+        private const int C_BufferSize = C_POS_EXT_PAYLOAD + C_MaxPayloadLenght + C_ChecksumLenght;
 
         /// <summary>
         /// Sync.
