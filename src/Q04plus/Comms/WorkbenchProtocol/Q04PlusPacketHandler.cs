@@ -52,21 +52,21 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 
 		public Result Send(RequestState request)
 		{
-			// The count is read outside the request lock, so the limit of 100 is checked before
-			// enqueuing, not while holding the lock.
-			if (m_requestQueue.Count >= C_QueueMaxSize)
-			{
-				//queue is full
-				return new Result(Result.ErrorCode.QueueFull,
-					string.Format("Q04PlusPacketHandler.Send: queue is full ({0})", C_QueueMaxSize));
-			}
-
-			m_requestQueue.Enqueue(request);
-
+			// The count is read and the request enqueued under the request lock, so the limit of
+			// 100 is checked while holding the lock.
 			// Starting the next request must happen under the request lock because the receive
 			// parser and the timeout timer also change the current request.
 			lock (this.m_currentRequestStateLock)
 			{
+				if (m_requestQueue.Count >= C_QueueMaxSize)
+				{
+					//queue is full
+					return new Result(Result.ErrorCode.QueueFull,
+						string.Format("Q04PlusPacketHandler.Send: queue is full ({0})", C_QueueMaxSize));
+				}
+
+				m_requestQueue.Enqueue(request);
+
 				ProcessRequestQueue();
 			}
 			return new Result();
@@ -144,8 +144,8 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 					new Response(
 						new Result(Result.ErrorCode.PortClosed,
 						"Q04PlusPacketHandler.ProcessRequestQueue: could not send the request (port is closed)")), m_currentRequestState);
-				// On a send failure the request stays current and no timer is started, so nothing
-				// here retries it or moves on to the next queued request.
+				// On a send failure the request is cleared and the next queued request is started.
+				ResetRequest();
 				return;
 			}
 
@@ -404,19 +404,22 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 						||
 						m_parserNextState == EParserState.ChecksumError)
 					{
-						// A frame that fails the checksum still goes through OnFrameReceived, and
-						// it still completes the pending request when its command byte matches.
+						// A frame that fails the checksum is dropped and leaves the pending request
+						// waiting for its timer.
 						lock (this.m_currentRequestStateLock)
 						{
-							OnFrameReceived();
+							if (m_parserNextState == EParserState.FrameComplete)
+							{
+								OnFrameReceived();
 
 			
-							// Only a reply whose command equals the pending request's command ends
-							// that request. Unrelated frames, such as diagnostics, leave it
-							// waiting.
-							if (RequestCommandMatches(m_incomingCommand))
-							{
-								ResetRequest();
+								// Only a reply whose command equals the pending request's command ends
+								// that request. Unrelated frames, such as diagnostics, leave it
+								// waiting.
+								if (RequestCommandMatches(m_incomingCommand))
+								{
+									ResetRequest();
+								}
 							}
 
 							ResetParserState();
@@ -633,9 +636,8 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol
 			Init();
 		}
 
-		public Q04PlusPacketHandler()
+		public Q04PlusPacketHandler() : this(C_DefaultSendTimeout, C_DefaultRetries)
 		{
-			Init();
 		}
 
 		~Q04PlusPacketHandler()
