@@ -78,8 +78,14 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState {
             int minute = (int) returnValue["minute"];
             int second = (int) returnValue["second"];
             // No range check is made on the fields, so a month of 13 or a day of 31 in February
-            // throws here and not in a Result.
-            var ts = new System.DateTime(year, month, day, hour, minute, second);
+            // is caught here and returned in a Result.
+            System.DateTime ts;
+            try {
+                ts = new System.DateTime(year, month, day, hour, minute, second);
+            } catch (System.ArgumentOutOfRangeException) {
+                return new Response(new Result(Result.ErrorCode.JsonApplication,
+                                               "RTCTimeRead.OnResponse: date/time fields are out of range"));
+            }
             return new Response(new Result(), ts);
         }
     }
