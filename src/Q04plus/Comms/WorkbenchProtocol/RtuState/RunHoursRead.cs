@@ -26,15 +26,14 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
             JsonRPC.Response workbenchResponse = response as JsonRPC.Response;
 
             bool have_read_run_hours = true;
-            // Only a JSON number read as double is accepted; an integer-typed token fails this
-            // check.
-            if (!(workbenchResponse.ReturnValue is double))
+            // A JSON number read as double or, when whole, as long is accepted.
+            if (!(workbenchResponse.ReturnValue is double || workbenchResponse.ReturnValue is long))
                 have_read_run_hours = false;
 
             if (!have_read_run_hours)
                 return new Response(new Result(Result.ErrorCode.JsonApplication, "RunHoursRead.OnResponse: data is null or does not contain all the required fields (min, max, current)"));
 
-            double run_hours = (double)workbenchResponse.ReturnValue;
+            double run_hours = System.Convert.ToDouble(workbenchResponse.ReturnValue);
 
             return new Response(new Result(), run_hours);
         }
