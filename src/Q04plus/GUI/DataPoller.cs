@@ -36,10 +36,9 @@ namespace Workbench.Q04plus.GUI
 		private System.Timers.Timer m_pollingTimer;
 		object m_pollerLocker = new object();
 		/// <summary>
-		/// Static, so the busy flag is shared by every poller instance, while each instance has its
-		/// own lock object.
+		/// Per instance, so each poller's busy flag is guarded by its own lock object.
 		/// </summary>
-		static private bool m_pollerBusy = false;
+		private bool m_pollerBusy = false;
 		int m_failedPolls = 0;
 
 		private DataViewType m_dataViewType = DataViewType.Real;

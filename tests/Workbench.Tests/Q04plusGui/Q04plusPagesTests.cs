@@ -253,7 +253,7 @@ namespace Workbench.Tests.Q04plusGui
                 ListView points = (ListView)Field(page, "IOListView");
                 var poller = (Workbench.Q04plus.GUI.DataPoller)Field(page, "m_dataPoller");
                 // Both columns shown, and polling stopped just after a Real read (the next would be Telemetry).
-                // The pollers share one busy flag, so a read can wait some ticks behind another page's.
+                // Other pages' pollers queue their reads on the same link, so a read can wait some ticks behind theirs.
                 Assert.True(WaitFor(() => poller.ADataViewType == Workbench.Q04plus.GUI.DataPoller.DataViewType.Telemetry &&
                     points.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Count(s => s.Text == "0" || s.Text == "1") == 2), 20000), device.Log);
                 poller.Stop();
