@@ -169,7 +169,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
                 string propertyName = name;
 
-                pgSettings.AppendManagedProperty(enumerator,   ++propertyID,   propertyName,   anObject.GetType(),   value,   "");
+                pgSettings.AppendManagedProperty(enumerator,   ++propertyID,   propertyName,   pi.PropertyType,   value,   "");
             }
         }
 
@@ -177,8 +177,8 @@ namespace Workbench.Q04plus.GUI.Sheets
         {
             PropertyEnumerator commPort = FindPropertyByName("CommPort");
             // The grid reports "not found" as RightBound here. FindPropertyByName returns null, so
-            // this check alone lets a missing property through to ShowProperty.
-            if(commPort != pgSettings.RightBound)
+            // both are checked before ShowProperty.
+            if(commPort != null && commPort != pgSettings.RightBound)
             {
                 pgSettings.ShowProperty(commPort, false);
             }
