@@ -549,7 +549,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		/// </summary>
 		private void SlavesListView_DoubleClick(object sender, EventArgs e)
 		{
-			if (SlavesListView.SelectedItems[0] == null)
+			if (SlavesListView.SelectedItems.Count == 0)
 			{
 				return;
 			}
@@ -571,7 +571,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		/// </summary>
 		private void MastersListView_DoubleClick(object sender, EventArgs e)
 		{
-			if (MastersListView.SelectedItems[0] == null)
+			if (MastersListView.SelectedItems.Count == 0)
 			{
 				return;
 			}
@@ -594,7 +594,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 		/// </summary>
 		private void IOModulesListView_DoubleClick(object sender, EventArgs e)
 		{
-			if (IOModulesListView.SelectedItems[0] == null)
+			if (IOModulesListView.SelectedItems.Count == 0)
 			{
 				return;
 			}
