@@ -1466,6 +1466,9 @@ namespace Workbench.Q04plus.GUI.Sheets {
             {
                 m_itemsCacheStartIndex = itemIndex;
                 m_itemsCache = new ListViewItem[1];
+                m_itemsCache[0] = CreateVirtualListViewItem(itemIndex);
+                m_itemsCache[0].SubItems[1].Text = m_valuesCache[0, itemIndex];
+                m_itemsCache[0].SubItems[2].Text = m_valuesCache[1, itemIndex];
             }
             if (m_itemsCache == null || itemIndex < m_itemsCacheStartIndex || itemIndex > m_itemsCacheStartIndex + m_itemsCache.Length - 1)
             {
