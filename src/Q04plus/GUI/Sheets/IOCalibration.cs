@@ -340,7 +340,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         /// </summary>
         protected override bool ProcessKeyPreview(ref Message m)
         {
-            // Escape and Return act on key release; Space, Escape, Down and Up act on key press.
+            // Escape and Return act on key release; Space, Down and Up act on key press.
             if (m.WParam == (IntPtr)Keys.Escape && m.Msg == 0x0101)     // WM_KEYUP
             {
                 CancelRead();
@@ -364,17 +364,15 @@ namespace Workbench.Q04plus.GUI.Sheets
                 }
                 else if (m.WParam == (IntPtr)Keys.Escape)
                 {
-                    CancelRead();
-                    MoveNext();
                     return true;    // true => Keyboard processing stops here
                 }
-                else if (m.WParam == (IntPtr)Keys.Down)
+                else if (m.WParam == (IntPtr)Keys.Down && m_calibrationIsActive)
                 {
                     CancelRead();
                     MoveNext();
                     return true;    // true => Keyboard processing stops here
                 }
-                else if (m.WParam == (IntPtr)Keys.Up)
+                else if (m.WParam == (IntPtr)Keys.Up && m_calibrationIsActive)
                 {
                     CancelRead();
                     MovePrev();
