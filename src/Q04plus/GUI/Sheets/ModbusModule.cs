@@ -515,8 +515,16 @@ namespace Workbench.Q04plus.GUI.Sheets
 			SmartPropertyGrid.PropertyDeepEnumerator deepEnum = 
                 actionsPropEnum.GetDeepEnumerator() as SmartPropertyGrid.PropertyDeepEnumerator;
 
+            // Ids follow the highest existing action row; each row uses four ids.
+            int freeId = ModbusActionsPropertyId ;
+            for(deepEnum.MoveNext(); deepEnum != deepEnum.RightBound; deepEnum.MoveNext())
+            {
+                if(deepEnum.Parent.Property != null && deepEnum.Parent.Property.Id == ModbusActionsPropertyId)
+                    freeId = Math.Max(freeId, deepEnum.Property.Id + 4);
+            }
+
             // Unlike rows built on selection, the new action is shown expanded.
-            AppendAction(deepEnum.Property.Id + 1, deepEnum, action, true);
+            AppendAction(freeId + 1, actionsPropEnum, action, true);
 
 			Model.ModbusModule mbModule = ef.Model as Model.ModbusModule;
 			UpdateActionPointCountSummary(mbModule);
