@@ -133,7 +133,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 				BeginInvoke(new Action<string>(AddMessage), message);
 				return;
 			}
-			LogsTextBox.AppendText(message + "\n");
+			LogsTextBox.AppendText(message + Environment.NewLine);
 			LogsTextBox.ScrollToCaret();
 		}
 
