@@ -77,9 +77,9 @@ namespace Workbench.Q04plus.GUI.Sheets
             var systemData = data as SystemData;
             if (systemData != null)
             {
-                SetData(data);
+                if (!m_inTest) SetData(data);
                 base.SheetSelected(data);
-                EnableButtons(ee.IsOnline);
+                EnableButtons(ee.IsOnline && !m_inTest);
             }
         }
 
@@ -104,6 +104,8 @@ namespace Workbench.Q04plus.GUI.Sheets
             switch (rtuEvent)
             {
                 case RtuEvent.RtuDisconnected:
+                    // A run cut off by the disconnect gets no more results, so it ends here.
+                    m_inTest = false;
                     EnableButtons(false);
                     break;
                 case RtuEvent.RtuConnected:
@@ -126,7 +128,7 @@ namespace Workbench.Q04plus.GUI.Sheets
 
         private void startTestButton_Click(object sender, System.EventArgs e)
         {
-            if (!ee.IsOnline) return;
+            if (!ee.IsOnline || (m_tests == null)) return;
 
             // PrepareForTest sets m_currentTest to -1 so the first PerformOneTest call starts from
             // index 0.
@@ -350,7 +352,7 @@ namespace Workbench.Q04plus.GUI.Sheets
         {
             // A change in the Select All row is applied to all rows of that column instead of to a
             // test.
-            if (DataGridHasSelectAllRow && (e.RowIndex == 0) && (e.ColumnIndex > 0)) {
+            if (DataGridHasSelectAllRow && (e.RowIndex == 0) && (e.ColumnIndex == EnabledColumnIndex)) {
                 DataGridSelectAll(e.ColumnIndex, (bool)TestsDataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
                 return;
             }
