@@ -295,8 +295,8 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 			#region Configuration Fields/Properties
 
 				/// <summary>
-				/// Null when the active equipment has no settings entry; every connection property
-				/// below dereferences this without a check.
+				/// Null when the active equipment has no settings entry; the connection properties
+				/// below then read defaults and ignore writes.
 				/// </summary>
 				[Browsable(false)]
 				public ConnectionSettings ConnectionSettingsData
@@ -333,11 +333,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.IpAddress;
+						return (this.ConnectionSettingsData == null) ? "" : this.ConnectionSettingsData.IpAddress;
 					}
 					set
 					{
-						this.ConnectionSettingsData.IpAddress = value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.IpAddress = value;
 					}
 				}
 
@@ -355,11 +356,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.TcpPort;
+						return (this.ConnectionSettingsData == null) ? 0 : this.ConnectionSettingsData.TcpPort;
 					}
 					set
 					{
-						this.ConnectionSettingsData.TcpPort = (int)value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.TcpPort = (int)value;
 					}
 				}
 
@@ -372,11 +374,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.APN;
+						return (this.ConnectionSettingsData == null) ? "" : this.ConnectionSettingsData.APN;
 					}
 					set
 					{
-						this.ConnectionSettingsData.APN = value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.APN = value;
 					}
 				}
 
@@ -389,11 +392,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.Username;
+						return (this.ConnectionSettingsData == null) ? "" : this.ConnectionSettingsData.Username;
 					}
 					set
 					{
-						this.ConnectionSettingsData.Username = value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.Username = value;
 					}
 				}
 
@@ -411,11 +415,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.Password;
+						return (this.ConnectionSettingsData == null) ? "" : this.ConnectionSettingsData.Password;
 					}
 					set
 					{
-						this.ConnectionSettingsData.Password = value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.Password = value;
 					}
 				}
 
@@ -432,11 +437,12 @@ namespace Workbench.Q04plus.GUI.Sheets.ViewModel
 				{
 					get
 					{
-						return this.ConnectionSettingsData.ConnectionWaitTime;
+						return (this.ConnectionSettingsData == null) ? 0 : this.ConnectionSettingsData.ConnectionWaitTime;
 					}
 					set
 					{
-						this.ConnectionSettingsData.ConnectionWaitTime = (int)value;
+						if (this.ConnectionSettingsData != null)
+							this.ConnectionSettingsData.ConnectionWaitTime = (int)value;
 					}
 				}
 
