@@ -52,6 +52,7 @@ namespace Workbench.Q04plus.Model
             // Each point is rebuilt with only Range and Resolution copied, so the clone shares no
             // point objects with the source.
             AnalogueIOConfiguration clone = new AnalogueIOConfiguration(this.Settings,this.Schema);
+            clone.m_samplingInterval = m_samplingInterval;
 
             clone.m_RAIOptions = new List<IOPointConfiguration>();
             foreach (IOPointConfiguration item in m_RAIOptions)
