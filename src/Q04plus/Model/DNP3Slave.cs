@@ -122,8 +122,8 @@ namespace Workbench.Q04plus.Model {
         }
 
         private void SetupDefaults(Workbench.Q04plus.Model.Schema.Schema schema) {
-            // The comms node is looked up by CKeyComms. The same node is read again in ToObject,
-            // so both places must use the same key.
+            // The comms node is looked up by CKeyComms. ToObject writes these port settings and
+            // CommPort back under the same key.
             m_commsPortSettings = new ComPortSettings(Settings, schema.GetNode(CKeyComms));
             // If the schema has no default at the comms / com port path, CommPort becomes the
             // empty string rather than null.
@@ -142,12 +142,12 @@ namespace Workbench.Q04plus.Model {
         }
 
         public override Dictionary<string, object> ToObject(float version) {
-            // A new ComPortSettings is built from the schema's comms node on every call. The
-            // nested port settings therefore follow whatever that schema node holds when ToObject
-            // runs.
-            ComPortSettings commsPortSettings = new ComPortSettings(Settings, Schema.GetNode(CKeyComms));
+            // The instance's own ComPortSettings, created in SetupDefaults, is written on every
+            // call. The nested port settings therefore follow whatever that instance holds when
+            // ToObject runs.
+            ComPortSettings commsPortSettings = m_commsPortSettings;
             Dictionary<string, object> settings = new Dictionary<string, object>();
-            settings[CKeyComPort] = "RS232A";
+            settings[CKeyComPort] = CommPort;
             // This key is a literal string with a space in it, not one of the CKey constants.
             // Renaming it means editing this line directly.
             settings["com port settings"] = commsPortSettings.ToObject(version);
