@@ -70,8 +70,8 @@ namespace Workbench.Q04plus.Model
 
         public override bool Validate()
         {
-            // Validation always reports failure for this master.
-            return false;
+            // This master adds no constraints of its own, so validation succeeds.
+            return true;
         }
 
         public override Dictionary<string, object> ToObject(float version)
