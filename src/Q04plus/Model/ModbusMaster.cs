@@ -94,7 +94,7 @@ namespace Workbench.Q04plus.Model
 
         public override bool Validate()
         {
-            return false;
+            return true;
         }
 
         public override Dictionary<string, object> ToObject(float version)
