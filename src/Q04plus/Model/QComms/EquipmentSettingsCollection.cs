@@ -98,11 +98,12 @@ namespace Workbench.Q04plus.Model.QComms
                 var eqpSchema = this.Schema.GetNode(new string[] { EquipmentSettingsCollection.CKeySelf, equipmentName });
                 var eqpSettings = new EquipmentSettings(equipmentName, this.Settings, eqpSchema);
 
-                // Once one entry fails, bOK stays false and every later entry is left out too,
-                // even ones that load correctly.
-                bOK &= eqpSettings.FromObject(property.Value, version);
+                // Once one entry fails, bOK stays false, but each entry that loads correctly is
+                // still kept.
+                bool bEqpOK = eqpSettings.FromObject(property.Value, version);
+                bOK &= bEqpOK;
 
-                if (bOK)
+                if (bEqpOK)
                     m_equipmentSettings[property.Name] = eqpSettings;
             }
 
