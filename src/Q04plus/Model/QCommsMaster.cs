@@ -99,7 +99,7 @@ namespace Workbench.Q04plus.Model
         public override bool Validate()
         {
             //Validating the base causes problems when validating the master but not caring about the modules on that master - i.e. all modules being deleted
-            return false;
+            return true;
         }
 
         public override Dictionary<string, object> ToObject(float version)
@@ -134,7 +134,7 @@ namespace Workbench.Q04plus.Model
                     // the collection.
                     EquipmentSettings es = this.m_equipmentSettings.EquipmentSettings[equipment];
 
-                    jsObject[this.Equipment + " settings"] = legacy_esc.ToObject(version, this.Equipment);
+                    jsObject[equipment + " settings"] = legacy_esc.ToObject(version, this.Equipment);
                 }
             }
             else
@@ -198,11 +198,11 @@ namespace Workbench.Q04plus.Model
 
         public override void Refresh()
         {
-            // Refresh uses the equipment name exactly as stored, while the legacy loader
-            // lower-cases it, so a mixed-case name can miss here.
-            if (!m_equipmentSettings.EquipmentSettings.ContainsKey(m_equipment)) return;
+            // Refresh lower-cases the equipment name, as the legacy loader does.
+            string eqLower = m_equipment.ToLower();
+            if (!m_equipmentSettings.EquipmentSettings.ContainsKey(eqLower)) return;
 
-            EquipmentSettings equipmentSettings = m_equipmentSettings.EquipmentSettings[m_equipment];
+            EquipmentSettings equipmentSettings = m_equipmentSettings.EquipmentSettings[eqLower];
             m_commPort = equipmentSettings.CommPort;
             m_commsPortSettings.CopyFrom(equipmentSettings.CommPortSettings);
         }
