@@ -137,9 +137,9 @@ namespace Workbench.Q04plus.Model
                     var collOldVersion = new EquipmentSettingsCollection_0_0(Settings, Schema);
                     string key = m_equipment.ToLower();
                     var sets = m_equipmentSettings.EquipmentSettings[key];
-                    // The key uses the equipment name as held, not the lower-cased key, so a
-                    // mixed-case name writes a mixed-case key.
-                    dictVersionSpecific[m_equipment + " settings"] = collOldVersion.ToObject(version, m_equipment);
+                    // The key uses the lower-cased equipment name, matching the key the loader
+                    // looks up.
+                    dictVersionSpecific[key + " settings"] = collOldVersion.ToObject(version, key);
                 }
             }
             else
