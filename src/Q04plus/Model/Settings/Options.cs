@@ -143,9 +143,9 @@ namespace Workbench.Q04plus.Model.Settings
                 Dictionary<object, object> d = new Dictionary<object, object>();
                 foreach (KeyValuePair<string, JToken> kvp in o)
                 {
-                    // The key/value pair is passed on, not the token, so scalar members become
-                    // their ToString text in the step below.
-                    d[kvp.Key] = DeserializeData(kvp);
+                    // For scalar members the key/value pair is passed on, not the token, so they
+                    // become their ToString text in the step below.
+                    d[kvp.Key] = (kvp.Value is JArray || kvp.Value is JObject) ? DeserializeData(kvp.Value) : DeserializeData(kvp);
                 }
 
                 return d;
