@@ -536,6 +536,10 @@ namespace Workbench.Q04plus.Model
             {
                 copy.Deserialize(new QCommsServer(Settings, Schema.GetNode("qcomms server")), input["qcomms server"], version);
             }
+            if (input["dnp3 slave"] != null)
+            {
+                copy.Deserialize(new DNP3Slave(Settings, Schema.GetNode("dnp3 slave")), input["dnp3 slave"], version);
+            }
             if (input["data table"] != null)
             {
                 copy.DeserializeDataMapping(input["data table"], version);
@@ -909,15 +913,22 @@ namespace Workbench.Q04plus.Model
         public bool DeleteIOModule(IOModule ioModule)
         {
             int order = ioModule.Order;
+            // Listed before the delete: the owner then renumbers only its own modules, which can
+            // leave two modules of different masters on one order.
+            IOModule[] modules = GetModulesList(true);
             bool result = ioModule.Delete();
             if (!result)
             {
                 return false;
             }
-            // Orders are reapplied from the stored data table rather than the live modules.
-            // Entries that no longer resolve are skipped, which closes the gap left by the deleted
-            // module.
-            ApplyDataTableMappingOrdering();
+            // The other modules are renumbered in their order before the delete, which closes
+            // the gap left by the deleted module.
+            int next = 0;
+            foreach (var m in modules)
+            {
+                if (m != ioModule)
+                    m.Order = next++;
+            }
             return true;
         }
 
