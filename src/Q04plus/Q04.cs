@@ -1365,8 +1365,9 @@ namespace Workbench.Q04plus
                 }
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ReportError(string.Format("Could not save the file ({0})\n{1}", fullpath, ex.Message));
                 return false;
             }
         }
@@ -2744,7 +2745,7 @@ namespace Workbench.Q04plus
 
         /// <summary>
         /// Every request is sent even if an earlier one fails. Only the last result (supply
-        /// voltage) decides the return value. ClearResetCounters is included in the sequence.
+        /// voltage) decides the return value. The sequence only reads values from the RTU.
         /// </summary>
         public bool GetSystemVariables()
         {
@@ -2756,7 +2757,6 @@ namespace Workbench.Q04plus
             result = ReadSerialNumber();
             result = ReadRTCTime();
             result = ReadResetCounters();
-            result = ClearResetCounters();
             result = ReadBoardTemperature();
             result = ReadRunHours();
             result = ReadApplicationInfo();
