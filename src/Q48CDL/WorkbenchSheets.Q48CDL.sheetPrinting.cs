@@ -43,6 +43,8 @@ namespace Workbench.Q48CDL
             {
                 if (CheckForPrinter(ref printDocument1))
                     printDocument1.Print();
+                else
+                    btnPrint.Enabled = true;
             }
             catch (Exception)
             {
