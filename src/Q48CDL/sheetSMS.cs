@@ -194,6 +194,7 @@ namespace Workbench.Q48CDL
             _smsProperties.SMSBalanceText = smsBalText;
             _smsProperties.SMSCommands = smsCommands;
             _smsProperties.SMSPIN = smsPIN;
+            this.pgSettings.RefreshProperties();
 
             _parent.PacketReceived();
         }
@@ -230,6 +231,7 @@ namespace Workbench.Q48CDL
             // 8 bits.
             _smsProperties.SMSCommands = (byte)loadFile.IniReadInt(Category, "SMS Commands", 15);
             _smsProperties.SMSPIN = loadFile.IniReadInt(Category, "SMS PIN", 1234);
+            this.pgSettings.RefreshProperties();
         }
 
         #endregion
