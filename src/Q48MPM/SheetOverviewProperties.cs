@@ -31,11 +31,11 @@ namespace Workbench.Q48MPM
         private bool _fRuntimeHoursEdited;
 
         /// <summary>
-        /// The field defaults sit outside the grid's validator ranges (poll period 50 against a 100
-        /// minimum), so an untouched default is never range-checked.
+        /// The field defaults sit inside the grid's validator ranges; an untouched default is
+        /// never range-checked.
         /// </summary>
         private int _numSlaves = 3;
-        private int _pollPeriod = 50;
+        private int _pollPeriod = 5000;
         private int _retryTimeout = 500;
         private int _maxRetries = 5;
 
@@ -159,7 +159,7 @@ namespace Workbench.Q48MPM
         }
 
         /// <summary>
-        /// The description gives a default of 5000ms, while the field starts at 50.
+        /// The description gives a default of 5000ms, matching the field's starting value.
         /// </summary>
         [DisplayName("Poll Period"),
          Description("Specifies how often a complete I/O poll is performed. (Valid Range = 100ms to 60000ms) Default: 5000ms"),
