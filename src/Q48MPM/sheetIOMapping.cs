@@ -200,11 +200,12 @@ namespace Workbench.Q48MPM
 		public void LoadFromDisk(IniFile loadFile)
 		{
 			// A changed slave count calls SheetSelected, which rebuilds the grid and refills it
-			// with the current links. Those links are not cleared before the file's links are
+			// with the current links. Those links are then cleared before the file's links are
 			// added.
 			if (_parent.GetSlaveCount() != _curSlaveCount)
 			{
 				SheetSelected();
+				this.ClearSettings();
 			}
 			else
 			{
