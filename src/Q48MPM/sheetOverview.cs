@@ -396,6 +396,8 @@ namespace Workbench.Q48MPM
         {
             _sheetProps.UseCommsFailOutput = enabled;
             _sheetProps.CommsFailOutputNumber = (int)outputNum;
+            pgSettings.Refresh();
+            ShowHideCommsFail();
 
             _parent.PacketReceived();
         }
