@@ -128,6 +128,8 @@ namespace Workbench.Q48MPM
 		{
 			// Rebuilds the bitmap first so the printed label matches the current MAC address and
 			// radio code.
+			_macAddr = _parent.GetMacAddress();
+			_radioCode = _parent.GetRadioCode();
 			UpdatePrintUnitLabelOutput();
 
 			PerformPrint();
