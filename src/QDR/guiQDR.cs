@@ -145,6 +145,11 @@ namespace Workbench.QDR
             _sheetSettings.SaveRTUData();
 
             // Reload all data: allow time for the device to reboot
+            if (_tmrSave != null)
+            {
+                _tmrSave.Stop();
+                _tmrSave.Dispose();
+            }
             _tmrSave = new System.Windows.Forms.Timer();
             // A one second delay before reading back, because the device reboots after the
             // settings are written.
