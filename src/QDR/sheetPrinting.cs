@@ -57,6 +57,8 @@ namespace Workbench.QDR
 			{
 				if (CheckForPrinter(ref printDocument1))
 					printDocument1.Print();
+				else
+					btnPrint.Enabled = true;
 			
 			}
 			catch(Exception)
