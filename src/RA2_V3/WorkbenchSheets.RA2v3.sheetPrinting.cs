@@ -48,6 +48,7 @@ namespace Workbench.RA2_V3
             try
             {
                 if (CheckForPrinter(ref printDocument1)) printDocument1.Print();
+                else btnPrint.Enabled = true;
             }
             catch(Exception)
             {
