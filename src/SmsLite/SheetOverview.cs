@@ -144,8 +144,8 @@ namespace Workbench.SmsLite
         }
 
         /// <summary>
-        /// This handler is never subscribed in InitialisePacketHandlers, so a factory default reply
-        /// does not reach it.
+        /// This handler is subscribed in InitialisePacketHandlers, so a factory default reply
+        /// reaches it.
         /// </summary>
         private void _packetHandler_PacketFactoryDefaultReply()
         {
