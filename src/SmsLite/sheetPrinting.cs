@@ -130,8 +130,8 @@ namespace Workbench.SmsLite
 		}
 		private void PerformPrint()
 		{
-			// Button stays disabled until EndPrint fires, or until Print throws, which stops
-			// double-printing the same label.
+			// Button stays disabled until EndPrint fires, or until Print throws or no printer is
+			// found, which stops double-printing the same label.
 			btnPrint.Enabled = false;			
 			try
 			{
@@ -139,6 +139,10 @@ namespace Workbench.SmsLite
 				{					
 					printDocument1.Print();					
 				}								
+				else
+				{
+					btnPrint.Enabled = true;
+				}
 			}
 			catch (Exception )
 			{
