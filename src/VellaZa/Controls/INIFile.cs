@@ -68,7 +68,7 @@ namespace VellaZa.Controls
         public void IniWriteEnum(string Section, string Key, Enum value)
         {
             FieldInfo fi = value.GetType().GetField(value.ToString());
-            DescriptionAttribute attribute = System.Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute)) as DescriptionAttribute;
+            DescriptionAttribute attribute = (fi != null) ? System.Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute)) as DescriptionAttribute : null;
             String strNum = (attribute != null) ? attribute.Description : value.ToString();
 
             WritePrivateProfileString(Section, Key, strNum, this._path);
