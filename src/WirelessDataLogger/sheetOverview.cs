@@ -197,7 +197,7 @@ namespace Workbench.WirelessDataLogger
                 // with direction 0, and 1.001 gives -1000, which becomes direction 1 and period
                 // 1000. If the text fails to parse, TryParse sets the value to 0, which gives a
                 // period of 1.
-                int iPeriod = (int)(1.0 / (1.0 - dPeriod));
+                int iPeriod = (int)Math.Round(1.0 / (1.0 - dPeriod));
                 byte iDirection = 0;
 
                 if (iPeriod < 1)
