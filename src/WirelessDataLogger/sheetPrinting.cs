@@ -50,6 +50,10 @@ namespace Workbench.WirelessDataLogger
                     this.printDocument1.Print();
                     // Outcome delt with in Document1_EndPrint
                 }
+                else
+                {
+                    this.btnPrint.Enabled = true;
+                }
             }
             catch (Exception)
             {
