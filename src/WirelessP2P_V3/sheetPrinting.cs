@@ -334,14 +334,14 @@ namespace Workbench.WirelessP2P_V3
             catch (Exception)
             {
                 btnPrint.Enabled = true;
-                btnPrintBox.Enabled = true;
+                btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
             }
         }
 
         private void printDocument1_EndPrint(object sender, PrintEventArgs e)
         {
             btnPrint.Enabled = true;
-            btnPrintBox.Enabled = true;
+            btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
         }
 
         /// <summary>
