@@ -308,10 +308,10 @@ namespace Workbench.XL4
         //Loads function specific items from IniFile
         public override void LoadFromDisk(IniFile loadFile)
         {
-            // This goes through the NumMeasurements setter, so the 1-8 grid validator is not
-            // applied. Only the first count slots are loaded, under keys "SDI12-0", "SDI12-1" and
-            // so on.
-            NumMeasurements = loadFile.IniReadInt(Category, "NumMeasurements", 1);
+            // The NumMeasurements setter does not apply the 1-8 grid validator, so the count is
+            // capped at MAX_MEASUREMENTS here. Only the first count slots are loaded, under keys
+            // "SDI12-0", "SDI12-1" and so on.
+            NumMeasurements = Math.Min(loadFile.IniReadInt(Category, "NumMeasurements", 1), MAX_MEASUREMENTS);
 
             //Load settings for number of configured measurements
             for (int Index = 0; Index < _numMeasurements; Index++)
