@@ -453,14 +453,17 @@ namespace Workbench.XL4
 		}
 
 		/// <summary>
-		/// Closing only hides the form and stops monitoring, so the same instance and its log can
-		/// be shown again.
+		/// Closing by the user only hides the form and stops monitoring, so the same instance and
+		/// its log can be shown again.
 		/// </summary>
 		private void frmDiagnostics_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			StopDiagnostics();
-			e.Cancel = true;
-			this.Hide();
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				this.Hide();
+			}
 		}
 
 		private void btnClear_Click(object sender, EventArgs e)
