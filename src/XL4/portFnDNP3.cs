@@ -145,8 +145,11 @@ namespace Workbench.XL4
             _unsolConfTimeout = unsolConfTimeout;
             _unsolRetryDelay = unsolRetryDelay;
             
-            // This runs before the null check below, so the grid has to be built by
-            // LoadDeviceFunctionSpecificProperties before any reply arrives.
+            // The rows exist only once LoadDeviceFunctionSpecificProperties has built the grid.
+            if (_wpgSettings == null)
+            {
+                return;
+            }
             PropertyEnumerator p = _wpgSettings.FindProperty(_class1Id);
             _wpgSettings.EnableProperty(p, ((_allowUnsolicited & DNP3_UNSOLIC_CLASS_1) != 0));
 
@@ -169,34 +172,37 @@ namespace Workbench.XL4
         public override void SaveDeviceFunctionSpecificProperties()
         {
             //Get the state of the class sensitive properties.
-            PropertyEnumerator p = _wpgSettings.FindProperty(_class1Id);
-            if (p.Property.Enabled)
+            if (_wpgSettings != null)
             {
-                _allowUnsolicited |= DNP3_UNSOLIC_CLASS_1;
-            }
-            else
-            {
-                _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_1;
-            }
+                PropertyEnumerator p = _wpgSettings.FindProperty(_class1Id);
+                if (p.Property.Enabled)
+                {
+                    _allowUnsolicited |= DNP3_UNSOLIC_CLASS_1;
+                }
+                else
+                {
+                    _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_1;
+                }
             
-            p = _wpgSettings.FindProperty(_class2Id);
-            if (p.Property.Enabled)
-            {
-                _allowUnsolicited |= DNP3_UNSOLIC_CLASS_2;
-            }
-            else
-            {
-                _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_2;
-            }
+                p = _wpgSettings.FindProperty(_class2Id);
+                if (p.Property.Enabled)
+                {
+                    _allowUnsolicited |= DNP3_UNSOLIC_CLASS_2;
+                }
+                else
+                {
+                    _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_2;
+                }
 
-            p = _wpgSettings.FindProperty(_class3Id);
-            if (p.Property.Enabled)
-            {
-                _allowUnsolicited |= DNP3_UNSOLIC_CLASS_3;
-            }
-            else
-            {
-                _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_3;
+                p = _wpgSettings.FindProperty(_class3Id);
+                if (p.Property.Enabled)
+                {
+                    _allowUnsolicited |= DNP3_UNSOLIC_CLASS_3;
+                }
+                else
+                {
+                    _allowUnsolicited &= ~DNP3_UNSOLIC_CLASS_3;
+                }
             }
 
             // Every int is cast down for the packet. Values outside the byte or ushort range wrap,
@@ -272,9 +278,14 @@ namespace Workbench.XL4
             _unsolConfTimeout = loadFile.IniReadInt(Category, "Unsolicited Confirm Timeout", 2);
             _unsolRetryDelay = loadFile.IniReadInt(Category, "Unsolicited Retry Delay", 2);
 
-            // Loading a file also sends the settings to the unit. The class bits are then taken
-            // from the grid's enabled state, not from the mask just read, so _wpgSettings must
-            // already exist here.
+            // Loading a file also sends the settings to the unit. The grid rows are first set
+            // from the mask just read, so the class bits sent match the file.
+            if (_wpgSettings != null)
+            {
+                _wpgSettings.EnableProperty(_wpgSettings.FindProperty(_class1Id), ((_allowUnsolicited & DNP3_UNSOLIC_CLASS_1) != 0));
+                _wpgSettings.EnableProperty(_wpgSettings.FindProperty(_class2Id), ((_allowUnsolicited & DNP3_UNSOLIC_CLASS_2) != 0));
+                _wpgSettings.EnableProperty(_wpgSettings.FindProperty(_class3Id), ((_allowUnsolicited & DNP3_UNSOLIC_CLASS_3) != 0));
+            }
             SaveDeviceFunctionSpecificProperties();
         }
 
