@@ -322,6 +322,7 @@ namespace Workbench.XL4
         public override void SaveToDisk(IniFile saveFile)
         {
 	        // Modem settings
+            saveFile.IniWriteValue(Category, "Address", _rtuAddress.ToString());
             saveFile.IniWriteEnum(Category, "Type", _modemType);
             // SaveToDisk only writes "Modem Flags", so saved files are always read back through
             // the flags branch of LoadFromDisk.
