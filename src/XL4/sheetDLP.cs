@@ -340,7 +340,7 @@ namespace Workbench.XL4
         {
             // The file is opened again for each segment, so it must stay readable until the upload
             // ends.
-            using (BinaryReader br = new BinaryReader(File.Open(_dlpUploadFilename, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(_dlpUploadFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
             {
                 int fileSize = (int)br.BaseStream.Length;
                 // Segments are 200 bytes at offset segNo*200: a 450-byte file is sent as segments
