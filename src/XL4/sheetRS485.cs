@@ -144,6 +144,7 @@ namespace Workbench.XL4
             _rs485Properties.BaudRate = (XL4PacketHandler.RS485BaudRates)baudRate;
             _rs485Properties.Timeout = timeout;
             _rs485Properties.NumRetries = numRetries;
+            pgSettings.Refresh();
             btnUpdate.Enabled = _parent.IsOnline;
             btnDiagnostics.Enabled = _parent.IsOnline;
 
