@@ -36,6 +36,7 @@ namespace Workbench.XL4
         /// </summary>
         private int _rtcTestPass;
         private DateTime _rtcPass1;
+        private bool _testRunning;
 
         private SelfTest[] _testList;
 
@@ -332,10 +333,14 @@ namespace Workbench.XL4
             // so each subscription here needs a matching StopTest, or the handler would fire more
             // than once on later runs.
             _packetHandler.PacketReplyFailure += new PacketReplyFailureDelegate(_packetHandler_PacketReplyFailure);
+            _testRunning = true;
             // The first command is sent before the wait dialog opens, because ShowDialog blocks
             // until StopTest closes the dialog. All later steps are driven by the reply handlers.
             RunTest();
-            ShowPleaseWait();
+            if (_testRunning)
+            {
+                ShowPleaseWait();
+            }
         }
 
         #endregion
@@ -365,6 +370,7 @@ namespace Workbench.XL4
         private void StopTest()
         {
             _packetHandler.PacketReplyFailure -= _packetHandler_PacketReplyFailure;
+            _testRunning = false;
             HidePleaseWait();
         }
 
