@@ -1086,8 +1086,10 @@ namespace Workbench
         return;
 
       // Writing starts first. The modal wait form then stays open until SaveComplete's timer tick
-      // closes it.
+      // closes it. A write that failed re-enables the button, and then no wait form is shown.
       SaveToDevice();
+      if (btnSaveRTU.Enabled)
+        return;
       _frmPleaseWait = new frmPleaseWait();
       _frmPleaseWait.SetLoading(false);
       using (_frmPleaseWait)
