@@ -275,15 +275,14 @@ namespace Comms
                 // Checksum is run over command, length, payload and received checksum. A valid
                 // frame gives 0.
                 byte chksum = Comms.Helper.Checksum.CalcChecksum(ref pkt, (pktlength - 1), 1);
-                // On checksum failure the frame stays in the buffer and the port is not returned
-                // to idle.
+                // On checksum failure the frame is not handled, but is still removed below and the
+                // port returned to idle.
                 if (chksum != 0) {//chksum fail
                     RaiseEvent(this.PacketReplyFailureEvent, new object[] { string.Format ("Checksum Failed: 0x{0:X4}", _curPacketId)});
-                    return;
                 }
 
                 int pktType = pkt2Proc[POS_CMD];
-                PktHandler pktHandler = (PktHandler)_htPacketHandlers[pktType];
+                PktHandler pktHandler = (chksum != 0) ? null : (PktHandler)_htPacketHandlers[pktType];
                 if (pktHandler != null)
                 {
                     pktHandler(pkt2Proc.ToArray());
