@@ -52,5 +52,21 @@ namespace Workbench.Tests.Foundation
             Assert.True(replied.Wait(2000));
             Assert.StartsWith("Checksum Failed", failure);
         }
+
+        [Fact]
+        public void ACorruptFrameIsDropped_SoTheNextReplyIsParsed()
+        {
+            ReceivingQDRHandler handler = System.Threading.Tasks.Task.Run(() => new ReceivingQDRHandler()).Result;
+            ManualResetEventSlim replied = new ManualResetEventSlim();
+            string productId = null;
+            handler.PacketPingReply += id => { productId = id; replied.Set(); };
+
+            byte[] bad = Frame(0x10, 0x00, 0x11);
+            bad[3] ^= 0x01;
+            handler.Receive(bad);
+            handler.Receive(Frame(0x10, 0x00, 0x11));
+            Assert.True(replied.Wait(2000));
+            Assert.Equal("0x0011", productId);
+        }
     }
 }
