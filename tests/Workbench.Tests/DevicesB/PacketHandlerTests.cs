@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using Comms.HopeRFV3Base;
 using Comms.SAC;
@@ -213,6 +214,24 @@ namespace Workbench.Tests.DevicesB
 
                 Assert.Equal(new object[] { "1.2.3.4", (byte)0x0D, (byte)2, (byte)0, (byte)25, (byte)7, (byte)3 }, r.Ask(h.SendReadHopeRFPacket));
                 Assert.Equal(new object[] { new TimeSpan(10, 5, 42, 0) }, r.Ask(h.SendReadRuntimePacket));
+            });
+        }
+
+        [Fact]
+        public void HopeRFV3ACorruptFrameDoesNotBlockTheNextReply()
+        {
+            HopeRF_V3_PacketHandler h = Make(() => new HopeRF_V3_PacketHandler());
+            Replies r = new Replies();
+            h.PacketReadRuntimeReply += runtime => r.Add(runtime);
+
+            Run("product = 0020\nreply 1E = 00 00 01 09\n", h, () =>
+            {
+                // A runtime reply whose checksum byte was corrupted on the line, received as the port receives it.
+                lock (Reflect.Field(h, "_rcvBufferLock"))
+                    ((List<byte>)Reflect.Field(h, "_rcvBuffer")).AddRange(new byte[] { 0xA5, 0x1E, 4, 0, 0, 1, 9, 0x00 });
+                Reflect.Call(h, "ProcessIncomingData");
+
+                Assert.Equal(new object[] { new TimeSpan(1, 2, 30, 0) }, r.Ask(h.SendReadRuntimePacket));
             });
         }
     }
