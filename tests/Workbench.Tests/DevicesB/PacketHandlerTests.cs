@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using Comms.HopeRFV3Base;
 using Comms.SAC;
@@ -214,6 +215,38 @@ namespace Workbench.Tests.DevicesB
 
                 Assert.Equal(new object[] { "1.2.3.4", (byte)0x0D, (byte)2, (byte)0, (byte)25, (byte)7, (byte)3 }, r.Ask(h.SendReadHopeRFPacket));
                 Assert.Equal(new object[] { new TimeSpan(10, 5, 42, 0) }, r.Ask(h.SendReadRuntimePacket));
+            });
+        }
+
+        /// <summary>
+        /// One 100 ms tick of the handler's timer, its port counted as present as on Windows (Mono
+        /// lists serial ports by /dev path only).
+        /// </summary>
+        private static void Tick(Comms.Base.PacketHandlerBase handler)
+        {
+            typeof(Comms.Base.PacketHandlerBase).GetField("_fIssuedDisconnectEvent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(handler, true);
+            Reflect.Call(handler, "tmrPacketTimeout_Tick", null, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void APortOpenedAfterAFailedSearchStaysOpenWhenARequestTimesOut()
+        {
+            WP2PPacketHandler h = Make(() => new WP2PPacketHandler());
+            Replies r = new Replies();
+            h.PacketReadHopeRFReply += (cust, site, mode, chan, power, rate) => r.Add(cust);
+            h.PacketWriteHopeRFReply += () => r.Add();
+            h.PacketReplyFailure += text => { if (text == "Packet Timeout") r.Add(text); };
+            // No device answers on any listed port.
+            h.FindDevice(new[] { "COM69" });
+
+            Run("product = 0010\nwrite 21 = 20\n", h, () =>
+            {
+                // Nothing written yet, so the read gets no answer and times out after its 10 ticks.
+                Assert.Equal(new object[] { "Packet Timeout" }, r.Ask(() => { h.SendReadHopeRFPacket(); for (int i = 0; i < 10; i++) Tick(h); }));
+                Assert.True(h.IsSerialPortOpen());
+
+                r.Ask(() => h.SendWriteHopeRFPacket(12, 345 * 16 + 2, 7, 3, 0, 2));
+                Assert.Equal(new object[] { (ushort)12 }, r.Ask(h.SendReadHopeRFPacket));
             });
         }
 
