@@ -136,14 +136,14 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                 if (rx != writeState.ResourceId)
                 {
                     var m = string.Format("Write.OnResponse - mismatching file resource Id: expected {0}, found {1} instead", writeState.ResourceId, rx);
-                    return new Response(new Result(((Result.ErrorCode)status), m));
+                    return new Response(new Result(Result.ErrorCode.ValidationErrorMismatchingResourceId, m));
                 }
 
                 ushort segmentNumber = response.GetWord();
                 if(segmentNumber != writeState.SegmentNumber)
                 {
                     var m = string.Format("Write.OnResponse - mismatching segment: expected {0}, found {1} instead", writeState.SegmentNumber, segmentNumber);
-                    return new Response(new Result(((Result.ErrorCode)status), m));
+                    return new Response(new Result(Result.ErrorCode.ValidationErrorMismatchingSegment, m));
                 }
 
                 if (data.Length != ResponseLength)
