@@ -233,8 +233,12 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
                     break;
                 case ReadState.EState.ReadStopSent:
                     {
-                        // The reply to ReadStop is not checked for errors here; the state moves on
-                        // to done in any case.
+                        // The reply to ReadStop is checked for errors before the read is done.
+                        if (input.IsError())
+                        {
+                            break;
+                        }
+
                         state.State = ReadState.EState.ReadStopConfirmed;
                         Result readDoneResult = ReadDone(requestState);
                         if (readDoneResult.IsError())
