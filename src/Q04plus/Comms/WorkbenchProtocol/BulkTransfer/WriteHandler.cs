@@ -43,7 +43,11 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.BulkTransfer
             // with WriteStart; later responses come back through ProcessResponse.
             Move(requestState, new Response(new Result()));
             // Success here only means the transfer was started; the outcome arrives through the
-            // callback.
+            // callback. If WriteStart could not be sent the state stays at WriteStart.
+            if (WriteState.EState.WriteStart == state.State)
+            {
+                return new Result(Result.ErrorCode.Unknown, "BulkTransfer.WriteHandler.Write - ERROR: WriteStart could not be sent");
+            }
             return new Result();
         }
 
