@@ -26,15 +26,15 @@ namespace Workbench.Q04plus.Comms.WorkbenchProtocol.RtuState
             JsonRPC.Response rpcResponse = response as JsonRPC.Response;
             object valueReturned = rpcResponse.ReturnValue;
 
-            // A successful clear must return a number; anything else becomes a JsonApplication
-            // error.
-            if (valueReturned == null || !(valueReturned is double))
+            // A successful clear must return a number, read as double or, when whole, as long;
+            // anything else becomes a JsonApplication error.
+            if (valueReturned == null || !(valueReturned is double || valueReturned is long))
             {
                 return new Response(new Result(Result.ErrorCode.JsonApplication,
                     "RunHoursClear.OnResponse: data is null or not a number"));
             }
 
-            return new Response(new Result(), valueReturned);
+            return new Response(new Result(), System.Convert.ToDouble(valueReturned));
         }
     }
 }
