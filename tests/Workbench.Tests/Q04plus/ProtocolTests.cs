@@ -22,7 +22,9 @@ namespace Workbench.Tests.Q04plus
             "reply readSerial = \"1234\"\n" +
             "write writeSerial = readSerial\n" +
             "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":false}}}\n" +
-            "reply 63 02 = 00 64 00 C8\n";
+            "reply 63 02 = 00 64 00 C8\n" +
+            "reply readRunHours = 0\n" +
+            "reply clearRunHours = 0\n";
 
         private readonly DeviceStandIn m_device = new DeviceStandIn("q04plus", State);
         private readonly Q04PlusPacketHandler m_handler;
@@ -70,6 +72,13 @@ namespace Workbench.Tests.Q04plus
 
             Send(cb => m_rtuState.SendRequest(new RtuState.SerialNumberWrite(cb, "5678")));
             Assert.Equal("5678", Send(cb => m_rtuState.SendRequest(new RtuState.SerialNumberRead(cb))).Item2);
+        }
+
+        [Fact]
+        public void RunHoursOfZeroAreReadAndCleared()
+        {
+            Assert.Equal(0.0, Send(cb => m_rtuState.SendRequest(new RtuState.RunHoursRead(cb))).Item2);
+            Assert.Equal(0.0, Send(cb => m_rtuState.SendRequest(new RtuState.RunHoursClear(cb))).Item2);
         }
 
         [Fact]
