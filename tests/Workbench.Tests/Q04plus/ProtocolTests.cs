@@ -24,7 +24,8 @@ namespace Workbench.Tests.Q04plus
             "reply getLicence = {\"licence\":{\"serial\":\"1234\",\"code\":\"0123456789ABCDEF0123\",\"features\":{\"qcomms slave\":true,\"modbus master\":false}}}\n" +
             "reply 63 02 = 00 64 00 C8\n" +
             "reply readRunHours = 0\n" +
-            "reply clearRunHours = 0\n";
+            "reply clearRunHours = 0\n" +
+            "reply readRTC = {\"day\":0,\"month\":0,\"year\":0,\"hour\":0,\"minute\":0,\"second\":0}\n";
 
         private readonly DeviceStandIn m_device = new DeviceStandIn("q04plus", State);
         private readonly Q04PlusPacketHandler m_handler;
@@ -79,6 +80,17 @@ namespace Workbench.Tests.Q04plus
         {
             Assert.Equal(0.0, Send(cb => m_rtuState.SendRequest(new RtuState.RunHoursRead(cb))).Item2);
             Assert.Equal(0.0, Send(cb => m_rtuState.SendRequest(new RtuState.RunHoursClear(cb))).Item2);
+        }
+
+        [Fact]
+        public void UnsetClockIsAnErrorAndTheLinkGoesOn()
+        {
+            var done = new TaskCompletionSource<Result>();
+            m_rtuState.SendRequest(new RtuState.RTCTimeRead((result, data) => done.TrySetResult(result)));
+            Assert.True(done.Task.Wait(15000), "no reply");
+            Assert.Equal(Result.ErrorCode.JsonApplication, done.Task.Result.Code);
+
+            Assert.Equal("1234", Send(cb => m_rtuState.SendRequest(new RtuState.SerialNumberRead(cb))).Item2);
         }
 
         [Fact]
