@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -60,6 +61,23 @@ namespace Workbench.Tests.Q04plus
             loadedMaster.Address = 9;
             Save(loaded, path);
             Assert.Equal(9, ((Model.ModbusMaster)Load(path).GetTask("modbus master")).Address);
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void ModuleDeletedBeforeSavingLeavesTheOthersInTheirOrder()
+        {
+            // As Q04plus deletes a module from the tree, then saves and opens the file
+            string path = Path.GetTempFileName();
+            var rtu = new Model.Q04Plus(m_settings, m_schema);
+            var modbus = (Model.Master)rtu.GetTask("modbus master");
+            var first = rtu.AddIOModule(modbus, Model.Model.CCommsTypeModbus);
+            rtu.AddIOModule((Model.Master)rtu.GetTask("qcomms master"), Model.Model.CCommsTypeQComms).Name = "second";
+            rtu.AddIOModule(modbus, Model.Model.CCommsTypeModbus).Name = "third";
+            Assert.True(rtu.DeleteIOModule(first));
+            Save(rtu, path);
+
+            Assert.Equal(new[] { "second", "third" }, Load(path).GetModulesList(true).Select(m => m.Name));
             File.Delete(path);
         }
 
