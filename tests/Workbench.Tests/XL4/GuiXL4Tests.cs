@@ -104,5 +104,25 @@ namespace Workbench.Tests.XL4
                 xl4.DisconnectFromDevice();
             }
         }
+
+        [Fact]
+        public void SelfTestRunWithNoTestTickedEndsWithoutAWaitForm()
+        {
+            DeviceHandlerBase gui;
+            using (DeviceStandIn device = new DeviceStandIn("xl4", "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\n"))
+            using (frmMain form = Online(device, "Q22", null, out gui))
+            using (Timer close = new Timer { Interval = 2000 })
+            {
+                object sheet = Field(gui, "_sheetTesting");
+                bool waited = false;
+                // A wait form left open is closed here, so that Run returns either way.
+                close.Tick += delegate { if (Field(sheet, "_frmPleaseWait") is Form wait) { waited = true; wait.Close(); } };
+                close.Start();
+                Call(sheet, "btnNone_Click", null, EventArgs.Empty);
+                Call(sheet, "btnRun_Click", null, EventArgs.Empty);
+                Assert.False(waited, "the wait form stayed open with no test to run");
+                gui.DisconnectFromDevice();
+            }
+        }
     }
 }
