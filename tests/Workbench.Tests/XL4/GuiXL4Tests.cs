@@ -1,6 +1,7 @@
 // The XL4 handler's read-all and write-all through frmMain, against the device stand-in.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Comms.XL4;
@@ -122,6 +123,27 @@ namespace Workbench.Tests.XL4
                 Call(sheet, "btnRun_Click", null, EventArgs.Empty);
                 Assert.False(waited, "the wait form stayed open with no test to run");
                 gui.DisconnectFromDevice();
+            }
+        }
+
+        [Fact]
+        public void AFileWithMoreSdi12MeasurementsThanTheUnitHoldsLoadsTheFirstEight()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "[RS232]\nDevice Type=SDI-12\n[SDI12]\nNumMeasurements=9\n");
+                using (frmMain form = new frmMain())
+                {
+                    Call(form, "SelectDevice", "Q22");
+                    guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                    xl4.LoadFromDisk(new VellaZa.Controls.IniFile(path));
+                    Assert.Equal(8, ((portFnSDI12)xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.SDI12)).NumMeasurements);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
     }
