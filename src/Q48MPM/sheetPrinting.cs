@@ -142,10 +142,11 @@ namespace Workbench.Q48MPM
 
 			try
 			{
-				// If CheckForPrinter returns false nothing prints and the button stays disabled
-				// until the next label update.
+				// If CheckForPrinter returns false nothing prints and the button is enabled again.
 				if (CheckForPrinter(ref printDocument1))
 					printDocument1.Print();
+				else
+					btnPrint.Enabled = true;
 			}
 			catch (Exception)
 			{
