@@ -46,6 +46,7 @@ namespace Workbench.RA2
             try
             {
                 if (CheckForPrinter(ref printDocument1)) printDocument1.Print();
+                else btnPrint.Enabled = true;
             }
             catch(Exception)
             {
