@@ -317,8 +317,9 @@ namespace Workbench.WirelessP2P_V3
         }
 
         /// <summary>
-        /// Both buttons stay disabled while a job runs. EndPrint re-enables them, or the catch
-        /// block does if printing throws.
+        /// Both buttons stay disabled while a job runs. EndPrint re-enables them (the box button
+        /// only while both serials are valid), or the catch block does if printing throws, or the
+        /// else if no printer is found.
         /// </summary>
         private void PerformPrint()
         {
@@ -329,6 +330,11 @@ namespace Workbench.WirelessP2P_V3
                 if (CheckForPrinter(ref printDocument1))
                 {
                     printDocument1.Print();
+                }
+                else
+                {
+                    btnPrint.Enabled = true;
+                    btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
                 }
             }
             catch (Exception)
