@@ -135,9 +135,9 @@ namespace Workbench.WirelessP2P_Analog
 		}
 
 		/// <summary>
-		/// Both buttons are disabled while a job is queued and re-enabled by EndPrint. If Print
-		/// throws, they are re-enabled here instead. If CheckForPrinter returns false, nothing
-		/// re-enables them.
+		/// Both buttons are disabled while a job is queued and re-enabled by EndPrint, the box
+		/// button only while both serials are valid. If Print throws, they are re-enabled here
+		/// instead. If CheckForPrinter returns false, nothing re-enables them.
 		/// </summary>
 		private void PerformPrint()
 		{
@@ -153,14 +153,14 @@ namespace Workbench.WirelessP2P_Analog
 			catch (Exception)
 			{
 				btnPrint.Enabled = true;
-				btnPrintBox.Enabled = true;
+				btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
 			}
 		}
 
 		private void printDocument1_EndPrint(object sender, PrintEventArgs e)
 		{
 			btnPrint.Enabled = true;
-			btnPrintBox.Enabled = true;
+			btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
 		}
 
 		/// <summary>
