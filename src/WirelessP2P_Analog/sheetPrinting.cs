@@ -137,7 +137,7 @@ namespace Workbench.WirelessP2P_Analog
 		/// <summary>
 		/// Both buttons are disabled while a job is queued and re-enabled by EndPrint, the box
 		/// button only while both serials are valid. If Print throws, they are re-enabled here
-		/// instead. If CheckForPrinter returns false, nothing re-enables them.
+		/// instead, and so they are if CheckForPrinter returns false.
 		/// </summary>
 		private void PerformPrint()
 		{
@@ -148,6 +148,11 @@ namespace Workbench.WirelessP2P_Analog
 				if (CheckForPrinter(ref printDocument1))
 				{
 					printDocument1.Print();
+				}
+				else
+				{
+					btnPrint.Enabled = true;
+					btnPrintBox.Enabled = txtUnit1Serial.IsValid(1000, 999999) && txtUnit2Serial.IsValid(1000, 999999);
 				}
 			}
 			catch (Exception)
