@@ -34,7 +34,8 @@ namespace Workbench.Tests.Printing
 
         /// <summary>
         /// Gives the sheet its label value, presses Print (nothing reaches a printer: the label
-        /// printer is not present here), and returns the page the document would print.
+        /// printer is not present here, and the button is enabled again for another try), and
+        /// returns the page the document would print.
         /// </summary>
         private static Bitmap PrintedPage(DeviceHandlerBase device, Control sheet, string value)
         {
@@ -52,6 +53,7 @@ namespace Workbench.Tests.Printing
             Button print = (Button)Field(sheet, "btnPrint");
             Call(sheet, "btnPrint_Click", print, EventArgs.Empty);
             Assert.False(printed);
+            Assert.True(print.Enabled, sheet.GetType().FullName);
             Assert.Equal("Brother PT-2430PC", document.PrinterSettings.PrinterName);
 
             Bitmap page = new Bitmap(440, 140);
