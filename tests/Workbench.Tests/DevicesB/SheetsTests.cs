@@ -74,6 +74,22 @@ namespace Workbench.Tests.DevicesB
         }
 
         [Fact]
+        public void DataLoggerClockCorrectionBelowOneIsWrittenBackUnchanged()
+        {
+            // Period 1000, direction 0: a measured period of 0.999, saved without an edit.
+            string[] c = Cases.First(x => x[0] == "WDL");
+            string state = c[1].Replace("reply 23 = 00 00 03 E8 01", "reply 23 = 00 00 03 E8 00");
+            using (frmMain form = new frmMain())
+            using (DeviceStandIn device = new DeviceStandIn("a5", state + string.Concat(c.Skip(2).Select(p => "write " + p.Replace("=", " = ") + "\n"))))
+            {
+                DeviceHandlerBase gui = Make("WDL", form);
+                gui.Initialise();
+                DevicesA.Replies.LoadFromDevice(gui, device);
+                DevicesA.Replies.SaveToDeviceWritesBack(gui, device, state, c.Skip(2));
+            }
+        }
+
+        [Fact]
         public void RadioSettingsSavedToAFileOpenTheSame()
         {
             string first = Path.GetTempFileName(), second = Path.GetTempFileName();
