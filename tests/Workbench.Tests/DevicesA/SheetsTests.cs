@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using VellaZa.Controls;
 using Workbench.Base;
 using Workbench.Tests.Device;
 using Xunit;
@@ -68,6 +70,35 @@ namespace Workbench.Tests.DevicesA
                 Replies.LoadFromDevice(gui, device);
                 Assert.Equal("ABCDEF", gui.GetType().GetMethod("GetMacAddress").Invoke(gui, null));
                 Replies.SaveToDeviceWritesBack(gui, device, state, c.Skip(2));
+            }
+        }
+
+        [Fact]
+        public void OpeningAMultiPointFileWithAnotherSlaveCountGivesOnlyItsLinks()
+        {
+            string three = Path.GetTempFileName(), four = Path.GetTempFileName(), saved = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(three, "[Comms]\nNumSlaves=3\n[IOMapping]\nNumLinks=1\nLink1=0,1,1,2\n");
+                File.WriteAllText(four, "[Comms]\nNumSlaves=4\n[IOMapping]\nNumLinks=1\nLink1=4,0,0,3\n");
+                // File > Open of a 4-slave file after a 3-slave one: the first file's link goes.
+                using (frmMain form = new frmMain())
+                {
+                    DeviceHandlerBase gui = Make("MPC", form);
+                    gui.Initialise();
+                    gui.LoadFromDisk(new IniFile(three));
+                    gui.LoadFromDisk(new IniFile(four));
+                    gui.SaveToDisk(new IniFile(saved));
+                }
+                string text = File.ReadAllText(saved);
+                Assert.Contains("NumLinks=1", text);
+                Assert.Contains("Link1=4,0,0,3", text);
+            }
+            finally
+            {
+                File.Delete(three);
+                File.Delete(four);
+                File.Delete(saved);
             }
         }
     }
