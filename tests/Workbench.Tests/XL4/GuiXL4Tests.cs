@@ -146,5 +146,26 @@ namespace Workbench.Tests.XL4
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void AnXl4Dnp3FileKeepsItsUnsolicitedClassBits()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "[RS232]\nDevice Type=DNP3 (RTU as Slave)\n[DNP3]\nUnsolicited Class Mask=5\n");
+                using (frmMain form = new frmMain())
+                {
+                    Call(form, "SelectDevice", "Q22");
+                    guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                    xl4.LoadFromDisk(new VellaZa.Controls.IniFile(path));
+                    Assert.Equal(5, Field(xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.DNP3), "_allowUnsolicited"));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
