@@ -303,6 +303,22 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         [Fact]
+        public void CalibrationPage_EscapeCancelsTheReadingAndMovesOneRow()
+        {
+            using (DeviceStandIn device = Online())
+            {
+                object page = Open("Analogue Input Calibration");
+                Spg.Property high = Grid(page).Cast<Spg.Property>().First(p => p.DisplayName == "Reading at 90%");
+                Call(page, "StartButton_Click", null, EventArgs.Empty);
+
+                // One press and release of Escape on the first 10% row moves on to its 90% row.
+                Call(page, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x0100 /* WM_KEYDOWN */, (IntPtr)Keys.Escape, IntPtr.Zero));
+                Call(page, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x0101 /* WM_KEYUP */, (IntPtr)Keys.Escape, IntPtr.Zero));
+                Assert.Equal(high.Id, (int)Field(page, "m_polledPropertyId"));
+            }
+        }
+
+        [Fact]
         public void DiagnosticsPage_ShowsEachMessageOnItsOwnLine()
         {
             Call(m_q04, "OnDiagnosticsReceived", "diag line 1");
