@@ -319,6 +319,16 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         [Fact]
+        public void CommsOptionsPage_DoubleClickWithNoRowSelected_DoesNothing()
+        {
+            object page = Open("Comms Options");
+            Call(page, "SlavesListView_DoubleClick", null, EventArgs.Empty);
+            Call(page, "MastersListView_DoubleClick", null, EventArgs.Empty);
+            Call(page, "IOModulesListView_DoubleClick", null, EventArgs.Empty);
+            Assert.Same(page, m_form.PropertyGrid.SelectedObject);
+        }
+
+        [Fact]
         public void DiagnosticsPage_ShowsEachMessageOnItsOwnLine()
         {
             Call(m_q04, "OnDiagnosticsReceived", "diag line 1");
