@@ -329,6 +329,25 @@ namespace Workbench.Tests.Q04plusGui
         }
 
         [Fact]
+        public void ModbusModulePage_AddedActionsGetTheirOwnRows()
+        {
+            Model.Q04Plus rtu = (Model.Q04Plus)Field(m_q04, "m_RTUConfiguration");
+            Model.Master modbus = (Model.Master)rtu.GetTask("modbus master");
+            object page = Field(m_q04, "m_sheetModbusModule");
+            Model.IOModule module = rtu.AddIOModule(modbus, modbus.SupportedModules()[0]);
+            module.DI = module.DO = module.AI = module.AO = 64; // room for the actions' points
+            ((Workbench.HandlerBase.CustomSheetBase)page).SheetSelected(module);
+            Call(page, "AddActionButton_Click", null, EventArgs.Empty);
+            Call(page, "AddActionButton_Click", null, EventArgs.Empty);
+
+            // Two actions of four rows each (ids after the Actions category's), each row found by its own id.
+            Spg.PropertyGrid grid = Grid(page);
+            List<Spg.Property> rows = grid.Cast<Spg.Property>().Where(p => p.Id > ModbusModule.ModbusActionsPropertyId && p.Id < 1000).ToList();
+            Assert.Equal(8, rows.Count);
+            Assert.All(rows, row => Assert.Same(row, grid.FindProperty(row.Id).Property));
+        }
+
+        [Fact]
         public void DiagnosticsPage_ShowsEachMessageOnItsOwnLine()
         {
             Call(m_q04, "OnDiagnosticsReceived", "diag line 1");
