@@ -1,4 +1,4 @@
-// The property grid's jobs on the program's sheets as frmMain shows them (issue 14): an editor's
+// The property grid's jobs on the program's sheets as frmMain shows them: an editor's
 // drop-down form, a value its converter cannot name, a sheet whose list lies over its grid, and a
 // value that expands into rows (rows found by walking the grid: Start/ModbusSlavePageTests).
 using System;
