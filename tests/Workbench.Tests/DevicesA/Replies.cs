@@ -1,6 +1,6 @@
-// Test helper for the devices A and B tests: opens a handler on the device stand-in and collects
-// the replies its events raise; reads a device handler's settings from the stand-in and writes them
-// back.
+// Test helper for the device sheet and packet handler tests: opens a handler on the device
+// stand-in and collects the replies its events raise; reads a device handler's settings from the
+// stand-in and writes them back.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
