@@ -19,8 +19,10 @@ namespace Workbench.Tests.Device
             // QDR registers no handler for the factory-defaults reply (0x12).
             using (var device = new DeviceStandIn("a5", "product = 0011\nreply 12 =\nreply 1E = 00 00 01 09\n"))
             {
+                SynchronizationContext saved = SynchronizationContext.Current;
                 SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                 var handler = new QDRPacketHandler();
+                SynchronizationContext.SetSynchronizationContext(saved);
                 Assert.True(handler.OpenSerialPort(device.PortName), device.Log);
                 var runtimes = new BlockingCollection<System.TimeSpan>();
                 handler.PacketReadRuntimeReply += runtime => runtimes.Add(runtime);

@@ -43,17 +43,16 @@ namespace Workbench.Tests.DevicesA
         /// </summary>
         public static T Open<T>(Func<T> make, DeviceStandIn device) where T : PacketHandlerBase
         {
-            SynchronizationContext.SetSynchronizationContext(new SerialContext());
-            T handler = make();
+            T handler = OnSerialContext(make);
             Assert.True(handler.OpenSerialPort(device.PortName), "port did not open: " + device.Log);
             return handler;
         }
 
         /// <summary>
-        /// Makes a device handler on a SerialContext, which its packet handler's events are posted to
-        /// (no message loop runs in a test).
+        /// Makes a handler on a SerialContext, which its packet handler's events are posted to
+        /// (no message loop runs in a test); the thread keeps its own context for the next test.
         /// </summary>
-        public static DeviceHandlerBase OnSerialContext(Func<DeviceHandlerBase> make)
+        public static T OnSerialContext<T>(Func<T> make)
         {
             SynchronizationContext saved = SynchronizationContext.Current;
             WindowsFormsSynchronizationContext.AutoInstall = false;

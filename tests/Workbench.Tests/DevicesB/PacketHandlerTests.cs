@@ -41,8 +41,7 @@ namespace Workbench.Tests.DevicesB
         /// <summary>Makes a handler whose events run in order on one thread, as on a UI thread.</summary>
         private static T Make<T>(Func<T> make)
         {
-            SynchronizationContext.SetSynchronizationContext(new DevicesA.Replies.SerialContext());
-            return make();
+            return DevicesA.Replies.OnSerialContext(make);
         }
 
         private static void Run(string state, Comms.Base.PacketHandlerBase handler, Action test)

@@ -38,7 +38,7 @@ namespace Workbench.Tests.DevicesB
 
         private static DeviceHandlerBase Make(string name, frmMain form)
         {
-            return DevicesA.Replies.OnSerialContext(() =>
+            return DevicesA.Replies.OnSerialContext<DeviceHandlerBase>(() =>
             {
                 switch (name)
                 {

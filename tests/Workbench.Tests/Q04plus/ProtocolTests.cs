@@ -28,6 +28,7 @@ namespace Workbench.Tests.Q04plus
             "reply readRTC = {\"day\":0,\"month\":0,\"year\":0,\"hour\":0,\"minute\":0,\"second\":0}\n";
 
         private readonly DeviceStandIn m_device = new DeviceStandIn("q04plus", State);
+        private readonly SynchronizationContext m_context = SynchronizationContext.Current;
         private readonly Q04PlusPacketHandler m_handler;
         private readonly Workbench.Q04plus.Comms.WorkbenchProtocol.JsonRPC.RtuState.CommandHandler m_rtuState;
         private readonly BulkTransfer.CommandHandler m_bulk;
@@ -49,6 +50,7 @@ namespace Workbench.Tests.Q04plus
         {
             m_handler.Reset();
             m_device.Dispose();
+            SynchronizationContext.SetSynchronizationContext(m_context);
         }
 
         // Sends one request and waits for its final (non-progress) result

@@ -44,8 +44,16 @@ namespace Workbench.Tests.XL4
         /// </summary>
         static XL4PacketHandler NewHandler()
         {
+            SynchronizationContext saved = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            return new XL4PacketHandler();
+            try
+            {
+                return new XL4PacketHandler();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(saved);
+            }
         }
 
         static object[] RunOnDevice(string state, string eventName, Action<XL4PacketHandler> send)
