@@ -126,19 +126,19 @@ namespace Workbench.Tests.XL4
             }
         }
 
-        [Fact]
-        public void AFileWithMoreSdi12MeasurementsThanTheUnitHoldsLoadsTheFirstEight()
+        /// <summary>Opens an XL4 file of that text as File > Open does, offline, and checks the handler.</summary>
+        private static void Open(string text, Action<guiXL4> check)
         {
             string path = Path.GetTempFileName();
             try
             {
-                File.WriteAllText(path, "[RS232]\nDevice Type=SDI-12\n[SDI12]\nNumMeasurements=9\n");
+                File.WriteAllText(path, text);
                 using (frmMain form = new frmMain())
                 {
                     Call(form, "SelectDevice", "Q22");
                     guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
                     xl4.LoadFromDisk(new VellaZa.Controls.IniFile(path));
-                    Assert.Equal(8, ((portFnSDI12)xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.SDI12)).NumMeasurements);
+                    check(xl4);
                 }
             }
             finally
@@ -148,24 +148,17 @@ namespace Workbench.Tests.XL4
         }
 
         [Fact]
+        public void AFileWithMoreSdi12MeasurementsThanTheUnitHoldsLoadsTheFirstEight()
+        {
+            Open("[RS232]\nDevice Type=SDI-12\n[SDI12]\nNumMeasurements=9\n", xl4 =>
+                Assert.Equal(8, ((portFnSDI12)xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.SDI12)).NumMeasurements));
+        }
+
+        [Fact]
         public void AnXl4Dnp3FileKeepsItsUnsolicitedClassBits()
         {
-            string path = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllText(path, "[RS232]\nDevice Type=DNP3 (RTU as Slave)\n[DNP3]\nUnsolicited Class Mask=5\n");
-                using (frmMain form = new frmMain())
-                {
-                    Call(form, "SelectDevice", "Q22");
-                    guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
-                    xl4.LoadFromDisk(new VellaZa.Controls.IniFile(path));
-                    Assert.Equal(5, Field(xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.DNP3), "_allowUnsolicited"));
-                }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            Open("[RS232]\nDevice Type=DNP3 (RTU as Slave)\n[DNP3]\nUnsolicited Class Mask=5\n", xl4 =>
+                Assert.Equal(5, Field(xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.DNP3), "_allowUnsolicited")));
         }
     }
 }
