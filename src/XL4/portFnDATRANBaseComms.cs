@@ -64,5 +64,10 @@ namespace Workbench.XL4
         {
             RTUAddress = loadFile.IniReadInt( Category, "Address", 1 );
         }
+
+        public override void SaveToDisk( IniFile saveFile )
+        {
+            saveFile.IniWriteValue( Category, "Address", _rtuAddress.ToString() );
+        }
     }
 }

@@ -122,10 +122,11 @@ namespace Workbench.XL4
             _packetConfig.LoadFromDisk(loadFile);
         }
         /// <summary>
-        /// Only the radio and packet settings are written here. The address is not saved under the
-        /// "Module" category that LoadFromDisk reads.
+        /// The address is saved under the "Module" category that LoadFromDisk reads, then the
+        /// radio and packet settings.
         /// </summary>
         public override void SaveToDisk(VellaZa.Controls.IniFile saveFile){
+            saveFile.IniWriteValue(Category, "Address", _rtuAddress.ToString());
             _radioConfig.SaveToDisk(saveFile);
             _packetConfig.SaveToDisk(saveFile);
         }

@@ -127,8 +127,7 @@ namespace Workbench.XL4 {
         }
 
         /// <summary>
-        /// RTUAddress is read from the Module section, but SaveToDisk never writes it, so the file
-        /// only keeps a value written elsewhere.
+        /// RTUAddress is read from the Module section, where SaveToDisk writes it.
         /// </summary>
         public override void LoadFromDisk(IniFile loadFile) {
             RTUAddress = loadFile.IniReadInt("Module", "Address", 1);
@@ -147,6 +146,7 @@ namespace Workbench.XL4 {
         /// The ToString calls throw if a reply or loaded value set any of these strings to null.
         /// </summary>
         public override void SaveToDisk(IniFile saveFile) {
+            saveFile.IniWriteValue("Module", "Address", _rtuAddress.ToString());
             saveFile.IniWriteValue(Category, "Base IP Address", IPAddress);
             saveFile.IniWriteValue(Category, "Base Port", TCPPort.ToString());
 

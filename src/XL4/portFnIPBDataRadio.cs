@@ -76,5 +76,10 @@ namespace Workbench.XL4
             // throws.
             RTUAddress = loadFile.IniReadInt( Category, "Address", 1 );
         }
+
+        public override void SaveToDisk( IniFile saveFile )
+        {
+            saveFile.IniWriteValue( Category, "Address", _rtuAddress.ToString() );
+        }
     }
 }

@@ -118,11 +118,12 @@ namespace Workbench.XL4
         }
 
         /// <summary>
-        /// Only the radio and packet settings are written here. The "Address" key that LoadFromDisk
-        /// reads is not written by this method.
+        /// The "Address" key that LoadFromDisk reads is written here, then the radio and packet
+        /// settings.
         /// </summary>
         public override void SaveToDisk(IniFile saveFile)
         {
+            saveFile.IniWriteValue(Category, "Address", _rtuAddress.ToString());
             _radioConfig.SaveToDisk(saveFile);
             _packetConfig.SaveToDisk(saveFile);
         }

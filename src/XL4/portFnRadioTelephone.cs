@@ -129,6 +129,7 @@ namespace Workbench.XL4
         }
         public override void SaveToDisk(IniFile saveFile)
         {
+            saveFile.IniWriteValue(Category, "Address", _rtuAddress.ToString());
             _radioConfig.SaveToDisk(saveFile);
             _packetConfig.SaveToDisk(saveFile);
         }

@@ -101,6 +101,7 @@ namespace Workbench.XL4
         }
         public override void SaveToDisk(IniFile saveFile)
         {
+            saveFile.IniWriteValue(Category, "Address", _rtuAddress.ToString());
             _packetConfig.SaveToDisk(saveFile);
         }
         #endregion

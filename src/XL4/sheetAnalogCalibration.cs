@@ -58,6 +58,8 @@ namespace Workbench.XL4
         private int _raw24V;
         private double _userLowOutput;
         private double _userHighOutput;
+        private UInt16 _savedOutOffset;
+        private UInt16 _savedOutGain;
 
         private byte[,] _anlInZero = new byte[7, 3];
         private byte[,] _anlInOffset = new byte[7, 3];
@@ -336,10 +338,11 @@ namespace Workbench.XL4
             propIndex = rangeToIndex(_axRange[0]);
             // Each row shows the calibration for the channel's current range column. populateGrid
             // runs after both the calibration reply and the hardware reply, so it reads whatever
-            // ranges are set at that time.
-            _sheetCalib.A1Zero = _anlInZero[0, propIndex];
-            _sheetCalib.A1Offset = _anlInOffset[0, propIndex];
-            _sheetCalib.A1Gain = _anlInGain[0, propIndex];
+            // ranges are set at that time. Channels 1 and 3 in differential mode show the
+            // differential tables.
+            _sheetCalib.A1Zero = _a1Diff ? _anlDiffInZero[0, propIndex] : _anlInZero[0, propIndex];
+            _sheetCalib.A1Offset = _a1Diff ? _anlDiffInOffset[0, propIndex] : _anlInOffset[0, propIndex];
+            _sheetCalib.A1Gain = _a1Diff ? _anlDiffInGain[0, propIndex] : _anlInGain[0, propIndex];
 
             // update the name of analog channel 1 so it shows if it's a differential or single input, and the range
             propEnum = pgSettings.FindProperty(1);
@@ -370,9 +373,9 @@ namespace Workbench.XL4
             //           ******
 
             propIndex = rangeToIndex(_axRange[2]);
-            _sheetCalib.A3Zero = _anlInZero[2, propIndex];
-            _sheetCalib.A3Offset = _anlInOffset[2, propIndex];
-            _sheetCalib.A3Gain = _anlInGain[2, propIndex];
+            _sheetCalib.A3Zero = _a3Diff ? _anlDiffInZero[1, propIndex] : _anlInZero[2, propIndex];
+            _sheetCalib.A3Offset = _a3Diff ? _anlDiffInOffset[1, propIndex] : _anlInOffset[2, propIndex];
+            _sheetCalib.A3Gain = _a3Diff ? _anlDiffInGain[1, propIndex] : _anlInGain[2, propIndex];
 
             // update the name of analog channel 3 so it shows if it's a differential or single input, and the range
             propEnum = pgSettings.FindProperty(3);
@@ -585,7 +588,15 @@ namespace Workbench.XL4
         private void btnInstrCancel_Click(object sender, EventArgs e)
         {
             // Cancel leaves the state as it is. The next Calibrate click always restarts from the
-            // first step for the selected channel.
+            // first step for the selected channel. An output gets back the gain and offset it had
+            // before its first step, and is driven back to zero.
+            if (IsChannelAnOutput(_channelBeingCalibrated))
+            {
+                _anlOutGain[_channelBeingCalibrated - 4] = _savedOutGain;
+                _anlOutOffset[_channelBeingCalibrated - 4] = _savedOutOffset;
+                SendWriteAnalogCalibration();
+                SendWriteAnalogOutput(_channelBeingCalibrated - 4, 0x0000);
+            }
             pgSettings.Enabled = true;
             pnlInstruction.HidePanel();
         }
@@ -820,7 +831,8 @@ namespace Workbench.XL4
                         lblInstr.Text = "12V offset value too high\nPress OK to try again";
                         pnlInstruction.ShowPanel();
                         // The state rewinds to Bat12V, so the next OK moves to Bat24V and
-                        // remeasures the 24V input. The 12V reading is kept.
+                        // recaptures the 12V input, then the 24V input, as a failed 10% or 90%
+                        // check recaptures the 10% input above.
                         _acState = AnalogCalibState.Bat12V;
                         break;
                     }
@@ -915,7 +927,10 @@ namespace Workbench.XL4
 
                     // Before the low level is driven, gain and offset for this output are set to
                     // 0xFFFF and the whole calibration set is sent. The meter readings are
-                    // therefore taken with those values in place on the device.
+                    // therefore taken with those values in place on the device. Cancel puts the
+                    // saved values back.
+                    _savedOutGain = _anlOutGain[_channelBeingCalibrated - 4];
+                    _savedOutOffset = _anlOutOffset[_channelBeingCalibrated - 4];
                     _anlOutGain[_channelBeingCalibrated - 4] = (UInt16)0xFFFF;
                     _anlOutOffset[_channelBeingCalibrated - 4] = (UInt16)0xFFFF;
                     SendWriteAnalogCalibration();
@@ -926,9 +941,15 @@ namespace Workbench.XL4
                     break;
 
                 case AnalogCalibState.OutputHigh:
-                    // If the text does not parse, TryParse leaves the stored reading at 0. The
-                    // calculation continues with that value.
-                    double.TryParse(txtMeter.Text, out _userLowOutput);
+                    // Text that is not a number is refused, and the next OK reads the box again.
+                    if (!double.TryParse(txtMeter.Text, out _userLowOutput))
+                    {
+                        lblInstrTitle.Text = string.Format("{0} - Calibration Error", _channelName);
+                        lblInstr.Text = "Meter reading is not a number\nEnter the reading and press OK";
+                        pnlInstruction.ShowPanel();
+                        _acState = AnalogCalibState.OutputLow;
+                        break;
+                    }
 
                     switch (_axRange[_channelBeingCalibrated])
                     {
@@ -964,7 +985,14 @@ namespace Workbench.XL4
                     break;
 
                 case AnalogCalibState.OutputEnd:
-                    double.TryParse(txtMeter.Text, out _userHighOutput);
+                    if (!double.TryParse(txtMeter.Text, out _userHighOutput))
+                    {
+                        lblInstrTitle.Text = string.Format("{0} - Calibration Error", _channelName);
+                        lblInstr.Text = "Meter reading is not a number\nEnter the reading and press OK";
+                        pnlInstruction.ShowPanel();
+                        _acState = AnalogCalibState.OutputHigh;
+                        break;
+                    }
 
                     switch (_axRange[_channelBeingCalibrated])
                     {
@@ -1006,9 +1034,11 @@ namespace Workbench.XL4
                         lblInstrTitle.Text = string.Format("{0} - Calibration Error", _channelName);
                         lblInstr.Text = "Calculated offset value too large\nPress OK to try again";
                         pnlInstruction.ShowPanel();
-                        // The state rewinds to OutputLow, so the next OK moves to OutputHigh and
-                        // repeats the high measurement. The low reading is kept.
+                        // The state rewinds to OutputLow and the low reading goes back in the meter
+                        // box, so the next OK moves to OutputHigh, keeps the low reading and
+                        // repeats the high measurement.
                         _acState = AnalogCalibState.OutputLow;
+                        txtMeter.Text = _userLowOutput.ToString();
                         break;
                     }
 

@@ -160,5 +160,90 @@ namespace Workbench.Tests.XL4
             Open("[RS232]\nDevice Type=DNP3 (RTU as Slave)\n[DNP3]\nUnsolicited Class Mask=5\n", xl4 =>
                 Assert.Equal(5, Field(xl4.PortFunctionFromId(XL4PacketHandler.PortDeviceType.DNP3), "_allowUnsolicited")));
         }
+
+        /// <summary>Each port function with an RTU address saves it, and the file opened again gives it back.</summary>
+        [Theory]
+        [InlineData(XL4PacketHandler.PortDeviceType.RADIO_FSK)]
+        [InlineData(XL4PacketHandler.PortDeviceType.TAIT_FFSK_DATA)]
+        [InlineData(XL4PacketHandler.PortDeviceType.LINE)]
+        [InlineData(XL4PacketHandler.PortDeviceType.Q71_RADIO)]
+        [InlineData(XL4PacketHandler.PortDeviceType.EM770W)]
+        [InlineData(XL4PacketHandler.PortDeviceType.BASECOMS)]
+        [InlineData(XL4PacketHandler.PortDeviceType.RADIO_RS232A)]
+        public void APortFunctionsRtuAddressIsSavedAndOpenedAgain(XL4PacketHandler.PortDeviceType function)
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                using (frmMain form = new frmMain())
+                {
+                    Call(form, "SelectDevice", "Q22");
+                    guiXL4 xl4 = (guiXL4)Field(form, "_curDevice");
+                    portFnBase pfn = xl4.PortFunctionFromId(function);
+                    ((sheetRS232AProperties)Field(Field(xl4, "_sheetRS232A"), "_rs232AProperties")).PortFunction = pfn.PortFunctionName;
+                    pfn.GetType().GetProperty("RTUAddress").SetValue(pfn, 5);
+                    xl4.SaveToDisk(new VellaZa.Controls.IniFile(path));
+                }
+                Open(File.ReadAllText(path), xl4 =>
+                {
+                    portFnBase pfn = xl4.PortFunctionFromId(function);
+                    Assert.Equal(5, pfn.GetType().GetProperty("RTUAddress").GetValue(pfn));
+                });
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// The calibration page on a unit whose analogue 1 is differential and analogue 5 an output,
+        /// both 0-10V, with output 1 offset 0x0010 and gain 0x2710 and a differential 1/2 gain of
+        /// 0x1234 (4660): the differential gain is shown; a cancelled output calibration gets its offset
+        /// and gain back; a meter reading that is no number is refused; a failed offset check keeps
+        /// the low reading for the retry of the high one.
+        /// </summary>
+        [Fact]
+        public void CalibrationShowsDifferentialTablesAndAnOutputKeepsItsReadingsAndValues()
+        {
+            string state = "product = 0\nreply 02 = 0C 1E 00 01 0E 0C 07 EA\nreply 6B = 01 01 09 01 01 05\n" +
+                "reply 6D = " + Bytes("00", 84) + "10 00 10 27 00 00 00 00 " + Bytes("00", 8) + "34 12 " + Bytes("00", 14) +
+                "\nwrite 6C = 6D\nwrite 58 = 55\n";
+            DeviceHandlerBase gui;
+            using (DeviceStandIn device = new DeviceStandIn("xl4", state))
+            using (frmMain form = Online(device, "Q22", null, out gui))
+            {
+                object sheet = Field(gui, "_sheetAnalogCalibration");
+                Func<ushort[]> output = () => new[] { ((ushort[])Field(sheet, "_anlOutOffset"))[0], ((ushort[])Field(sheet, "_anlOutGain"))[0] };
+                Label title = (Label)Field(sheet, "lblInstrTitle");
+                TextBox meter = (TextBox)Field(sheet, "txtMeter");
+                Action<string> ok = reading => { meter.Text = reading; Call(sheet, "btnInstrOK_Click", null, EventArgs.Empty); };
+                Call(sheet, "LoadRTUData");
+                ((XL4PacketHandler)Field(gui, "_packetHandler")).SendReadAnalogHardwareConfig();
+                Assert.True(Pump(() => (bool)Field(sheet, "_a1Diff") && output()[1] == 0x2710, 15000), device.Log);
+                Assert.EndsWith("Gain: 4660", ((sheetCalibrationProperties)Field(sheet, "_sheetCalib")).A1Calibation);
+
+                VisualHint.SmartPropertyGrid.PropertyGrid grid = (VisualHint.SmartPropertyGrid.PropertyGrid)Field(sheet, "pgSettings");
+                Call(sheet, "pgSettings_PropertySelected", grid, new VisualHint.SmartPropertyGrid.PropertySelectedEventArgs(grid.FindProperty(5)));
+                Call(sheet, "btnCalibrate_Click", null, EventArgs.Empty);
+                Assert.Equal(new ushort[] { 0xFFFF, 0xFFFF }, output());
+                Call(sheet, "btnInstrCancel_Click", null, EventArgs.Empty);
+                Assert.Equal(new ushort[] { 0x0010, 0x2710 }, output());
+                Assert.True(Pump(() => device.Log.Contains("-> 6C [" + Bytes("00", 84) + "10 00 10 27"), 15000), device.Log);
+
+                Call(sheet, "btnCalibrate_Click", null, EventArgs.Empty);
+                ok("abc");
+                Assert.EndsWith("Calibration Error", title.Text);
+                ok("2");
+                ok("80");
+                Assert.EndsWith("Calibration Error", title.Text);
+                ok(meter.Text);
+                ok("x");
+                Assert.EndsWith("Calibration Error", title.Text);
+                ok("8");
+                Assert.Equal(new ushort[] { 0, 10000 }, output());
+                gui.DisconnectFromDevice();
+            }
+        }
     }
 }
